@@ -1,0 +1,37 @@
+using UnityEngine;
+
+public class AnimalRoad : Substrate
+{
+    public int animId;
+    public int roadId;
+
+    [SerializeField] private Match3Engine.PathBorderedTile _tile;
+
+    public void Initialize(int animId, int roadId)
+    {
+
+        this.animId = animId;
+        this.roadId = roadId;
+    }
+
+    /// <summary>
+    /// Each direction's border is drawn when the neighbour there is missing or has no road. DirMap
+    /// values hold the x and y offsets.
+    /// </summary>
+    public void UpdateBorders()
+    {
+        if (!slot)
+        {
+            return;
+        }
+
+        foreach (var item in Match3Engine.Utils.DirMap)
+        {
+            int[] arr = item.Value;
+            Match3Engine.Slot s = MonoSingleton<Match3Engine.FieldAssistant>.Instance.GetSlot(slot.x + arr[0], slot.y + arr[1]);
+            _tile.Env[item.Key] = !s || !s.GetSubstrate<AnimalRoad>();
+        }
+
+        _tile.UpdateState();
+    }
+}

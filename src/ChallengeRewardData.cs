@@ -1,0 +1,50 @@
+using UnityEngine;
+
+/// <summary>
+/// Inspector-edited entry for a challenge reward, picked by weight.
+/// </summary>
+[System.Serializable]
+public struct ChallengeRewardData : IWeightObject
+{
+	/// <summary>
+	/// The weight used for picking is the win chance; the inspector limits it to 0 to 100.
+	/// </summary>
+	public float Weight
+	{
+		get
+		{
+			return chanceToWin;
+		}
+	}
+
+	public BaseReward GetRequirement()
+	{
+		// The requirement is always built with amount 1, from reqName and additionalName.
+		return BaseReward.CreateRewardByType(type, 1, reqName, additionalName);
+	}
+
+	[TooltipAttribute("Тип награды")]
+	public RewardType type;
+
+	[TooltipAttribute("Количество награды")]
+	public int amount;
+
+	[TooltipAttribute("Идентификатор сундучков")]
+	public string itemId;
+
+	[TooltipAttribute("Иконка награды")]
+	public string iconName;
+
+	[RangeAttribute(0f, 100f)]
+	[TooltipAttribute("Шанс получения данной награды")]
+	public int chanceToWin;
+
+	[TooltipAttribute("Имя квеста для проигрывания кат сцены")]
+	public string questToPlay;
+
+	[TooltipAttribute("Проверка на наличие объекта (животного, здания, платья и тд.)")]
+	public string reqName;
+
+	[TooltipAttribute("Проверка на наличие объекта (животного, здания, платья и тд.)")]
+	public string additionalName;
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace Match3Engine
+{
+    /// <summary>
+    /// Declares no members, so instances carry no state or behaviour.
+    /// </summary>
+    public class BasePool
+    {
+    }
+}

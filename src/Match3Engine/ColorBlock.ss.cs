@@ -1,0 +1,196 @@
+using UnityEngine;
+
+namespace Match3Engine
+{
+    /// <summary>
+    /// Board blocker with a hit counter in _level; each accepted hit lowers it, and at zero it
+    /// sends a collectible flying and destroys itself.
+    /// </summary>
+    public class ColorBlock : Chip
+    {
+        #region Fields
+
+        public SpriteRenderer[] spritesToSet;
+
+        [SerializeField] private SpriteCollection _spriteCollcetion;
+        [SerializeField] private string _spriteCollectionName;
+
+        private int _color = -1;
+        private int _level = 1;
+        private int _birth = 0;
+
+        #endregion
+
+        #region MonoBehaviour
+
+        /// <summary>
+        /// Registers with the field cache only when a FieldAssistant exists, so the chip can also
+        /// be created outside a running field.
+        /// </summary>
+        protected override void Awake()
+        {
+            base.Awake();
+            if (MonoSingleton<FieldAssistant>.Instance)
+                MonoSingleton<FieldAssistant>.Instance.CacheItem(this);
+        }
+
+        /// <summary>
+        /// Removes the cache entry before the base destroy so the field never keeps a reference to
+        /// a destroyed chip.
+        /// </summary>
+        protected override void DestroyChip(float delay)
+        {
+            if (MonoSingleton<FieldAssistant>.Instance)
+                MonoSingleton<FieldAssistant>.Instance.RemoveCachedItem(this);
+            base.DestroyChip(delay);
+        }
+
+        #endregion
+
+        #region Public
+
+        public void StopAnimation()
+        {
+            if (_animation == null)
+                return;
+            _animation.Stop();
+        }
+
+        public void PlayAnimation(string name)
+        {
+            if (_animation == null)
+                return;
+            _animation.Play(name);
+        }
+
+        /// <summary>
+        /// Stamping _birth with the current event count makes the first TryCrush in the same event
+        /// a no-op, so a block placed during an event is not hit by that event.
+        /// </summary>
+        public void Initialize(int level, int color)
+        {
+            _color = color;
+            _level = level;
+
+            var bundle = _spriteCollcetion != null ? _spriteCollcetion :
+                MonoSingleton<AssetBundlesLoader>.Instance.GetBundleAssetByName<SpriteCollection>("uibundle", _spriteCollectionName, true);
+
+            _birth = MonoSingleton<SessionAssistant>.Instance.EventCount;
+
+            // GetSpriteGroup is called before the color check, so a negative color still reaches
+            // the sprite collection lookup.
+            var sprites = bundle.GetSpriteGroup(_color).sprites;
+            if (_color >= 0 && sprites != null)
+            {
+                var renderers = artRootComponent.GetRenders();
+                if (renderers.Length > 0)
+                {
+                    renderers[0].gameObject.GetComponent<SpriteRenderer>().sprite = sprites[0];
+                }
+            }
+
+            // With one hit left, the overlay at index 1 is hidden; spritesToSet therefore needs at
+            // least two entries.
+            if (_level == 1)
+                spritesToSet[_level].gameObject.SetActive(false);
+        }
+
+        /// <summary>
+        /// Accepts at most one hit per session event: _birth records the event count of the last
+        /// accepted hit. For example, an explosion and a neighboring match in the same event lower
+        /// _level only once.
+        /// </summary>
+        public void TryCrush(bool force = false)
+        {
+            if (_birth == MonoSingleton<SessionAssistant>.Instance.EventCount)
+                return;
+            _birth = MonoSingleton<SessionAssistant>.Instance.EventCount;
+
+            var anim = GetComponent<Animation>();
+
+            MonoSingleton<PoolManager>.Instance.ColorBoxCrushEffect_Pool.GetObject().Spawn(null, _tr.position);
+            MonoSingleton<AudioAssistant>.Instance.Shot(AudioFXData.CrushClipName);
+
+            // Example: starting at level 2, the first hit leaves 1 and hides the overlay, and the
+            // second hit reaches 0 and destroys the block.
+            _level--;
+            if (_level == 1)
+                spritesToSet[_level].gameObject.SetActive(false);
+
+            if (_level > 0)
+                anim.Play("Damage");
+
+            if (_level == 0)
+            {
+                anim.Play("Destroy");
+                SlotGravity.Reshading();
+
+                //CollectFly
+                var logic = SessionAssistant.logic;
+                var collectData = new CollectItemData
+                {
+                    id = 17,
+                    bornPos = _tr.position,
+                    item = _tr,
+                    objGenerator = delegate ()
+                    {
+                        return MonoSingleton<PoolManager>.Instance.FlyToy_Pool.GetObject().Spawn(null, _tr.position).gameObject;
+                    }
+                };
+                logic.Collect(collectData);
+
+                // Destruction waits for the length of the Destroy clip so the animation finishes
+                // before the chip is removed.
+                float length = anim.GetClip("Destroy").length;
+                DestroyChip(length);
+            }
+        }
+
+        #endregion
+
+        #region Protected
+
+        protected override bool DoMatch() { return true; }
+
+        protected override bool DoExplode()
+        {
+            TryCrush(false);
+            return true;
+        }
+
+        /// <summary>
+        /// Only a neighboring match of the block's own color damages it.
+        /// </summary>
+        protected override bool DoMatchNear(int nearId)
+        {
+            if (nearId != _color)
+                return false;
+
+            MonoSingleton<AudioAssistant>.Instance.Shot(AudioFXData.MatchClipName);
+            TryCrush(false);
+            return true;
+        }
+
+        /// <summary>
+        /// Forcing _level to 1 makes a clear destroy the block in one hit whatever its remaining
+        /// level, unless it was already hit in this event.
+        /// </summary>
+        protected override bool DoClear()
+        {
+            _level = 1;
+            TryCrush(false);
+            return true;
+        }
+
+        #endregion
+
+        public int GetLevel
+        {
+            get { return _level; }
+        }
+        protected override void DoClick(Core.InputModule.GameHandlers.IHandlerVisitor visitor)
+        {
+            visitor.OnClick(this);
+        }
+    }
+}

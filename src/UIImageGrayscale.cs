@@ -1,0 +1,15 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+[RequireComponent(typeof(Image))]
+public class UIImageGrayscale : MonoBehaviour
+{
+	/// <summary>
+	/// Passing false sets the material to null, dropping any custom material on the Image.
+	/// </summary>
+	public void EnableGrayscale(bool enable)
+	{
+		Image component = GetComponent<Image>();
+		component.material = (enable ? ResourceManager.GetResource<Material>("UIGrayscale") : null);
+	}
+}

@@ -1,0 +1,107 @@
+using Assets.Scripts.Core;
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+
+/// <summary>
+/// Routes badge state between notifiers and UINotification views. Every public method assumes Init
+/// has run, since _notifiers is null before then.
+/// </summary>
+public class UINotificationsController : IGameUnit
+{
+	private Dictionary<string, Notifier> _notifiers;
+
+	/// <summary>
+	/// One shared instance is passed on every notification.
+	/// </summary>
+	private UIEventsArgs _cachedEventArgs = new UIEventsArgs
+	{
+		eventType = UIEventType.UINotificationsUpdated
+	};
+
+	public void Init()
+	{
+		UINotificationLoader uINotificationLoader = new UINotificationLoader();
+		// ToDictionary throws ArgumentException if two notifiers share a key.
+		_notifiers = uINotificationLoader.LoadUINotifications().ToDictionary((Notifier x) => x.Key);
+		NotifyWindows();
+	}
+
+	public void UpdateNotifier(UINotification uiNotification)
+	{
+		// A key with its own notifier never falls back to its children. If that notifier is
+		// unavailable, the badge hides.
+		if (_notifiers.TryGetValue(uiNotification.Key, out var value))
+		{
+			if (value.IsAvailable(MonoSingleton<StorageController>.Instance.SavesData))
+			{
+				uiNotification.Activate(activate: true, value.Value);
+				return;
+			}
+		}
+		else if (_notifiers.Values.Where((Notifier x) => x.ParentKey == uiNotification.Key).Any((Notifier x) => x.IsAvailable(MonoSingleton<StorageController>.Instance.SavesData)))
+		{
+			// Parent badges pass 0, which Activate shows as "!".
+			uiNotification.Activate(activate: true, 0);
+			return;
+		}
+		uiNotification.Activate(activate: false);
+	}
+
+	public void ViewNotifier(UINotification uiNotification)
+	{
+		// A parent key has no entry, so viewing it changes nothing and only refreshes windows.
+		if (_notifiers.TryGetValue(uiNotification.Key, out var value))
+		{
+			value.SetViewed(value: true, MonoSingleton<StorageController>.Instance.SavesData);
+			uiNotification.Activate(activate: false);
+		}
+		NotifyWindows();
+	}
+
+	public void SetViewedNotifier(string key, bool value)
+	{
+		if (_notifiers.TryGetValue(key, out var value2))
+		{
+			value2.SetViewed(value, MonoSingleton<StorageController>.Instance.SavesData);
+		}
+		NotifyWindows();
+	}
+
+	private void NotifyWindows()
+	{
+		if (UIMainController.HasInstance())
+		{
+			UIMainController.Instance.NotifyActiveWindows(_cachedEventArgs);
+		}
+	}
+
+	public void OnGameReset()
+	{
+	}
+
+	public void OnGameStart()
+	{
+	}
+
+	public void OnLevelChanged(string levelName)
+	{
+		// Resets happen only in GardenScene. FlagNotifier opts out because its state is saved.
+		if (!"GardenScene".Equals(levelName))
+		{
+			return;
+		}
+		foreach (Notifier value in _notifiers.Values)
+		{
+			if (value.ShoudlClearViewedOnSceneLoad())
+			{
+				value.SetViewed(value: false, MonoSingleton<StorageController>.Instance.SavesData);
+			}
+		}
+	}
+
+	public void OnGameEvent(GameEventArgs args)
+	{
+	}
+}
