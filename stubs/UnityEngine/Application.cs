@@ -1,0 +1,45 @@
+// Stand-in for Unity's engine (headless): Application, RuntimePlatform, Screen.
+using System;
+
+namespace UnityEngine
+{
+    public enum RuntimePlatform
+    {
+        OSXEditor, OSXPlayer, WindowsPlayer, WindowsEditor, IPhonePlayer, Android, LinuxPlayer, LinuxEditor, WebGLPlayer,
+    }
+
+    public static class Application
+    {
+        public delegate void LogCallback(string condition, string stackTrace, LogType type);
+
+        public static event LogCallback logMessageReceived;
+
+        /// <summary>Set by Host.Configure.</summary>
+        public static string persistentDataPath { get; internal set; } = "";
+
+        /// <summary>The platform the game believes it runs on (Host.Platform sets it; LinuxPlayer by default).</summary>
+        public static RuntimePlatform platform => Host.Platform;
+
+        public static bool isEditor => false;
+        public static bool isPlaying => true;
+        public static string version => "1.0.0";
+        public static int targetFrameRate { get; set; } = 60;
+
+        public static void OpenURL(string url) => Debug.Log("Application.OpenURL: " + url);
+
+        public static void Quit()
+        {
+            Host.QuitRequested = true;
+            Debug.Log("Application.Quit");
+        }
+
+        internal static void RaiseLog(string condition, string stackTrace, LogType type) =>
+            logMessageReceived?.Invoke(condition, stackTrace, type);
+    }
+
+    public static class Screen
+    {
+        public static int width { get; internal set; } = 1080;
+        public static int height { get; internal set; } = 1920;
+    }
+}

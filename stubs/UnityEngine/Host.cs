@@ -1,0 +1,141 @@
+// Stand-in for Unity's engine (headless): the host's controls: configuration, frames, input and reset.
+using System;
+using System.Collections.Generic;
+using System.IO;
+
+namespace UnityEngine
+{
+    /// <summary>Drives the headless engine: a frame is a fixed step of 1/60 s of game time.</summary>
+    public static class Host
+    {
+        internal static readonly List<Exception> s_Exceptions = new List<Exception>();
+        static int s_Seed;
+
+        /// <summary>Exceptions thrown by game code inside messages, coroutines and Invoke (logged as "ERROR: ..." too).</summary>
+        public static IReadOnlyList<Exception> Exceptions => s_Exceptions;
+
+        /// <summary>When true, an exception in game code called by the engine is rethrown from Frame() instead of only logged.</summary>
+        public static bool RethrowExceptions { get; set; }
+
+        /// <summary>What Application.platform answers.</summary>
+        public static RuntimePlatform Platform { get; set; } = RuntimePlatform.LinuxPlayer;
+
+        /// <summary>Set by Application.Quit().</summary>
+        public static bool QuitRequested { get; internal set; }
+
+        /// <summary>
+        /// Sets Application.persistentDataPath (created if missing; PlayerPrefs.json lives there), seeds Random,
+        /// and optionally points Resources.Load at another folder (default: "Resources" next to the running assembly).
+        /// </summary>
+        public static void Configure(string persistentDataPath, int seed, string resourcesRoot = null)
+        {
+            if (!string.IsNullOrEmpty(persistentDataPath))
+            {
+                Directory.CreateDirectory(persistentDataPath);
+                Application.persistentDataPath = Path.GetFullPath(persistentDataPath);
+            }
+            s_Seed = seed;
+            Random.InitState(seed);
+            Resources.Root = resourcesRoot;
+            Resources.ClearCache();
+            PlayerPrefs.Reload();
+        }
+
+        /// <summary>Game time in seconds (same as Time.time).</summary>
+        public static float CurrentTime => Time.time;
+
+        /// <summary>Frames run so far (same as Time.frameCount).</summary>
+        public static int FrameCount => Time.frameCount;
+
+        /// <summary>
+        /// Runs one frame: input, Start for new behaviours, FixedUpdate, Update, coroutines waiting on
+        /// null/WaitForSeconds/WaitWhile/WaitUntil/nested, Invoke timers, LateUpdate, end-of-frame coroutines,
+        /// deferred Destroys, then advances Time by 1/60 s (times Time.timeScale) and Time.frameCount by one.
+        /// </summary>
+        public static void Frame()
+        {
+            Input.BeginFrame();
+            Engine.RunStarts();
+            Engine.RunUpdates("FixedUpdate");
+            Engine.RunUpdates("Update");
+            Coroutine.RunUpdatePhase();
+            Invoker.Run();
+            Engine.RunUpdates("LateUpdate");
+            Coroutine.RunEndOfFramePhase();
+            Engine.RunDestroys();
+            Time.Advance();
+            Engine.s_FrameIndex++;
+        }
+
+        public static void Frames(int n)
+        {
+            for (int i = 0; i < n; i++) Frame();
+        }
+
+        /// <summary>Runs frames covering <paramref name="seconds"/> of game time (at least one).</summary>
+        public static void RunFor(float seconds)
+        {
+            int n = Math.Max(1, (int)Math.Ceiling(seconds * 60.0 - 1e-4));
+            Frames(n);
+        }
+
+        /// <summary>Runs frames until <paramref name="condition"/> holds (checked before each frame); false if maxFrames ran out.</summary>
+        public static bool RunUntil(Func<bool> condition, int maxFrames = 60 * 60)
+        {
+            for (int i = 0; i < maxFrames; i++)
+            {
+                if (condition()) return true;
+                Frame();
+            }
+            return condition();
+        }
+
+        /// <summary>Raised at the start of Reset(), before objects are destroyed, so other stand-ins can drop their state.</summary>
+        public static event Action OnReset;
+
+        /// <summary>Destroys every object and resets time, frames, input, timers, coroutines, resource cache and Random (to the configured seed).</summary>
+        public static void Reset()
+        {
+            OnReset?.Invoke();
+            Engine.ResetAll();
+            Time.Reset();
+            Input.Reset();
+            Resources.ClearCache();
+            PlayerPrefs.Reload();
+            Random.InitState(s_Seed);
+            s_Exceptions.Clear();
+            QuitRequested = false;
+        }
+
+        // ---- Input ----
+
+        /// <summary>
+        /// Queues the pointer (mouse button 0) at a screen position, pressed or not. Queued changes apply at the start
+        /// of the following frames, one button change per frame, so GetMouseButtonDown/Up are each true for exactly one frame.
+        /// </summary>
+        public static void SetPointer(Vector3 screenPosition, bool pressed) => Input.QueuePointer(screenPosition, pressed);
+
+        /// <summary>Queues a key press: GetKeyDown/GetKey true during the next frame, GetKeyUp the frame after.</summary>
+        public static void PressKey(KeyCode key) => Input.QueueKey(key);
+
+        public static void SetScreen(int width, int height)
+        {
+            Screen.width = width;
+            Screen.height = height;
+        }
+
+        // ---- Assets and messages ----
+
+        /// <summary>Makes Resources.Load(path) return <paramref name="asset"/> (a prefab GameObject, a ScriptableObject, ...).</summary>
+        public static void RegisterResource(string path, Object asset) => Resources.Register(path, asset);
+
+        /// <summary>Sends OnApplicationFocus(bool) to every live MonoBehaviour.</summary>
+        public static void SendApplicationFocus(bool focus) => Engine.Broadcast("OnApplicationFocus", focus);
+
+        // ---- Inspection ----
+
+        public static int LiveGameObjectCount => Engine.LiveGameObjectCount;
+        public static int RunningCoroutineCount => Coroutine.RunningCount;
+        public static IEnumerable<GameObject> AllGameObjects() => Engine.AllGameObjects();
+    }
+}
