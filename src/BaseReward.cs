@@ -48,7 +48,7 @@ public abstract class BaseReward
 
     public abstract void ReceiveReward(RecieveRewardData recieveData = default(RecieveRewardData));
 
-    public abstract string GetUIPrefabName();
+    public virtual string GetUIPrefabName() { return string.Empty; }
 
     /// <summary>
     /// Types not listed here become a coin reward with the given amount.

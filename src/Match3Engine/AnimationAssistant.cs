@@ -645,12 +645,12 @@ namespace Match3Engine
         /// Both counters stay raised until the routine ends, so swaps are refused while chips
         /// collapse.
         /// </summary>
-        public void CollapseChipsToBomb(int radius, int x, int y, List<Chip> allChips, bool isRocket = false)
+        public void CollapseChipsToBomb(int radius, int x, int y, List<Chip> allChips, bool isDoubleBonus = false)
         {
             MonoSingleton<SessionAssistant>.Instance.Animate(1);
             MonoSingleton<SessionAssistant>.Instance.Matching(1);
 
-            StartCoroutine(CollapseChipsToBombRoutine(radius, x, y, allChips, isRocket));
+            StartCoroutine(CollapseChipsToBombRoutine(radius, x, y, allChips, isDoubleBonus));
         }
 
         IEnumerator CollapseChipsToBombRoutine(int radius, int x, int y, List<Chip> allChips, bool isRocket = false)

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Match3Level;
 using UnityEngine;
-using Match3Presentation;
 
 namespace Match3Engine
 {

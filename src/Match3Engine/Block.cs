@@ -141,25 +141,25 @@ namespace Match3Engine
             return true;
         }
 
-        public override void OnPressDown(Core.InputModule.GameHandlers.IHandlerVisitor visitor)
+        public override void OnPressDown(global::Core.InputModule.GameHandlers.IHandlerVisitor visitor)
         {
         }
 
-        public override void OnPressUp(Core.InputModule.GameHandlers.IHandlerVisitor visitor)
+        public override void OnPressUp(global::Core.InputModule.GameHandlers.IHandlerVisitor visitor)
         {
         }
 
-        public override void OnClick(Core.InputModule.GameHandlers.IHandlerVisitor visitor)
+        public override void OnClick(global::Core.InputModule.GameHandlers.IHandlerVisitor visitor)
         {
             visitor.OnClick(this);
         }
 
-        public override void OnSwap(Core.InputModule.GameHandlers.IHandlerVisitor visitor, Side swapSide)
+        public override void OnSwap(global::Core.InputModule.GameHandlers.IHandlerVisitor visitor, Side swapSide)
         {
             visitor.OnSwap(this, swapSide);
         }
 
-        public override void OnMove(Core.InputModule.GameHandlers.IHandlerVisitor visitor, Vector3 position, Side side)
+        public override void OnMove(global::Core.InputModule.GameHandlers.IHandlerVisitor visitor, Vector3 position, Side side)
         {
         }
 

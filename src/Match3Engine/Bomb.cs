@@ -6,7 +6,6 @@ using UnityEngine;
 using DG.Tweening;
 using Core.InputModule;
 using Core.InputModule.GameHandlers;
-using Core.InputModule.Player;
 
 namespace Match3Engine
 {

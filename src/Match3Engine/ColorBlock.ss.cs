@@ -188,7 +188,7 @@ namespace Match3Engine
         {
             get { return _level; }
         }
-        protected override void DoClick(Core.InputModule.GameHandlers.IHandlerVisitor visitor)
+        protected override void DoClick(global::Core.InputModule.GameHandlers.IHandlerVisitor visitor)
         {
             visitor.OnClick(this);
         }

@@ -235,7 +235,7 @@ namespace Match3Engine
         }
 
         #endregion
-        protected override void DoClick(Core.InputModule.GameHandlers.IHandlerVisitor visitor)
+        protected override void DoClick(global::Core.InputModule.GameHandlers.IHandlerVisitor visitor)
         {
             visitor.OnClick(this);
         }

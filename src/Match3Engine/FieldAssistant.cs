@@ -54,6 +54,13 @@ namespace Match3Engine
 			allOther[t].Remove(item);
 		}
 
+		//! Removes an item cached under the type argument T, as CacheItem<T> keyed it.
+		public void RemoveCachedItem<T>(MonoBehaviour item) where T : MonoBehaviour {
+			if (allOther.ContainsKey(typeof(T))) {
+				allOther[typeof(T)].Remove(item);
+			}
+		}
+
 		/// <summary>
 		/// Returns the cache's own list, so changes to it change the cache. Returns null if the
 		/// type was never cached.
@@ -1046,7 +1053,7 @@ namespace Match3Engine
 		/// Candidates are drawn at random without repeats, so each slot is tested at most once and
 		/// every slot that passes is equally likely. Returns null when none passes.
 		/// </summary>
-		public Slot GetRandomSlotToReplaceChip(bool simple, bool withoutTransporters = false) {
+		public Slot GetRandomSlotToReplaceChip(bool simple = false, bool withoutTransporters = false) {
 			int count = allSlots.Count;
 			List<Slot> allItems = new List<Slot>(allSlots);
 			Slot s = null;
@@ -1279,12 +1286,12 @@ namespace Match3Engine
 		/// <summary>
 		/// Unlike CanReplaceChip, this looks at LockSwap rather than LockReplace.
 		/// </summary>
-		public bool IsChipFree(Slot slot, bool berry = false, bool withoutTransporters = false) {
+		public bool IsChipFree(Slot slot, bool berry = false, bool withoutTransporters = false, bool checkLockMove = true) {
 			if (IsSlotLocked(slot, withoutTransporters)) {
 				return false;
 			}
 			Chip c = slot.GetChip();
-			if (!c || c.matching || c.LockSwap) return false;
+			if (!c || c.matching || (checkLockMove && c.LockSwap)) return false;
 			if (berry && !(c is Berry)) return false;
 			return true;
 		}

@@ -200,7 +200,7 @@ namespace Match3Engine
             return true;
         }
 
-        protected override void DoClick(Core.InputModule.GameHandlers.IHandlerVisitor visitor)
+        protected override void DoClick(global::Core.InputModule.GameHandlers.IHandlerVisitor visitor)
         {
             visitor.OnClick(this);
         }

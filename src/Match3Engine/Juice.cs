@@ -100,12 +100,12 @@ namespace Match3Engine
             return true;
         }
 
-        protected override void DoClick(Core.InputModule.GameHandlers.IHandlerVisitor visitor)
+        protected override void DoClick(global::Core.InputModule.GameHandlers.IHandlerVisitor visitor)
         {
             visitor.OnClick(this);
         }
 
-        protected override void DoSwap(Core.InputModule.GameHandlers.IHandlerVisitor visitor, Side swapSide)
+        protected override void DoSwap(global::Core.InputModule.GameHandlers.IHandlerVisitor visitor, Side swapSide)
         {
             if (!move)
                 visitor.OnSwap(this, swapSide);

@@ -131,7 +131,7 @@ namespace Match3Engine
 		/// leaves the previous sequence data untouched. match3BG is cleared for every mode and only
 		/// set again for daily challenges.
 		/// </summary>
-		public void SetLevelSequence(LevelSequenceMod mod, int[] sequence, int seqLenght, string customMatch3BG = null)
+		public void SetLevelSequence(LevelSequenceMod mod, int[] sequence, int seqLenght = 0, string customMatch3BG = null)
 		{
 			SequenceMode = mod;
 			match3BG = string.Empty;

@@ -2,17 +2,11 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using Assets.Scripts.Common.Scene;
-using Assets.Scripts.Common.Scene.Events;
-using Assets.Scripts.DebugTools;
 using Assets.Scripts.Extensions;
-using Assets.Scripts.Project.UI;
 using Assets.Scripts.UI;
-using Assets.Scripts.Utils;
 using Match3Engine.FUE;
 using UnityEngine;
 using UnityEngine.Events;
-using Match3Engine.Plugins;
 using Core.InputModule.GameHandlers;
 
 namespace Match3Engine

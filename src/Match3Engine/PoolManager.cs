@@ -1,7 +1,4 @@
 using System.Collections.Generic;
-using TFClient;
-using VALRADEXUtils;
-using VALRADEXUtils.Unity;
 using UnityEngine;
 
 namespace Match3Engine

@@ -1033,11 +1033,11 @@ namespace Match3Engine
         {
             canMatchBombs = status;
         }
-        public void Matching(int addValue)
+        public void Matching(int addValue = 1)
         {
             matching += addValue;
         }
-        public void Animate(int addValue)
+        public void Animate(int addValue = 1)
         {
             animate += addValue;
         }

@@ -17,7 +17,7 @@ namespace Match3Engine
         /// With a name, a new child container under parent holds the pooled objects. Without one,
         /// parent itself is the holder, and its other children are affected too.
         /// </summary>
-        public UnityPool(Func<T> objGenerator, Transform parent, string name, bool activePool = false) : base(objGenerator)
+        public UnityPool(Func<T> objGenerator, Transform parent, string name = null, bool activePool = false) : base(objGenerator)
         {
             if (string.IsNullOrEmpty(name))
             {

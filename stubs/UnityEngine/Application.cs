@@ -1,4 +1,4 @@
-// Stand-in for Unity's engine (headless): Application, RuntimePlatform, Screen.
+// Stand-in for Unity's engine (headless): Application, RuntimePlatform, Screen, SleepTimeout.
 using System;
 
 namespace UnityEngine
@@ -41,5 +41,12 @@ namespace UnityEngine
     {
         public static int width { get; internal set; } = 1080;
         public static int height { get; internal set; } = 1920;
+        public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
+    }
+
+    public static class SleepTimeout
+    {
+        public const int NeverSleep = -1;
+        public const int SystemSetting = -2;
     }
 }

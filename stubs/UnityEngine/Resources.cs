@@ -132,6 +132,12 @@ namespace UnityEngine
         public static AsyncOperation UnloadUnusedAssets() => new AsyncOperation();
     }
 
+    public static class JsonUtility
+    {
+        /// <summary>Overwrites the serialized fields of an object with the values in the JSON.</summary>
+        public static void FromJsonOverwrite(string json, object objectToOverwrite) => JsonAssets.Overwrite(json, objectToOverwrite);
+    }
+
     /// <summary>Fills objects from JSON the way Unity's serializer would: serialized fields by name; Object references by asset path.</summary>
     internal static class JsonAssets
     {
@@ -143,6 +149,12 @@ namespace UnityEngine
             Messages.Send(so, "Awake");
             Messages.Send(so, "OnEnable");
             return so;
+        }
+
+        internal static void Overwrite(string json, object target)
+        {
+            using (JsonDocument doc = JsonDocument.Parse(json, new JsonDocumentOptions { CommentHandling = JsonCommentHandling.Skip, AllowTrailingCommas = true }))
+                Populate(target, doc.RootElement);
         }
 
         static void Populate(object target, JsonElement obj)

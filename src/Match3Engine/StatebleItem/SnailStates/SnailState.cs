@@ -485,7 +485,7 @@ namespace Match3Engine.StatebleItem.SnailStates
             // 4, no yogurt, block or soil, no transporter, and no other snail.
             return slot != null
                 && (chip = slot.GetChip()) != null
-                && (chip is Berry || chip is BerryWithStar || chip is Nut || chip is Shovel || chip.powerup != PowerupType.None)
+                && (chip is Berry || chip is BerryWithStar || chip is Nut || chip is Shovel || chip.powerup != Chip.PowerupType.None)
                 && (!chip.GetAbility<Ice>() || chip.GetAbility<Ice>().power < 4)
                 && (!chip.GetAbility<Yogurt>() && !chip.GetAbility<Block>() && !chip.GetAbility<Soil>() && !slot.GetSubstrate<Transporter>())
                 && !Snail.slotsWithSnails.Contains(slot);
@@ -698,7 +698,7 @@ namespace Match3Engine.StatebleItem.SnailStates
             // Same target rules as MovingState, except soil does not block.
             return slot != null
                 && (chip = slot.GetChip()) != null
-                && (chip is Berry || chip is BerryWithStar || chip is Nut || chip is Shovel || chip.powerup != PowerupType.None)
+                && (chip is Berry || chip is BerryWithStar || chip is Nut || chip is Shovel || chip.powerup != Chip.PowerupType.None)
                 && (!chip.GetAbility<Ice>() || chip.GetAbility<Ice>().power < 4)
                 && (!chip.GetAbility<Yogurt>() && !chip.GetAbility<Block>() && !slot.GetSubstrate<Transporter>())
                 && !Snail.slotsWithSnails.Contains(slot);

@@ -1,0 +1,92 @@
+// The host's stand-in for Unity's inspector: fills the serialized object references that the scene and prefabs carry.
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using UnityEngine;
+
+namespace Example
+{
+	public static class Wiring
+	{
+		static Transform _prefabs;
+
+		/// <summary>
+		/// A new GameObject, not yet woken: its components are added and wired before it is activated.
+		/// </summary>
+		public static GameObject Make(string name, Transform parent, params Type[] components)
+		{
+			GameObject go = new GameObject(name);
+			go.SetActive(false);
+			if (parent != null) go.transform.SetParent(parent, false);
+			foreach (Type t in components) go.AddComponent(t);
+			foreach (Component c in go.GetComponents<Component>()) Wire(c, 2);
+			return go;
+		}
+
+		/// <summary>
+		/// A prefab: kept under an inactive holder, so it never wakes; clones of it do.
+		/// </summary>
+		public static GameObject Prefab(string name, params Type[] components)
+		{
+			if (_prefabs == null)
+			{
+				GameObject holder = new GameObject("Prefabs");
+				holder.SetActive(false);
+				_prefabs = holder.transform;
+			}
+			GameObject go = Make(name, _prefabs, components);
+			go.SetActive(true);
+			return go;
+		}
+
+		public static void Reset()
+		{
+			_prefabs = null;
+		}
+
+		/// <summary>
+		/// Every empty serialized reference of the component gets a child object of its type, as a
+		/// scene made in the editor would have; sprites and clips are blank placeholders.
+		/// </summary>
+		public static void Wire(Component c, int depth)
+		{
+			if (depth < 0) return;
+			for (Type t = c.GetType(); t != null && t != typeof(MonoBehaviour) && t != typeof(Component); t = t.BaseType)
+			{
+				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+				{
+					if (!(f.IsPublic || f.IsDefined(typeof(SerializeField))) || f.IsDefined(typeof(NonSerializedAttribute))) continue;
+					if (f.GetValue(c) is UnityEngine.Object o && o != null) continue;
+					object value = Create(f.FieldType, f.Name, c.transform, depth);
+					if (value != null) f.SetValue(c, value);
+				}
+			}
+		}
+
+		static object Create(Type type, string name, Transform parent, int depth)
+		{
+			if (type == typeof(GameObject))
+			{
+				GameObject go = new GameObject(name);
+				go.transform.SetParent(parent, false);
+				return go;
+			}
+			if (type == typeof(Transform) || type == typeof(RectTransform))
+			{
+				GameObject go = new GameObject(name);
+				go.transform.SetParent(parent, false);
+				return type == typeof(RectTransform) ? go.AddComponent<RectTransform>() : go.transform;
+			}
+			if (typeof(Component).IsAssignableFrom(type) && !type.IsAbstract && !type.IsInterface)
+			{
+				GameObject go = new GameObject(name);
+				go.transform.SetParent(parent, false);
+				Component comp = go.AddComponent(type);
+				Wire(comp, depth - 1);
+				return comp;
+			}
+			if (type == typeof(Sprite)) return new Sprite(name);
+			return null;
+		}
+	}
+}

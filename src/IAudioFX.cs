@@ -1,0 +1,7 @@
+/// <summary>
+/// A piece that names its own sounds (appear, click, match, crush, move).
+/// </summary>
+public interface IAudioFX
+{
+	TileAudioFXData AudioFXData { get; }
+}//EndOfinterface

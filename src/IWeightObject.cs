@@ -1,0 +1,7 @@
+/// <summary>
+/// An entry picked at random in proportion to its weight.
+/// </summary>
+public interface IWeightObject
+{
+	float Weight { get; }
+}

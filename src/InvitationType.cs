@@ -1,0 +1,7 @@
+/// <summary>
+/// Where an invitation of friends was started from.
+/// </summary>
+public enum InvitationType
+{
+	MainScene
+}

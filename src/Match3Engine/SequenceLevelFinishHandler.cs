@@ -1,0 +1,27 @@
+namespace Match3Engine
+{
+	/// <summary>
+	/// Finish handler of a daily-challenge level sequence: a won level earns no level reward and does
+	/// not advance the map; it reports the win and opens the next level of the sequence, or ends the
+	/// sequence after its last level.
+	/// </summary>
+	public class SequenceLevelFinishHandler : LevelFinishHandler
+	{
+		protected override void Awake()
+		{
+			base.Awake();
+			CheckLevelWasStarted = false;
+			RewardForLevelComplete = false;
+		}
+
+		public override void OnLevelWasFinished(LevelFinishData levelFinishData)
+		{
+			MonoSingleton<AudioAssistant>.Instance.Shot("YouWin", 0);
+			var loader = MonoSingleton<LevelLoadController>.Instance;
+			loader.OnLevelEnd(true);
+			SessionAssistant.logic.AnalyticsCollector.OnLevelComplete(levelFinishData);
+			if (!loader.IsSequenceComplete())
+				loader.LoadNextLevelFromSequence();
+		}
+	}//EndOfclass
+}//EndOfnamespace

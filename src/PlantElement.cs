@@ -1,0 +1,6 @@
+/// <summary>
+/// A plantation of the magic box, named after its building.
+/// </summary>
+public class PlantElement : CollectionElement
+{
+}//EndOfclass

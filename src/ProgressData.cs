@@ -1,0 +1,44 @@
+using System;
+
+/// <summary>
+/// The player's progress kept in the save.
+/// </summary>
+public class ProgressData
+{
+	[Flags]
+	public enum FUEFlags
+	{
+		None = 0,
+		TournamentLevelCompleted = 1
+	}
+
+	public int Match3Level = 1;
+	public int Coins;
+	public int Stars;
+	public int LosingStreak;
+	public bool InfM3LevelCompleted;
+	public bool RestrictedPopUpShown;
+	public bool M3LevelInProgress;
+	public int Hearts;
+	/// <summary>Unix time the current heart recovery began; 0 while hearts are full.</summary>
+	public int HeartRecoveryStart;
+	/// <summary>Unix time the unlimited-hearts period ends.</summary>
+	public int NotLoseHeartsUntil;
+	public FUEFlags FUE;
+	public UINotificationsFlags UINotifications;
+
+	public void AddUInotificationFlags(UINotificationsFlags flags)
+	{
+		UINotifications |= flags;
+	}
+
+	public void RemoveUINotificationflags(UINotificationsFlags flags)
+	{
+		UINotifications &= ~flags;
+	}
+
+	public bool CheckUINotificationFlags(UINotificationsFlags flags)
+	{
+		return (UINotifications & flags) != 0;
+	}
+}

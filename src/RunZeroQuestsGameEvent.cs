@@ -1,0 +1,26 @@
+using Assets.Scripts.Quests;
+
+/// <summary>
+/// Queued start of the quests that cost nothing, run when the garden processes its events.
+/// </summary>
+public class RunZeroQuestsGameEvent : GameEvent
+{
+	public RunZeroQuestsGameEvent()
+	{
+		Priority = GameEventsPriority.Normal;
+		Key = "RunZeroQuests";
+	}
+
+	public override void Execute()
+	{
+		if (MonoSingleton<QuestSystem>.HasInstance)
+		{
+			MonoSingleton<QuestSystem>.Instance.RunZeroQuests();
+		}
+	}
+
+	public override bool IsFinished()
+	{
+		return true;
+	}
+}//EndOfclass

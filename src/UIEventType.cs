@@ -1,0 +1,27 @@
+public enum UIEventType
+{
+	AdsUpdated,
+	ChallengeUpdated,
+	MessagesCounterUpdated,
+	GameEventStarted,
+	GameEventCompleted,
+	MailAdded,
+	MailRemoved,
+	MagicBoxUpdated,
+	UINotificationsUpdated,
+	FrendiesUpdated,
+	CoinsUpdated,
+	HeartsUpdated,
+	StarsUpdated,
+	ProgressLoaded,
+	RouletteUpdated,
+	PNRewardUpdated,
+	Match3LevelUpdated,
+	TournamentUpdated,
+	ConnectionStatusChanged,
+	UpdateFrendiesIcon,
+	AvailableRoulettesUpdated,
+	ProductPurchased,
+	SpecialEventsUpdated,
+	QuestCompleted
+}

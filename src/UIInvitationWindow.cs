@@ -1,0 +1,6 @@
+/// <summary>
+/// Window for inviting friends into the game.
+/// </summary>
+public class UIInvitationWindow : UIBaseWindow
+{
+}//EndOfclass

@@ -1,0 +1,6 @@
+/// <summary>
+/// Popup about lives, shown when the hearts are full.
+/// </summary>
+public class UILivesPopup : UIPopupWindow
+{
+}//EndOfclass

@@ -1,0 +1,97 @@
+using System.Collections.Generic;
+using Match3Engine;
+using TMPro;
+using UnityEngine;
+
+/// <summary>
+/// The goals of the next level with a Play button. Opened from the garden it is for the player's
+/// current level, and Play starts match-3; opened for a sequence (daily challenge, tournament) it
+/// is for the sequence's loaded level (a tournament's level shows as infinity), and Play loads it.
+/// </summary>
+public class UIMatch3TaskAdvancedWindow : UIBaseWindow
+{
+	public TMP_Text levelText;
+	public RectTransform tasksRoot;
+	public UICollectTaskInfo taskPrefab;
+
+	private bool _sequence;
+	private bool _tournament;
+	private readonly List<UICollectTaskInfo> _rows = new List<UICollectTaskInfo>();
+
+	public void OpenWindowSequence()
+	{
+		_sequence = true;
+		OpenWindow();
+	}
+
+	public void OpenWindowTournamentSequence()
+	{
+		_sequence = true;
+		_tournament = true;
+		OpenWindow();
+	}
+
+	public override void OpenWindow()
+	{
+		var levelNum = _sequence ? LevelLoadController.Instance.LoadedLevelNum : GameController.Instance.GetMatch3Level();
+		levelText.text = _tournament ? "\u221E" : levelNum.ToString();
+		ShowTasks(LevelLoadController.Instance.GetLevelTasks(levelNum));
+		base.OpenWindow();
+	}
+
+	private void ShowTasks(Dictionary<string, KeyValuePair<int, int>> tasks)
+	{
+		foreach (var row in _rows)
+		{
+			if (row != null)
+				Destroy(row.gameObject);
+		}
+		_rows.Clear();
+		if (tasks == null)
+			return;
+		foreach (var task in tasks)
+		{
+			var row = Instantiate(taskPrefab, tasksRoot, false);
+			row.gameObject.SetActive(true);
+			row.Id = task.Value.Key;
+			row.SetIcon(task.Value.Key);
+			row.SetData(task.Key, task.Value.Value);
+			_rows.Add(row);
+		}
+	}
+
+	public void OnPlayButtonClick()
+	{
+		var sequence = _sequence;
+		CloseWindow();
+		if (sequence)
+		{
+			LevelLoadController.Instance.LoadCurrLevel();
+			FieldCamera.Instance.ShowField();
+		}
+		else
+		{
+			SceneLoader.Instance.TryStartMatch3();
+		}
+	}
+
+	/// <summary>
+	/// Closing a sequence's window leaves match-3.
+	/// </summary>
+	public void OnCloseButtonClick()
+	{
+		var sequence = _sequence;
+		CloseWindow();
+		if (sequence)
+		{
+			LevelLoadController.Instance.EndMatch3Game();
+		}
+	}
+
+	public override void CloseWindow()
+	{
+		_sequence = false;
+		_tournament = false;
+		base.CloseWindow();
+	}
+}//EndOfclass

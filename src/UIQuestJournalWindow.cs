@@ -1,0 +1,23 @@
+using UnityEngine;
+
+/// <summary>
+/// The journal: quests, photos, friends and shop, one tab at a time.
+/// </summary>
+public class UIQuestJournalWindow : UIBaseWindow
+{
+	[SerializeField]
+	private GameObject _questsTab;
+
+	[SerializeField]
+	private GameObject[] _otherTabs = new GameObject[0];
+
+	/// <summary>
+	/// Shows the quests tab in place of the others, or hides it.
+	/// </summary>
+	public void OpenQuestsTab(bool show)
+	{
+		foreach (var tab in _otherTabs)
+			tab.SetActive(!show);
+		_questsTab.SetActive(show);
+	}
+}//EndOfclass

@@ -1,0 +1,18 @@
+/// <summary>
+/// The screen shown while a scene loads; in Locations mode it stands for the loading of the location bundles.
+/// </summary>
+public class UISceneLoadingScreen : UIBaseWindow
+{
+	public enum LoadingMode
+	{
+		Default,
+		Locations
+	}
+
+	public LoadingMode Mode { get; private set; }
+
+	public void ChangeLoadingMode(LoadingMode mode)
+	{
+		Mode = mode;
+	}
+}//EndOfclass

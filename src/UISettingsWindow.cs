@@ -1,0 +1,6 @@
+/// <summary>
+/// The game's settings window.
+/// </summary>
+public class UISettingsWindow : UIBaseWindow
+{
+}//EndOfclass

@@ -1,0 +1,6 @@
+/// <summary>
+/// Window of the characters' clothes.
+/// </summary>
+public class UIWardrobeWindow : UIBaseWindow
+{
+}//EndOfclass

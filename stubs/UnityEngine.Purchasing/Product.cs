@@ -1,0 +1,31 @@
+// Headless stand-in for Unity IAP (UnityEngine.Purchasing): a product as the store describes it; nothing is bought, so it holds no receipt.
+namespace UnityEngine.Purchasing
+{
+    public class ProductDefinition
+    {
+        public string id;
+
+        public ProductDefinition(string id) { this.id = id; }
+    }
+
+    public class ProductMetadata
+    {
+        public decimal localizedPrice;
+        public string isoCurrencyCode;
+    }
+
+    public class Product
+    {
+        public ProductDefinition definition { get; }
+        public ProductMetadata metadata { get; }
+        /// <summary>The store's receipt of a purchase; null while unpaid.</summary>
+        public string receipt { get; private set; }
+        public bool hasReceipt => receipt != null;
+
+        public Product(ProductDefinition definition, ProductMetadata metadata)
+        {
+            this.definition = definition;
+            this.metadata = metadata;
+        }
+    }
+}
