@@ -1,6 +1,7 @@
 // The host's main scene: the game's objects, prefabs and windows made in code, as the editor's scene and prefabs hold them.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using Assets.Scripts.Core;
 using Core.InputModule.GameHandlers;
@@ -47,6 +48,7 @@ namespace Example
 			Make("Services", null, typeof(AssetBundlesLoader), typeof(AnalyticsController), typeof(Achievements), typeof(ActionManager),
 				typeof(SceneLoader), typeof(SocialController), typeof(AudioManager)).SetActive(true);
 			Make("Location", null, typeof(LocationAssetsHolder)).SetActive(true);
+			Make("Game", null, typeof(GameController)).SetActive(true);
 			GameObject match3 = new GameObject("Match3Scene");
 			match3.SetActive(false);
 			GameObject field = Make("Match3", null, typeof(FieldAssistant), typeof(SessionAssistant), typeof(AnimationAssistant), typeof(AudioAssistant),
@@ -58,7 +60,6 @@ namespace Example
 			fieldCamera.GetComponent<FieldCamera>().camera.orthographicSize = 5f;
 			fieldCamera.SetActive(true);
 			Make("HUD", null, typeof(HUDController)).SetActive(true);
-			Make("Game", null, typeof(GameController)).SetActive(true);
 
 			Button(windowsRoot.Find("GameUI"), "Play", () => Window<UIGameWindow>("GameUI").OnStartMatch3ButtonClick());
 			Button(windowsRoot.Find("TasksForLevelAdvanced"), "Play", () => Window<UIMatch3TaskAdvancedWindow>("TasksForLevelAdvanced").OnPlayButtonClick());
@@ -92,7 +93,20 @@ namespace Example
 			GameObject slot = Prefab("SlotEmpty", typeof(Slot), typeof(SlotGravity), typeof(SlotGenerator), typeof(BoxCollider2D), typeof(SpriteRenderer));
 			slot.GetComponent<BoxCollider2D>().size = new Vector2(0.7f, 0.7f);
 			Item(slot);
-			Item(Prefab("FieldBorder", typeof(FieldBorder)));
+			GameObject border = Prefab("FieldBorder", typeof(FieldBorder), typeof(BorderedTile));
+			BorderedTile tile = border.GetComponent<BorderedTile>();
+			tile.borders = new SpriteRenderer[4];
+			for (int i = 0; i < 4; i++)
+			{
+				tile.borders[i] = new GameObject("Border" + i).AddComponent<SpriteRenderer>();
+				tile.borders[i].transform.SetParent(border.transform, false);
+			}
+			Sprite[] Sprites(string name) => Enumerable.Range(0, 16).Select(i => new Sprite(name + i)).ToArray();
+			tile.ltBorderSprites = Sprites("lt");
+			tile.lbBorderSprites = Sprites("lb");
+			tile.rtBorderSprites = Sprites("rt");
+			tile.rbBorderSprites = Sprites("rb");
+			Item(border);
 			Item(Prefab("MatchEffect", typeof(ParticleEffectBase)));
 			Item(Chip<Empty>("EmptyChip", 20, "_lockMatch", "_lockGravity"));
 			for (int r = 0; r <= 5; r++)
@@ -121,7 +135,7 @@ namespace Example
 			foreach (FieldInfo f in typeof(PoolManager).GetFields())
 			{
 				PropertyInfo pool = typeof(PoolManager).GetProperty(f.Name.Replace("_Prototypes", "_Pools").Replace("_Prototype", "_Pool"));
-				if (pool == null || f.Name.StartsWith("Berry_") || f.Name.StartsWith("CollectChip_")) continue;
+				if (pool == null || f.Name == "Berry_Prototypes" || f.Name == "CollectChip_Prototypes") continue;
 				Type type = pool.PropertyType.IsGenericType ? pool.PropertyType.GetGenericArguments()[^1] : null;
 				type = type != null && type.IsGenericType ? type.GetGenericArguments()[0] : type;
 				if (f.FieldType == typeof(GameObject))
@@ -158,7 +172,7 @@ namespace Example
 
 		static GameObject Effect(Type type, string name)
 		{
-			GameObject go = Prefab(name, type, typeof(FlyAnimation), typeof(SpriteRenderer));
+			GameObject go = Prefab(name, type, typeof(SimpleFlyAnimation), typeof(SpriteRenderer));
 			GameObject inner = new GameObject("Sprite");
 			inner.transform.SetParent(go.transform, false);
 			inner.AddComponent<SpriteRenderer>();

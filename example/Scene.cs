@@ -46,13 +46,20 @@ namespace Example
 					Host.Frames(N(1));
 					return true;
 				case "click":
-					Button button = UnityEngine.Object.FindObjectsOfType<Button>().FirstOrDefault(b => b.gameObject.name == w[1] || Path(b.transform).EndsWith("/" + w[1]));
+					Button button = UnityEngine.Object.FindObjectsOfType<Button>().LastOrDefault(b => b.gameObject.name == w[1] || Path(b.transform).EndsWith("/" + w[1]));
 					if (button == null)
 					{
 						_out.WriteLine("no button " + w[1] + " on the screen");
 						return true;
 					}
-					button.onClick.Invoke();
+					try
+					{
+						button.onClick.Invoke();
+					}
+					catch (Exception e)
+					{
+						Debug.LogException(e); Console.Error.WriteLine(e);
+					}
 					Host.Frame();
 					return true;
 				case "down":

@@ -56,11 +56,21 @@ namespace Example
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
 					if (!(f.IsPublic || f.IsDefined(typeof(SerializeField))) || f.IsDefined(typeof(NonSerializedAttribute))) continue;
-					if (f.GetValue(c) is UnityEngine.Object o && o != null) continue;
+					object current = f.GetValue(c);
+					if (current is UnityEngine.Object o ? o != null : current != null) continue;
 					object value = Create(f.FieldType, f.Name, c.transform, depth);
 					if (value != null) f.SetValue(c, value);
 				}
 			}
+		}
+
+		static bool IsSingleton(Type type)
+		{
+			for (Type t = type; t != null; t = t.BaseType)
+			{
+				if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(Match3Engine.MonoSingleton<>)) return true;
+			}
+			return false;
 		}
 
 		static object Create(Type type, string name, Transform parent, int depth)
@@ -69,13 +79,26 @@ namespace Example
 			{
 				GameObject go = new GameObject(name);
 				go.transform.SetParent(parent, false);
+				go.AddComponent<TMPro.TextMeshProUGUI>();
 				return go;
 			}
+			if (type == typeof(TMPro.TMP_Text)) type = typeof(TMPro.TextMeshProUGUI);
+			if (type == typeof(UnityEngine.UI.Graphic) || type == typeof(UnityEngine.UI.MaskableGraphic)) type = typeof(UnityEngine.UI.Image);
 			if (type == typeof(Transform) || type == typeof(RectTransform))
 			{
 				GameObject go = new GameObject(name);
 				go.transform.SetParent(parent, false);
 				return type == typeof(RectTransform) ? go.AddComponent<RectTransform>() : go.transform;
+			}
+			if (type.IsAbstract && typeof(Component).IsAssignableFrom(type))
+			{
+				Type[] concrete = Array.FindAll(type.Assembly.GetTypes(), t => !t.IsAbstract && type.IsAssignableFrom(t));
+				if (concrete.Length == 1) type = concrete[0];
+			}
+			if (typeof(Match3Engine.Core.Ability.AbilityRoot).IsAssignableFrom(type) || typeof(Match3Engine.Core.Ability.Ability).IsAssignableFrom(type)
+				|| typeof(Substrate).IsAssignableFrom(type) || IsSingleton(type))
+			{
+				return null;
 			}
 			if (typeof(Component).IsAssignableFrom(type) && !type.IsAbstract && !type.IsInterface)
 			{
@@ -86,6 +109,10 @@ namespace Example
 				return comp;
 			}
 			if (type == typeof(Sprite)) return new Sprite(name);
+			if (type.IsArray) return Array.CreateInstance(type.GetElementType(), 0);
+			if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>)) return Activator.CreateInstance(type);
+			if (type.IsClass && type.IsSerializable && !typeof(UnityEngine.Object).IsAssignableFrom(type) && type != typeof(string) && type.GetConstructor(Type.EmptyTypes) != null)
+				return Activator.CreateInstance(type);
 			return null;
 		}
 	}

@@ -16,11 +16,14 @@ public class BoosterButton : MonoBehaviour
 		_locked = !enabled;
 		if (lockIcon != null)
 			lockIcon.SetActive(!enabled);
-		uiButton.counterIcon.SetActive(false);
-		uiButton.plusIcon.SetActive(false);
 		if (enabled && GameController.HasInstance)
 		{
 			uiButton.SetState(GameController.Instance.GetBoosterCount(type), GameController.Instance.IsBoosterSelected(type));
+		}
+		else
+		{
+			uiButton.counterIcon.SetActive(false);
+			uiButton.plusIcon.SetActive(false);
 		}
 	}
 }//EndOfclass

@@ -91,6 +91,9 @@ namespace UnityEngine
 
         public T GetComponentInChildren<T>(bool includeInactive)
         {
+            // The object's own component is found even while the object is inactive.
+            T own = GetComponent<T>();
+            if (own != null && !own.Equals(null)) return own;
             var list = new List<T>();
             Collect(this, includeInactive, list, true);
             return list.Count > 0 ? list[0] : default;

@@ -55,6 +55,7 @@ namespace UnityEngine
         public static void Frame()
         {
             Input.BeginFrame();
+            Engine.RunDestroys(); // what the host's calls destroyed between frames is gone before the frame runs
             Engine.RunStarts();
             Engine.RunUpdates("FixedUpdate");
             Engine.RunUpdates("Update");
