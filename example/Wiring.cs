@@ -80,6 +80,8 @@ namespace Example
 				GameObject go = new GameObject(name);
 				go.transform.SetParent(parent, false);
 				go.AddComponent<TMPro.TextMeshProUGUI>();
+				string lower = name.ToLowerInvariant();
+				if (lower.Contains("part") || lower.Contains("effect")) go.AddComponent<ParticleSystem>();
 				return go;
 			}
 			if (type == typeof(TMPro.TMP_Text)) type = typeof(TMPro.TextMeshProUGUI);
