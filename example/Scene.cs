@@ -58,7 +58,7 @@ namespace Example
 					}
 					catch (Exception e)
 					{
-						Debug.LogException(e); Console.Error.WriteLine(e);
+						Debug.LogException(e);
 					}
 					Host.Frame();
 					return true;
@@ -104,6 +104,7 @@ namespace Example
 			}
 			foreach (UIBaseWindow window in UIMainController.Instance.windowsRoot.GetComponentsInChildren<UIBaseWindow>())
 			{
+				if (window is UIGameWindow && GameController.Instance.isMatch3Mode) continue;
 				PrintTexts("[" + window.gameObject.name + "]", window.transform);
 			}
 			if (HUDController.HasInstance && GameController.Instance.isMatch3Mode)

@@ -106,6 +106,7 @@ namespace Example
 			{
 				GameObject go = new GameObject(name);
 				go.transform.SetParent(parent, false);
+				if (type == typeof(Canvas)) go.AddComponent<RectTransform>();
 				Component comp = go.AddComponent(type);
 				Wire(comp, depth - 1);
 				return comp;
@@ -113,7 +114,7 @@ namespace Example
 			if (type == typeof(Sprite)) return new Sprite(name);
 			if (type.IsArray) return Array.CreateInstance(type.GetElementType(), 0);
 			if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>)) return Activator.CreateInstance(type);
-			if (type.IsClass && type.IsSerializable && !typeof(UnityEngine.Object).IsAssignableFrom(type) && type != typeof(string) && type.GetConstructor(Type.EmptyTypes) != null)
+			if (type.IsClass && type.IsDefined(typeof(SerializableAttribute), false) && !typeof(UnityEngine.Object).IsAssignableFrom(type) && type != typeof(string) && type.GetConstructor(Type.EmptyTypes) != null)
 				return Activator.CreateInstance(type);
 			return null;
 		}

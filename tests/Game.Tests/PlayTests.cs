@@ -51,8 +51,9 @@ namespace Game.Tests
 		/// <summary>
 		/// A swap of two neighbours that lines up three berries of one colour.
 		/// </summary>
-		static (int, int, int, int) FindMove()
+		static (int, int, int, int) FindMove(int colour = -1)
 		{
+			(int, int, int, int)? first = null;
 			Field f = FieldAssistant.Instance.field;
 			int Id(int x, int y, int ax, int ay, int bx, int by)
 			{
@@ -71,16 +72,19 @@ namespace Game.Tests
 							int id = Id(cx, cy, x, y, x2, y2);
 							for (int k = -2; k <= 0; k++)
 							{
-								if (Id(cx + k, cy, x, y, x2, y2) == id && Id(cx + k + 1, cy, x, y, x2, y2) == id && Id(cx + k + 2, cy, x, y, x2, y2) == id) return (x, y, x2, y2);
-								if (Id(cx, cy + k, x, y, x2, y2) == id && Id(cx, cy + k + 1, x, y, x2, y2) == id && Id(cx, cy + k + 2, x, y, x2, y2) == id) return (x, y, x2, y2);
+								bool line = Id(cx + k, cy, x, y, x2, y2) == id && Id(cx + k + 1, cy, x, y, x2, y2) == id && Id(cx + k + 2, cy, x, y, x2, y2) == id
+									|| Id(cx, cy + k, x, y, x2, y2) == id && Id(cx, cy + k + 1, x, y, x2, y2) == id && Id(cx, cy + k + 2, x, y, x2, y2) == id;
+								if (line && (id == colour || colour < 0)) return (x, y, x2, y2);
+								if (line) first ??= (x, y, x2, y2);
 							}
 						}
 					}
-			throw new InvalidOperationException("no move on the board");
+			return first ?? throw new InvalidOperationException("no move on the board");
 		}
 
-		string StartLevel()
+		string StartLevel(string levels = null)
 		{
+			if (levels != null) AssetBundlesLoader.Instance.bundlesRoot = Path.Combine(AppContext.BaseDirectory, "Levels", levels);
 			Run("click Play");
 			return Run("click Play", "wait 3");
 		}
@@ -132,6 +136,54 @@ namespace Game.Tests
 			for (int i = 0; i < 6; i++)
 				for (int j = 0; j < 6; j++)
 					Assert.True(Chip(i, j) >= 0, "every slot is refilled");
+		}
+
+		void PlayUntilTheBoardCloses(int colour)
+		{
+			for (int i = 0; i < 5 && FieldAssistant.Instance.GetSlot(0, 0); i++)
+			{
+				var (x, y, x2, y2) = FindMove(colour);
+				Run($"swap {x} {y} {x2} {y2}", "wait 4");
+			}
+		}
+
+		[Fact]
+		public void AWonLevelGivesCoinsAndTheNextLevelWhichARestartKeeps()
+		{
+			StartLevel("win");
+			PlayUntilTheBoardCloses(0);
+			Assert.Contains("[LevelComplete] levelText: 1 | coinsText: +44", Run("wait 1"));
+
+			string screen = Run("click Continue", "wait 1");
+
+			Assert.Contains("coinsCountTextElement: 44", screen);
+			Assert.Contains("levelMatch3TextElement: 2", screen);
+			Assert.False(GameController.Instance.isMatch3Mode);
+			string data = Application.persistentDataPath;
+			Host.Reset();
+			Wiring.Reset();
+			Host.Configure(data, 1);
+			new Scene(_screen).BuildGame();
+			Assert.Contains("levelMatch3TextElement: 2", Run("frames 1"));
+		}
+
+		[Fact]
+		public void OutOfMovesSellsMovesForCoinsOrEndsTheLevelForAHeart()
+		{
+			StartLevel("lose");
+			PlayUntilTheBoardCloses(1);
+			Assert.Contains("[OutOfMoves] _specialCounter: 40 | priceText: 900 | movesText: +5", Run("wait 1"));
+			GameController.Instance.AddCoins(1000);
+
+			string screen = Run("click BuyMoves", "wait 1");
+
+			Assert.DoesNotContain("[OutOfMoves]", screen);
+			Assert.Contains("movesText: 5", screen);
+			Assert.Equal(100, GameController.Instance.GetCoins());
+			PlayUntilTheBoardCloses(1);
+			screen = Run("click GiveUp", "wait 1");
+			Assert.Contains("[GameUI] heartsCountTextElement: 4", screen);
+			Assert.False(GameController.Instance.isMatch3Mode);
 		}
 	}
 }
