@@ -22,6 +22,13 @@ namespace Example
 			("BankPopup", typeof(UIBankPopup)), ("GetMoreLives", typeof(UIMoreLivesPopUp)), ("LivesPopup", typeof(UILivesPopup)),
 			("GameInfo", typeof(UIGameInfoWindow)), ("Match3Alice", typeof(UIMatch3AliceWindow)), ("Match3FUEAnimationPopUp", typeof(UIMatch3FUEAnimationWindow)),
 			("ShareMotivationPopup", typeof(UIPopupWindow)), ("TournamentStart1", typeof(UIPopupWindow)), ("QuitGame", typeof(UIBaseWindow)),
+			("BoosterUnlocked", typeof(UIBoosterUnlockedWindow)),
+			("SceneLoadingScreen", typeof(UISceneLoadingScreen)), ("BundlesLoadingScreen", typeof(UIBaseWindow)), ("SpecialOfferPopup", typeof(UISpecialOfferPopup)),
+			("LostConnection", typeof(UILostConnectionPopup)), ("PNReward", typeof(UIPNRewardPopup)), ("Settings", typeof(UISettingsWindow)),
+			("Invitation", typeof(UIInvitationWindow)), ("Journal", typeof(UIQuestJournalWindow)), ("Wardrobe", typeof(UIWardrobeWindow)),
+			("CustomizeBuilding", typeof(UICustomizeBuildingWindow)), ("PreviewPurchase", typeof(UICustomizeBuildingWindow)),
+			("CharacterDialogue", typeof(Assets.Scripts.Cutscene.UICharacterDialogueWindow)), ("TournamentRating", typeof(UIBaseWindow)), ("DetailRewardPopUp", typeof(DetailRewardPopUp)),
+			("FacebookSignIn", typeof(UIBaseWindow)), ("FollowUs", typeof(UIBaseWindow)), ("AskForPushes", typeof(UISimplePopupWindow)), ("RateUs", typeof(UIRateUsPopUp)),
 		};
 
 		/// <summary>
@@ -42,7 +49,12 @@ namespace Example
 			{
 				Make(name, windowsRoot, type);
 			}
+			MainScreen.Build(windowsRoot);
+			MetaScene.Build(windowsRoot);
+			BadgesAndInvites.Build(windowsRoot);
 			Prefabs();
+			MailPrefabs.Build();
+			SpecialEventsScene.Build(windowsRoot);
 			ui.SetActive(true);
 
 			Make("Services", null, typeof(AssetBundlesLoader), typeof(AnalyticsController), typeof(Achievements), typeof(ActionManager),
@@ -59,9 +71,8 @@ namespace Example
 			fieldCamera.GetComponent<FieldCamera>().camera.orthographic = true;
 			fieldCamera.GetComponent<FieldCamera>().camera.orthographicSize = 5f;
 			fieldCamera.SetActive(true);
-			Make("HUD", null, typeof(HUDController)).SetActive(true);
+			HudScene.Build(Make("HUD", null, typeof(HUDController)), windowsRoot).SetActive(true);
 
-			Button(windowsRoot.Find("GameUI"), "Play", () => Window<UIGameWindow>("GameUI").OnStartMatch3ButtonClick());
 			Button(windowsRoot.Find("TasksForLevelAdvanced"), "Play", () => Window<UIMatch3TaskAdvancedWindow>("TasksForLevelAdvanced").OnPlayButtonClick());
 			Button(windowsRoot.Find("LevelComplete"), "Continue", () => Window<UILevelCompleteWindow>("LevelComplete").OnContinueButtonClick());
 			Button(windowsRoot.Find("OutOfMoves"), "BuyMoves", () => Window<UIOutOfMovesWindow>("OutOfMoves").OnBuyMovesButtonClick());
@@ -119,7 +130,9 @@ namespace Example
 			GameObject rocket = Chip<BombRocket>("Bomb_Rocket", 27);
 			rocket.GetComponent<BombRocket>().powerup = Match3Engine.Chip.PowerupType.Bomb;
 			Item(rocket);
-			Item(Chip<Rainbow>("Rainbow", 25));
+			GameObject rainbow = Chip<Rainbow>("Rainbow", 25);
+			rainbow.AddComponent<Animator>();
+			Item(rainbow);
 
 			PoolManager pools = content.GetComponent<PoolManager>();
 			pools.Berry_Prototypes = new List<GameObject>();
@@ -151,10 +164,12 @@ namespace Example
 				else if (f.FieldType == typeof(List<PoolPrototype>))
 				{
 					var list = new List<PoolPrototype>();
-					for (int i = 0; i < 6; i++) list.Add(new PoolPrototype { name = "BombCrushR" + i, prototype = Effect(type, "BombCrushR" + i) });
+					foreach (string name in new[] { "r0line", "r0row", "r0", "r1", "r2", "r3", "r4", "r5", "r6", "diag" })
+						list.Add(new PoolPrototype { name = name, prototype = Effect(type, "BombCrush_" + name) });
 					f.SetValue(pools, list);
 				}
 			}
+			PiecePrefabs.Build(content.GetComponent<ContentAssistant>(), pools);
 			content.SetActive(true);
 		}
 

@@ -13,7 +13,7 @@ namespace Example
 {
 	public class Scene
 	{
-		public const string Commands = "wait <seconds> | frames <n> | click <button> | down|move|up|tap <x> <y> | swap <x> <y> <x2> <y2> | quit";
+		public const string Commands = "wait <seconds> | frames <n> | click <button> | down|move|up|tap <x> <y> | swap <x> <y> <x2> <y2> | key <name> | " + BadgesAndInvites.Commands + " | set <input> <text> | longpress <x> <y> | rightclick | message <object> <method> [text] | quit";
 
 		readonly TextWriter _out;
 
@@ -30,7 +30,8 @@ namespace Example
 
 		public void BuildEditor()
 		{
-			_out.WriteLine("scene: the level editor is not in the build yet");
+			EditorScene.Build();
+			Host.Frame();
 		}
 
 		public bool Run(string command)
@@ -42,25 +43,42 @@ namespace Example
 				case "wait":
 					Host.RunFor(float.Parse(w[1], CultureInfo.InvariantCulture));
 					return true;
+				case "set":
+				case "longpress":
+				case "rightclick":
+					EditorScene.Run(w, _out);
+					return true;
 				case "frames":
 					Host.Frames(N(1));
 					return true;
 				case "click":
-					Button button = UnityEngine.Object.FindObjectsOfType<Button>().LastOrDefault(b => b.gameObject.name == w[1] || Path(b.transform).EndsWith("/" + w[1]));
-					if (button == null)
+					Selectable button = UnityEngine.Object.FindObjectsOfType<Selectable>().LastOrDefault(b => (b is Button || b is Toggle) && (b.gameObject.name == w[1] || Path(b.transform).EndsWith("/" + w[1])));
+					if (button == null || !button.IsInteractable())
 					{
-						_out.WriteLine("no button " + w[1] + " on the screen");
+						_out.WriteLine(button == null ? "no button " + w[1] + " on the screen" : "button " + w[1] + " is disabled");
 						return true;
 					}
 					try
 					{
-						button.onClick.Invoke();
+						if (button is Toggle toggle) toggle.isOn = !toggle.isOn;
+						else ((Button)button).onClick.Invoke();
 					}
 					catch (Exception e)
 					{
 						Debug.LogException(e);
 					}
 					Host.Frame();
+					return true;
+				case "server":
+				case "facebook":
+					return BadgesAndInvites.Command(w);
+				case "key":
+					Host.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), w[1], true));
+					Host.Frames(2);
+					return true;
+				case "message":
+					if (!Host.SendMessage(w[1], w[2], w.Length > 3 ? string.Join(" ", w, 3, w.Length - 3) : ""))
+						_out.WriteLine("no object " + w[1]);
 					return true;
 				case "down":
 				case "move":
@@ -98,6 +116,7 @@ namespace Example
 		public void Print()
 		{
 			_out.WriteLine("frame " + Time.frameCount + ", time " + Time.time.ToString("0.00", CultureInfo.InvariantCulture));
+			if (EditorScene.Print(_out)) return;
 			if (FieldAssistant.HasInstance && FieldAssistant.Instance.field != null && GameController.Instance.isMatch3Mode)
 			{
 				PrintBoard(FieldAssistant.Instance.field);
@@ -125,17 +144,28 @@ namespace Example
 				_out.WriteLine(row.ToString().TrimEnd());
 			}
 			_out.WriteLine("    " + string.Concat(Enumerable.Range(0, field.width).Select(x => " " + x.ToString().PadRight(2))));
+			var layers = FieldAssistant.Instance.allSlots.Where(s => s).OrderByDescending(s => s.y).ThenBy(s => s.x)
+				.Select(s => (s, names: s.GetAbilities().Concat(s.GetChip() ? s.GetChip().GetAbilities() : new Match3Engine.Core.Ability.Ability[0]).Select(a => a.GetType().Name)
+					.Concat(s.GetComponentsInChildren<Substrate>().Select(p => p is Wall w ? "Wall" + w.wallSide : p.GetType().Name)).ToList()))
+				.Where(c => c.names.Count > 0).Select(c => c.s.x + "," + c.s.y + " " + string.Join("+", c.names));
+			if (layers.Any()) _out.WriteLine("[layers] " + string.Join(" | ", layers));
 		}
 
 		/// <summary>
 		/// One token a slot: a berry's colour, B<radius> a bomb, R a rocket, * a rainbow, . an empty slot,
-		/// # a blocked one, and the first letters of any other piece.
+		/// # a blocked one, and the first letters of any other piece; ! marks a chip the hint flashes.
 		/// </summary>
 		static string Token(Slot slot)
 		{
 			if (slot == null) return " ";
 			Chip chip = slot.GetChip();
 			if (chip == null) return ".";
+			Animation animation = chip.GetComponentInChildren<Animation>(true);
+			return Piece(chip) + (animation != null && animation.IsPlaying(Constants.CHIP_HINT_ANIM) ? "!" : "");
+		}
+
+		static string Piece(Chip chip)
+		{
 			switch (chip)
 			{
 				case Berry b: return b.id.ToString();
@@ -149,9 +179,11 @@ namespace Example
 
 		void PrintTexts(string title, Transform root)
 		{
-			var texts = root.GetComponentsInChildren<TMP_Text>().Where(t => !string.IsNullOrEmpty(t.text) && root.GetComponentsInChildren<UIBaseWindow>().All(w => w.transform == root || !t.transform.IsChildOf(w.transform)))
+			bool Own(Component c) => root.GetComponentsInChildren<UIBaseWindow>().All(w => w.transform == root || !c.transform.IsChildOf(w.transform));
+			var texts = root.GetComponentsInChildren<TMP_Text>().Where(t => !string.IsNullOrEmpty(t.text) && Own(t))
 				.Select(t => t.gameObject.name + ": " + t.GetParsedText());
-			var buttons = root.GetComponentsInChildren<Button>().Where(b => b.transform.parent == root).Select(b => "<" + b.gameObject.name + ">");
+			var buttons = root.GetComponentsInChildren<Selectable>().Where(b => Own(b) && (b is Button || b is Toggle))
+				.Select(b => "<" + b.gameObject.name + (b is Toggle t && t.isOn ? " on" : "") + ">");
 			string line = string.Join(" | ", texts.Concat(buttons));
 			_out.WriteLine(title + " " + line);
 		}

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using Match3Engine;
 using UnityEngine;
 
 /// <summary>

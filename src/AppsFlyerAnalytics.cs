@@ -30,10 +30,13 @@ public class AppsFlyerAnalytics : MonoBehaviour
 		// The package name is passed as the app id; the Apple id field is not used here.
 		AppsFlyer.setAppID(_androidPackageName);
 		AppsFlyer.init(_appsFlyerDevKey);
-		string androidId = GetAndroidId();
-		Debug.Log("APPS FLYER ANDROID ID = " + androidId);
 		// Reads the Android id through JNI, so this path runs only on an Android device.
-		AppsFlyer.setAndroidIdData(androidId);
+		if (Application.platform == RuntimePlatform.Android)
+		{
+			string androidId = GetAndroidId();
+			Debug.Log("APPS FLYER ANDROID ID = " + androidId);
+			AppsFlyer.setAndroidIdData(androidId);
+		}
 	}
 
 	public void TrackLevelAchieved(int level)

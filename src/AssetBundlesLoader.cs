@@ -100,9 +100,13 @@ public class AssetBundlesLoader : MonoSingleton<AssetBundlesLoader>
 		return asset;
 	}
 
+	/// <summary>
+	/// The bundle's asset of that name; the settings bundle falls back to the Resources settings folder.
+	/// </summary>
 	public T GetBundleAssetByName<T>(string bundle, string name, bool useCache = false) where T : UnityEngine.Object
 	{
-		return LoadBundleAsset<T>(bundle, name, null, useCache);
+		T asset = LoadBundleAsset<T>(bundle, name, null, useCache);
+		return asset == null && bundle == SettingsBundle ? Resources.Load<T>(ResourceManager.SettingsFolder + name) : asset;
 	}
 
 	/// <summary>

@@ -1,5 +1,4 @@
 using Assets.Scripts.Core;
-using I2.Loc;
 using UnityEngine;
 
 public class CharacterSkin : BaseLockedObject

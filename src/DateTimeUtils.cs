@@ -14,4 +14,33 @@ public static class DateTimeUtils
 		DateTime result;
 		return DateTime.TryParseExact(date.ToString(CultureInfo.InvariantCulture), "yyyyMMdd", CultureInfo.InvariantCulture, DateTimeStyles.None, out result) ? result : DateTime.MinValue;
 	}
+
+	/// <summary>
+	/// The current unix time in seconds: the server's once it has told it, the device's clock before.
+	/// </summary>
+	public static int GetCurrentTime()
+	{
+		if (GameServer.Instance.HasServerTime)
+		{
+			return GameServer.Instance.GetServerTime().value;
+		}
+		return (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+	}
+
+	/// <summary>
+	/// Unix seconds of a server date ("yyyy-MM-dd HH:mm" and the like, UTC); 0, no limit, for no date.
+	/// </summary>
+	public static int ParceDateString(string date)
+	{
+		DateTime result;
+		return DateTime.TryParse(date, CultureInfo.InvariantCulture, DateTimeStyles.AdjustToUniversal | DateTimeStyles.AssumeUniversal, out result) ? DateTimeToUnixTime(result) : 0;
+	}
+
+	/// <summary>
+	/// Unix seconds of a date read as UTC.
+	/// </summary>
+	public static int DateTimeToUnixTime(DateTime dateTime)
+	{
+		return (int)new DateTimeOffset(DateTime.SpecifyKind(dateTime, DateTimeKind.Utc)).ToUnixTimeSeconds();
+	}
 }

@@ -38,9 +38,15 @@ public class GameController : MonoSingleton<GameController>
 
 	public UINotificationsController UINotifications = new UINotificationsController();
 
+	public InviteController Invites = new InviteController();
+
 	public GardenFUEController FUE = new GardenFUEController();
 
 	public LocationController Locations = new LocationController();
+
+	public SpecialOffersController SpecialOffers = new SpecialOffersController();
+
+	public SpecialEventsController SpecialEvents;
 
 	/// <summary>
 	/// Raised when the location bundles have been loaded into the scene.
@@ -99,13 +105,56 @@ public class GameController : MonoSingleton<GameController>
 		base.Init();
 		GameStarted = true;
 		UINotifications.Init();
+		// The platform sends its low-memory warnings to the handler's object by name.
+		_ = MemoryWarningHandler.Instance;
 		AddGameUnit(UINotifications);
+		AddGameUnit(Invites);
+		SpecialEvents = new SpecialEventsController();
+		AddGameUnit(SpecialEvents);
 		// A level that was still in progress when the game was left is a lost level.
 		if (Progress.M3LevelInProgress)
 		{
 			SubstractHeart();
 			Match3LevelStarted(false);
 			MonoSingleton<StorageController>.Instance.SaveAll();
+		}
+	}
+
+	/// <summary>
+	/// Moves the garden's event queue on once the running event has finished.
+	/// </summary>
+	private void Update()
+	{
+		GardenSceneGameEventsQueue.Process();
+		CheckConnectionStatus();
+	}
+
+	/// <summary>
+	/// The saved progress is in place once the scene has woken: the game's parts hear ProgressLoaded.
+	/// </summary>
+	private void Start()
+	{
+		_isOnline = GameServer.Instance.IsOnline();
+		RaiseEvent(new GameEventArgs { eventType = GameEventType.ProgressLoaded });
+		// The garden's location bundles load once the progress is in; OnLocationAssetsLoad tells when they are in the scene.
+		Locations.LoadLocationAssets();
+	}
+
+	private bool _isOnline;
+
+	/// <summary>
+	/// Tells the game's parts and the open windows when the server connection is lost or comes back.
+	/// </summary>
+	private void CheckConnectionStatus()
+	{
+		bool isOnline = GameServer.Instance.IsOnline();
+		if (isOnline == _isOnline)
+			return;
+		_isOnline = isOnline;
+		RaiseEvent(new ConnectionStatusChangedGameEventArgs { eventType = GameEventType.ConnectionStatusChanged, isOnline = isOnline });
+		if (UIMainController.HasInstance())
+		{
+			UIMainController.Instance.NotifyActiveWindows(new UIEventsArgs { eventType = UIEventType.ConnectionStatusChanged });
 		}
 	}
 
@@ -264,7 +313,7 @@ public class GameController : MonoSingleton<GameController>
 	public void AddCoins(int amount, bool notPurchase, bool ignoreSave, bool refreshUI)
 	{
 		AddCoins(amount);
-		AfterCurrencyChange(UIEventType.CoinsUpdated, ignoreSave, refreshUI);
+		AfterCurrencyChange(UIEventType.CoinsUpdated, ignoreSave, refreshUI, Progress.Coins);
 	}
 
 	/// <summary>
@@ -279,10 +328,18 @@ public class GameController : MonoSingleton<GameController>
 	public void AddFrendies(int amount)
 	{
 		Saves.GR.AddResources(GameResourceType.Frendies, amount);
-		AfterCurrencyChange(UIEventType.FrendiesUpdated, false, true);
+		AfterCurrencyChange(UIEventType.FrendiesUpdated, false, true, GetFrendies());
 	}
 
-	private static void AfterCurrencyChange(UIEventType uiEvent, bool ignoreSave, bool refreshUI)
+	/// <summary>
+	/// Shows the current frendies on the open windows.
+	/// </summary>
+	public void UpdateFriendies()
+	{
+		AfterCurrencyChange(UIEventType.FrendiesUpdated, true, true, GetFrendies());
+	}
+
+	private static void AfterCurrencyChange(UIEventType uiEvent, bool ignoreSave, bool refreshUI, int newValue = 0)
 	{
 		if (!ignoreSave)
 		{
@@ -290,7 +347,7 @@ public class GameController : MonoSingleton<GameController>
 		}
 		if (refreshUI && UIMainController.HasInstance())
 		{
-			UIMainController.Instance.NotifyActiveWindows(new UIEventsArgs() { eventType = uiEvent });
+			UIMainController.Instance.NotifyActiveWindows(new UIEventsValueChangedArgs() { eventType = uiEvent, NewValue = newValue });
 		}
 	}
 
@@ -423,6 +480,7 @@ public class GameController : MonoSingleton<GameController>
 	public void AddBooster(BoosterType type, int amount)
 	{
 		Saves.SetBoosterCount(type, Mathf.Max(0, GetBoosterCount(type) + amount));
+		MonoSingleton<StorageController>.Instance.SaveAll();
 	}
 
 	/// <summary>
@@ -476,6 +534,10 @@ public class GameController : MonoSingleton<GameController>
 		}
 		AddBooster(type, amount);
 		GameResources.AddBoughtBoosters(type, amount);
+		if (HUDController.HasInstance)
+		{
+			HUDController.Instance.UpdateCoinsCount();
+		}
 		if (save)
 		{
 			MonoSingleton<StorageController>.Instance.SaveAll();

@@ -1,4 +1,5 @@
 using System;
+using Match3Engine;
 
 /// <summary>
 /// Which kind of match-3 level was played: the sequence mode and, for a daily challenge, its key.

@@ -26,6 +26,16 @@ public class ProgressData
 	public int NotLoseHeartsUntil;
 	public FUEFlags FUE;
 	public UINotificationsFlags UINotifications;
+	public int FacebookReminderAttemtsCount;
+	public int LastLevelWithFacebookReminder;
+	public bool EverClickFollowUs;
+	public int FollowUsAttempts;
+	public int LastLevelWithFollowUs;
+	public bool EverClickRateUs;
+	public int RateUsAttempts;
+	public int LastLevelWithRateUs;
+	/// <summary>The server has linked the player with the friend who invited them.</summary>
+	public bool InvitingFriendConnected;
 
 	public void AddUInotificationFlags(UINotificationsFlags flags)
 	{

@@ -39,6 +39,13 @@ public static class ResourceManager
 		return _journalSettings ?? (_journalSettings = LoadSettings<JournalSettings>());
 	}
 
+	private static SocialSettings _socialSettings;
+
+	public static SocialSettings GetSocialSettings()
+	{
+		return _socialSettings ?? (_socialSettings = LoadSettings<SocialSettings>());
+	}
+
 	private static RouletteItemsCollections _rouletteItemsCollections;
 
 	public static RouletteItemsCollections GetRouletteItemsCollections()

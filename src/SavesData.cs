@@ -32,9 +32,18 @@ public class SavesData
 	/// <summary>Steps done toward building skins, by the building's save id and the skin.</summary>
 	public Dictionary<int, Dictionary<string, int>> Buildings = new Dictionary<int, Dictionary<string, int>>();
 
+	/// <summary>The ids of the mails in the player's mailbox.</summary>
+	public List<string> Mails = new List<string>();
+
+	public InvitationHistory InvitationHistory = new InvitationHistory();
+
+	public SpecialEventsBlock SpecialEvents = new SpecialEventsBlock();
+
 	public void FixNullElements()
 	{
+		if (SpecialEvents == null) SpecialEvents = new SpecialEventsBlock();
 		if (Progress == null) Progress = new ProgressData();
+		if (InvitationHistory == null) InvitationHistory = new InvitationHistory();
 		if (Boosters == null) Boosters = new Dictionary<BoosterType, int>();
 		if (ScheduledFUE == null) ScheduledFUE = new List<string>();
 		if (GR == null) GR = new GameResources();
@@ -45,6 +54,7 @@ public class SavesData
 		if (DCHistory == null) DCHistory = new DCHistory();
 		if (BuildingSkins == null) BuildingSkins = new Dictionary<int, string>();
 		if (Buildings == null) Buildings = new Dictionary<int, Dictionary<string, int>>();
+		if (Mails == null) Mails = new List<string>();
 	}
 
 	public int GetBoosterCount(BoosterType type)
@@ -56,6 +66,29 @@ public class SavesData
 	public void SetBoosterCount(BoosterType type, int count)
 	{
 		Boosters[type] = count;
+	}
+
+	public void AddMail(string id)
+	{
+		if (!Mails.Contains(id))
+		{
+			Mails.Add(id);
+		}
+	}
+
+	public void RemoveMail(string id)
+	{
+		Mails.Remove(id);
+	}
+
+	public bool ContainsMail(string id)
+	{
+		return Mails.Contains(id);
+	}
+
+	public IEnumerable<string> GetMailIds()
+	{
+		return Mails.ToArray();
 	}
 
 	public bool ContainsScheduledFUE(string key)

@@ -64,6 +64,14 @@ public class UIBaseWindow : MonoBehaviour
 		SetState(WindowState.Opened);
 	}
 
+	/// <summary>
+	/// Opens the window as asked by a reminder when the flag is set; a plain window opens as usual.
+	/// </summary>
+	public virtual void OpenWindow(bool asReminder)
+	{
+		OpenWindow();
+	}
+
 	public virtual void CloseWindow()
 	{
 		gameObject.SetActive(false);

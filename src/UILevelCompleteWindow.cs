@@ -31,5 +31,6 @@ public class UILevelCompleteWindow : UIBaseWindow
 		HUDController.Instance.UpdateCoinsCount();
 		HUDController.Instance.UpdateStarsCount();
 		LevelLoadController.Instance.EndMatch3Game();
+		UIMainController.Instance.GetWindow<UIGameWindow>("GameUI").PlayTPointsAnim();
 	}
 }//EndOfclass

@@ -41,6 +41,20 @@ public class UIMainController : MonoSingleton<UIMainController>
 		}
 	}
 
+	/// <summary>
+	/// The back key goes to the topmost open window: a popup closes, the main screen asks to quit.
+	/// </summary>
+	private void Update()
+	{
+		if (!Input.GetKeyDown(KeyCode.Escape))
+			return;
+		var open = System.Array.FindAll(windowsRoot.GetComponentsInChildren<UIBaseWindow>(), w => w.CurrentState == UIBaseWindow.WindowState.Opened);
+		if (open.Length > 0)
+		{
+			open[open.Length - 1].TryCloseWindowByEscapeButton();
+		}
+	}
+
 	public void ShowQuitGameWindow()
 	{
 		GetWindow("QuitGame").OpenWindow();

@@ -15,6 +15,13 @@ public class UIMatch3Window : UIBaseWindow
 	public TMP_Text x3PointsText;
 
 	/// <summary>
+	/// The level's overlay stays while the level runs: the back key does not close it.
+	/// </summary>
+	public override void TryCloseWindowByEscapeButton()
+	{
+	}
+
+	/// <summary>
 	/// Shows the win text for duration seconds; callback(false) tells that it is gone.
 	/// </summary>
 	public void ShowWinText(float duration, Action<bool> callback)

@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 
 /// <summary>
@@ -11,8 +12,6 @@ public class UINotificationsPanel : MonoBehaviour
 	[SerializeField]
 	private GameObject _mailNotification;
 
-	private int _mailsCount;
-
 	/// <summary>
 	/// The hearts notice shows while hearts are missing and can still be lost.
 	/// </summary>
@@ -25,20 +24,20 @@ public class UINotificationsPanel : MonoBehaviour
 
 	public void OnMailAdded()
 	{
-		_mailsCount++;
 		UpdateMailNotification();
 	}
 
 	public void OnMailRemoved(UIEventsMailsArgs args)
 	{
-		if (_mailsCount > 0)
-			_mailsCount--;
 		UpdateMailNotification();
 	}
 
+	/// <summary>
+	/// The mail notice shows while the saved mailbox holds any mail.
+	/// </summary>
 	private void UpdateMailNotification()
 	{
 		if (_mailNotification != null)
-			_mailNotification.SetActive(_mailsCount > 0);
+			_mailNotification.SetActive(Assets.Scripts.Core.StorageController.Instance.SavesData.GetMailIds().Any());
 	}
 }//EndOfclass

@@ -16,6 +16,7 @@ public class UIOutOfMovesWindow : UIBaseWindow
 	public int[] movesPrices = { 900, 1200, 1500 };
 
 	private int _price;
+	private int _packageIndex;
 
 	public void SetData(CollectLevelLogic.CollectingProgressData[] goals, int fails)
 	{
@@ -36,7 +37,8 @@ public class UIOutOfMovesWindow : UIBaseWindow
 				row.SetData(goal.collected, goal.need);
 			}
 		}
-		_price = movesPrices[Mathf.Clamp(fails - 1, 0, movesPrices.Length - 1)];
+		_packageIndex = Mathf.Clamp(fails - 1, 0, movesPrices.Length - 1);
+		_price = movesPrices[_packageIndex];
 		priceText.text = _price.ToString();
 		movesText.text = "+" + extraMovesCount;
 	}
@@ -55,12 +57,14 @@ public class UIOutOfMovesWindow : UIBaseWindow
 		}
 		CloseWindow();
 		HUDController.Instance.UpdateCoinsCount();
+		SessionAssistant.logic.AnalyticsCollector.OnTurnsRefill(new GameSettings.DealForFail { PackageIndex = _packageIndex, price = _price, moves = extraMovesCount });
 		SessionAssistant.logic.ApplyGoods(new ExtraMoves { Count = extraMovesCount });
 	}
 
 	public void OnGiveUpButtonClick()
 	{
 		CloseWindow();
+		SessionAssistant.logic.AnalyticsCollector.OnLevelFail();
 		LevelLoadController.Instance.OnLevelEnd(false);
 		LevelLoadController.Instance.EndMatch3Game();
 	}

@@ -20,4 +20,13 @@ public class UIQuestJournalWindow : UIBaseWindow
 			tab.SetActive(!show);
 		_questsTab.SetActive(show);
 	}
+
+	/// <summary>
+	/// Closing goes back to the main screen's HUD, which the window hid when it opened.
+	/// </summary>
+	public override void CloseWindow()
+	{
+		base.CloseWindow();
+		UIMainController.Instance.GetWindow<UIGameWindow>("GameUI").ShowHUD();
+	}
 }//EndOfclass

@@ -206,12 +206,12 @@ namespace M3Creator
             // This handles files with fewer rows than the grid has.
             if (tmpRows.Length < fieldSize.y)
             {
-                var borderYTop = fieldSize.x;
+                var borderYTop = fieldSize.y;
                 for (int y = tmpRows.Length; y < borderYTop; y++)
                 {
                     for (int i = 0; i < fieldSize.x; i++)
                     {
-                        field[i, 0].ActivateCell(false);
+                        field[i, y - tmpRows.Length].ActivateCell(false);
                     }
                 }
             }
@@ -285,14 +285,14 @@ namespace M3Creator
                         {
                             continue;
                         }
-                        // When a cell has both "fruit" and "star", 40 is added to the fruit value
-                        // before the chip id is looked up. For example, fruit 3 with star gives
-                        // chip id 43. The change is made only to the in-memory XAttribute.
+                        // When a cell has both "fruit" and "star", the chip is made from the
+                        // prototype with id fruit + 40 (fruit 3 with star gives chip id 43), which
+                        // then takes the fruit value itself below.
                         if ("fruit".Equals(att.Name.LocalName))
                         {
                             if (cellEl.Attributes().FirstOrDefault(x => "star".Equals(x.Name.LocalName)) != null)
                             {
-                                att.Value = (int.Parse(att.Value) + 40).ToString();
+                                AddChipOnField(int.Parse(att.Value) + 40, cell);
                             }
                         }
 

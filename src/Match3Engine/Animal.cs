@@ -184,14 +184,15 @@ namespace Match3Engine
 			// entries are dropped.
 			road[0].slot.OnChipRemoved -= OnRoadChipRemoved;
 			road.RemoveAll(x => x.roadId < currentRoadPosId);
-			road[0].slot.OnChipRemoved += OnRoadChipRemoved;
+			if (road.Count > 0)
+				road[0].slot.OnChipRemoved += OnRoadChipRemoved;
 
 			PlayDogAnim(dogAnims[0], true);
 			_movePath = null;
 			_isWork = false;
 
 			// Moves on at once if the next slot is already empty.
-			var relativeupSlot = parentSlot[Side.Bottom];
+			var relativeupSlot = parentSlot ? parentSlot[Side.Bottom] : null;
 			if (relativeupSlot && relativeupSlot.GetChip() == null)
 			{
 				TryMoveByRoad();

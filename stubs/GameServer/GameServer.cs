@@ -9,13 +9,36 @@ public class GameServer
         public int value;
     }
 
-    public static GameServer Instance { get; } = new GameServer();
+    /// <summary>A new, empty server after every host reset.</summary>
+    public static GameServer Instance { get; private set; } = new GameServer();
+
+    static GameServer() => Host.OnReset += () => Instance = new GameServer();
+
+    public GameServer()
+    {
+        Invite = new Assets.Scripts.Network.InviteApi(this);
+        SpecialEvents = new Assets.Scripts.Network.SpecialEventsApi(this);
+    }
+
+    public Assets.Scripts.Network.InviteApi Invite { get; }
+
+    public Assets.Scripts.Network.SpecialEventsApi SpecialEvents { get; }
+
+    string _actualId = "";
+
+    /// <summary>The player's id on the server; empty until the host gives one.</summary>
+    public string GetActualId => _actualId;
+
+    public void SetActualId(string id) => _actualId = id ?? "";
 
     bool _online;
     int _serverTime;
     float _receivedAt;
 
     public bool IsOnline() => _online;
+
+    /// <summary>Whether the server has told its time.</summary>
+    public bool HasServerTime => _serverTime > 0;
 
     public void SetOnline(bool online) => _online = online;
 

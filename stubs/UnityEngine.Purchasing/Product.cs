@@ -1,4 +1,4 @@
-// Headless stand-in for Unity IAP (UnityEngine.Purchasing): a product as the store describes it; nothing is bought, so it holds no receipt.
+// Headless stand-in for Unity IAP (UnityEngine.Purchasing): a product as the store describes it; it holds a receipt only once the store has sold it.
 namespace UnityEngine.Purchasing
 {
     public class ProductDefinition
@@ -21,6 +21,9 @@ namespace UnityEngine.Purchasing
         /// <summary>The store's receipt of a purchase; null while unpaid.</summary>
         public string receipt { get; private set; }
         public bool hasReceipt => receipt != null;
+        public bool availableToPurchase { get; internal set; }
+
+        internal void SetReceipt(string value) => receipt = value;
 
         public Product(ProductDefinition definition, ProductMetadata metadata)
         {

@@ -133,6 +133,18 @@ namespace UnityEngine
         /// <summary>Sends OnApplicationFocus(bool) to every live MonoBehaviour.</summary>
         public static void SendApplicationFocus(bool focus) => Engine.Broadcast("OnApplicationFocus", focus);
 
+        /// <summary>A native plugin's UnitySendMessage: calls the method by name, with the text, on the scripts of the live GameObject of that name; false when there is none.</summary>
+        public static bool SendMessage(string gameObjectName, string methodName, string message)
+        {
+            foreach (GameObject go in Engine.AllGameObjects())
+            {
+                if (go == null || go.name != gameObjectName || !go.activeInHierarchy) continue;
+                foreach (MonoBehaviour mb in go.GetComponents<MonoBehaviour>()) Messages.Call(mb, methodName, false, message);
+                return true;
+            }
+            return false;
+        }
+
         // ---- Inspection ----
 
         public static int LiveGameObjectCount => Engine.LiveGameObjectCount;

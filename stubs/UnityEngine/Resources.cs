@@ -99,10 +99,10 @@ namespace UnityEngine
             if (type == typeof(Material)) return new Material { name = assetName };
             if (type == typeof(AnimationClip)) return new AnimationClip(assetName, 0f);
             if (file == null) return null;
-            if (typeof(ScriptableObject).IsAssignableFrom(type) && !type.IsAbstract && file.EndsWith(".json", StringComparison.OrdinalIgnoreCase))
+            if (typeof(ScriptableObject).IsAssignableFrom(type) && file.EndsWith(".json", StringComparison.OrdinalIgnoreCase))
             {
                 ScriptableObject so = JsonAssets.LoadScriptableObject(type, File.ReadAllText(file));
-                so.name = assetName;
+                if (so != null) so.name = assetName;
                 return so;
             }
             if (type.IsAssignableFrom(typeof(TextAsset)))
@@ -143,9 +143,22 @@ namespace UnityEngine
     {
         internal static ScriptableObject LoadScriptableObject(Type type, string json)
         {
-            var so = (ScriptableObject)Activator.CreateInstance(type, true);
             using (JsonDocument doc = JsonDocument.Parse(json, new JsonDocumentOptions { CommentHandling = JsonCommentHandling.Skip, AllowTrailingCommas = true }))
-                Populate(so, doc.RootElement);
+                return NewScriptableObject(type, doc.RootElement);
+        }
+
+        /// <summary>
+        /// An asset of the class its "m_Script" names (Unity keeps an asset's script there; here it is the class
+        /// name), else of the type asked for; null when that class is abstract.
+        /// </summary>
+        static ScriptableObject NewScriptableObject(Type type, JsonElement obj)
+        {
+            if (obj.TryGetProperty("m_Script", out JsonElement script) && script.ValueKind == JsonValueKind.String)
+                type = AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(script.GetString()))
+                    .FirstOrDefault(t => t != null && type.IsAssignableFrom(t)) ?? type;
+            if (type.IsAbstract) return null;
+            var so = (ScriptableObject)Activator.CreateInstance(type, true);
+            Populate(so, obj);
             Messages.Send(so, "Awake");
             Messages.Send(so, "OnEnable");
             return so;
@@ -175,7 +188,11 @@ namespace UnityEngine
         {
             if (e.ValueKind == JsonValueKind.Null) return t.IsValueType ? Activator.CreateInstance(t) : null;
             if (typeof(Object).IsAssignableFrom(t))
-                return e.ValueKind == JsonValueKind.String ? Resources.Load(e.GetString(), t) : null;
+            {
+                // An asset named by its path, or one kept inside this asset (a sub-asset) written out in place.
+                if (e.ValueKind == JsonValueKind.String) return Resources.Load(e.GetString(), t);
+                return e.ValueKind == JsonValueKind.Object && typeof(ScriptableObject).IsAssignableFrom(t) ? NewScriptableObject(t, e) : null;
+            }
             if (t == typeof(string)) return e.ValueKind == JsonValueKind.String ? e.GetString() : e.GetRawText();
             if (t.IsEnum)
                 return e.ValueKind == JsonValueKind.String ? Enum.Parse(t, e.GetString(), true) : Enum.ToObject(t, e.GetInt64());

@@ -214,5 +214,14 @@ namespace UnityEngine
 
         /// <summary>The rectangle in local space, around the pivot.</summary>
         public Rect rect => new Rect(-m_Pivot.x * m_SizeDelta.x, -m_Pivot.y * m_SizeDelta.y, m_SizeDelta.x, m_SizeDelta.y);
+
+        public enum Axis { Horizontal, Vertical }
+
+        /// <summary>Makes the rect that size along the axis (the rect here is its sizeDelta, as with anchors together).</summary>
+        public void SetSizeWithCurrentAnchors(Axis axis, float size)
+        {
+            if (axis == Axis.Horizontal) m_SizeDelta.x = size;
+            else m_SizeDelta.y = size;
+        }
     }
 }

@@ -109,5 +109,70 @@ namespace Game.Tests
 			Assert.Contains("[GameUI] heartsCountTextElement: 4", screen);
 			Assert.False(GameController.Instance.isMatch3Mode);
 		}
+
+		string StartPowerupLevel(int level)
+		{
+			Assets.Scripts.Core.StorageController.Instance.SavesData.Progress.Match3Level = level;
+			ResourceManager.GetGameSettings().playableLevelsLimit = 5;
+			return StartLevel("powerups");
+		}
+
+		[Fact]
+		public void FourInALineMakeABombThatExplodesWhenSwapped()
+		{
+			StartPowerupLevel(1);
+			Assert.Contains(" 2 | 2  3  B0 2  3", Run("swap 2 2 2 1", "wait 3"));
+
+			string screen = Run("swap 2 2 2 1", "wait 3");
+
+			Assert.DoesNotContain("B0", screen);
+			Assert.Contains("movesText: 8", screen);
+		}
+
+		[Fact]
+		public void FiveInALineMakeABiggerBomb()
+		{
+			StartPowerupLevel(2);
+
+			Assert.Contains(" 2 | 2  3  B1 2  3", Run("swap 2 2 2 1", "wait 3"));
+		}
+
+		[Fact]
+		public void ARainbowSwappedWithABerryCrushesEveryBerryOfItsColour()
+		{
+			Assert.Contains(" 2 | 0  1  *  0  3", StartPowerupLevel(4));
+			int cherries = 0;
+			for (int x = 0; x < 5; x++)
+				for (int y = 0; y < 5; y++)
+					if (Chip(x, y) == 0) cherries++;
+
+			string screen = Run("swap 2 2 3 2", "wait 5");
+
+			Assert.DoesNotContain("*", screen);
+			Assert.Contains("_specialCounter: " + (30 - cherries), screen);
+		}
+
+		[Fact]
+		public void TwoBombsSwappedTogetherMix()
+		{
+			Assert.Contains(" 2 | 0  B1 B2 0  3", StartPowerupLevel(3));
+
+			string screen = Run("swap 1 2 2 2", "wait 4");
+
+			Assert.DoesNotContain("B1", screen);
+			Assert.DoesNotContain("B2", screen);
+			Assert.Contains("movesText: 9", screen);
+		}
+
+		[Fact]
+		public void ABoardWithNoMoveIsShuffledAndAnIdleBoardShowsAHint()
+		{
+			string screen = StartPowerupLevel(5);
+
+			Assert.DoesNotContain(" 3 | 1  0  0  2", screen);
+			var (x, y, x2, y2) = FindMove();
+			Assert.DoesNotContain("!", screen);
+			Assert.Contains("!", Run("wait 6"));
+		}
 	}
 }

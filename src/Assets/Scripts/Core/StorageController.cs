@@ -25,6 +25,8 @@ namespace Assets.Scripts.Core
 
 		public DCHistory DCHistory { get { return SavesData.DCHistory; } }
 
+		public InvitationHistory InvitationHistory { get { return SavesData.InvitationHistory; } }
+
 		private static string SavePath { get { return Path.Combine(Application.persistentDataPath, SaveFileName); } }
 
 		protected override void Init()
@@ -65,6 +67,11 @@ namespace Assets.Scripts.Core
 			if (!isReady)
 			{
 				return;
+			}
+			// The game's parts write their state into the save first.
+			if (GameController.HasInstance)
+			{
+				GameController.Instance.RaiseEvent(new GameEventArgs { eventType = GameEventType.SaveProgress });
 			}
 			File.WriteAllText(SavePath, JsonSerializer.Serialize(SavesData, _jsonOptions));
 		}

@@ -12,5 +12,16 @@ namespace Assets.Scripts.Cutscene
 			IsParentQuest = isParentQuest;
 			OpenWindow();
 		}
+
+		/// <summary>
+		/// The dialogue is over: the main screen gets its icons, passers and HUD back.
+		/// </summary>
+		public override void CloseWindow()
+		{
+			base.CloseWindow();
+			var gameUI = UIMainController.Instance.GetWindow<UIGameWindow>("GameUI");
+			gameUI.HideCutScene();
+			gameUI.ShowHUD();
+		}
 	}//EndOfclass
 }//EndOfnamespace

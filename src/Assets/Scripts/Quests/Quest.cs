@@ -7,11 +7,23 @@ namespace Assets.Scripts.Quests
 	/// </summary>
 	public class Quest
 	{
+		public string Name;
 		public QuestDay ParentDay;
 		public EventPack ParentEventPack;
 		public int PriceStars;
 		public int Frendies;
 		public bool Started;
+
+		/// <summary>
+		/// Starts the quest (paid or free, with or without its cut scene, forced or in turn); a quest starts once.
+		/// </summary>
+		public void Start(bool paid, bool withCutScene, bool forced)
+		{
+			if (Started)
+				return;
+			Started = true;
+			UnityEngine.Debug.Log("Quest started: " + Name);
+		}
 	}
 
 	public class QuestDay

@@ -10,6 +10,14 @@ namespace Assets.Scripts.Quests
 		public List<Quest> Quests = new List<Quest>();
 
 		/// <summary>
+		/// The quest of that name; null when there is none.
+		/// </summary>
+		public Quest GetQuestByName(string name)
+		{
+			return Quests.Find(x => x.Name == name);
+		}
+
+		/// <summary>
 		/// Starts every quest that costs nothing (no stars, no frendies) and has not started yet.
 		/// </summary>
 		public void RunZeroQuests()

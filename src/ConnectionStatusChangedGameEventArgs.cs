@@ -1,0 +1,7 @@
+/// <summary>
+/// Raised when the connection to the game server is lost or comes back.
+/// </summary>
+public class ConnectionStatusChangedGameEventArgs : GameEventArgs
+{
+	public bool isOnline;
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Where the game shows special offers.
+/// </summary>
+public enum SpecialOfferLocation
+{
+	Garden
+}

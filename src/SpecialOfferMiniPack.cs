@@ -1,0 +1,16 @@
+using SimpleJSON;
+
+/// <summary>
+/// One pack of a combined offer, sold on its own.
+/// </summary>
+public class SpecialOfferMiniPack : StoreSpecialOffer
+{
+	public CombinedSpecialOffer Parent { get; private set; }
+
+	public static SpecialOfferMiniPack CreateSpecialOfferByJSON(JSONNode json, CombinedSpecialOffer parent)
+	{
+		var pack = new SpecialOfferMiniPack { Parent = parent };
+		pack.InitByJSON(json);
+		return pack;
+	}
+}//EndOfclass
