@@ -72,20 +72,16 @@ public class EventController
             // Ids that have no matching item in the settings asset are ignored.
             if (m_Settings.TryGetItem(id, out eventItem))
             {
-                int start = DateTimeUtils.ParceDateString(item["start"]);
-                int end = DateTimeUtils.ParceDateString(item["end"]);
-
                 // An item whose saved end time has already passed is never added, so it is not
                 // ended or saved again.
                 if (eventItem.IsEventEnd())
                     continue;
 
                 m_Events.Add(id, eventItem);
-                
-                if (eventItem.IsAvailable())
-                {
-                    eventItem.Init();
-                }
+
+                // Init clears the loaded settings, so the reply's start and end are applied after it.
+                eventItem.Init();
+                eventItem.LoadServerSettings(new SpecialEventDTO { id = id, start = item["start"], end = item["end"] });
             }
         }
     }

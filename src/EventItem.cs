@@ -79,7 +79,7 @@ public class EventItem : Node
 
     public virtual bool IsStarted()
     {
-        return !m_Started;
+        return m_Started;
     }
 
     public virtual void ShowNotificationItem()

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 
 /// <summary>
 /// The player's progress kept in the save.
@@ -36,6 +37,8 @@ public class ProgressData
 	public int LastLevelWithRateUs;
 	/// <summary>The server has linked the player with the friend who invited them.</summary>
 	public bool InvitingFriendConnected;
+	/// <summary>The unlocked fragments of each historical photo, one bit a fragment id.</summary>
+	public Dictionary<string, long> HistoricalPhotos = new Dictionary<string, long>();
 
 	public void AddUInotificationFlags(UINotificationsFlags flags)
 	{

@@ -52,9 +52,11 @@ public class SpecialEventsController : IGameUnit
         for (int i = 0; i < _events.Count; i++)
         {
             var ev = _events[i];
-            // Events that are not available get no game events at all, including SaveProgress.
+            // Events that are not available get no game events at all, including SaveProgress. An
+            // available event is started before it hears them.
             if (ev.IsAvailable())
             {
+                ev.StartEvent();
                 ev.OnGameEvent(args);
             }
         }
