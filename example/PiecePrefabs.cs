@@ -45,6 +45,9 @@ namespace Example
 				if (prefab.GetComponent<Rainbow>() && !prefab.GetComponent<Animator>()) prefab.AddComponent<Animator>();
 				Bomb bomb = prefab.GetComponent<Bomb>();
 				if (bomb && bomb.mixBombRange.max == 0) bomb.mixBombRange = new MinMaxValueInt(3, 6);
+				// The editor's ids: bombPower 6, 7 and 8 (radius 4, 5 and the rocket bomb) are 26, 27 and 28.
+				if (bomb && bomb.Radius >= 4) bomb.id = 22 + bomb.Radius;
+				if (bomb is BombRocket) bomb.id = 28;
 			}
 			string[] statics = { "_lockMatch", "_lockGravity", "_lockSwap" };
 
@@ -78,7 +81,7 @@ namespace Example
 			skeleton.animationNames = dogAnims;
 			skeleton.animationDurations = dogAnims.Select(_ => 0.5f).ToArray();
 			animal.Get<SkeletonAnimation>("dogAnimController").skeletonDataAsset = skeleton;
-			Rocket rocket = Chip<Rocket>(Constants.ROCKET, 27);
+			Rocket rocket = Chip<Rocket>(Constants.ROCKET, 28);
 			rocket.powerup = Match3Engine.Chip.PowerupType.Bomb;
 			rocket.Set("_moveSpeed", 5f);
 			rocket.Set("_moveCurve", AnimationCurve.Linear(0f, 0f, 1f, 1f));
@@ -92,7 +95,7 @@ namespace Example
 			Piece<Stone>("Stone", 103, statics.Append("_lockReplace").ToArray());
 			Piece<Yogurt>("Yogurt", 106, held, typeof(BorderedTile));
 			Piece<Water>("Water", 105, new[] { "_lockMatch", "_lockGravity", "_lockReplace" }, typeof(BorderedTile));
-			Piece<Snail>("Snail", 104, held);
+			Piece<Snail>("Snail", 104, held).Get<Transform>("shellTr").gameObject.AddComponent<SpriteRenderer>().sprite = new Sprite("Shell");
 
 			Piece<Grass>("Grass", 301, none);
 			Piece<Wall>("Wall", 204, none);
@@ -100,7 +103,7 @@ namespace Example
 			Piece<Transporter>("Transporter", 202, none);
 			Piece<Collector>("Collector", 205, none);
 			Piece<AnimalRoad>("AnimalRoad", 305, none, typeof(PathBorderedTile));
-			Piece<LizardHole>(Constants.LIZARD_HOLE, 0, none);
+			Piece<LizardHole>(Constants.LIZARD_HOLE, -1, none);
 
 			foreach (int c in new[] { 0, 1, 2, 3, 4, 5, 10, 56 })
 			{
@@ -186,7 +189,7 @@ namespace Example
 						{
 							if (e == typeof(Sprite)) filled.SetValue(new Sprite(f.Name + i), i);
 							else if (e == typeof(string)) filled.SetValue("FFFFFF", i);
-							else if (e == typeof(GameObject) || typeof(Component).IsAssignableFrom(e))
+							else if (e == typeof(GameObject) || e == typeof(Transform) || e.IsAssignableFrom(typeof(SpriteRenderer)))
 							{
 								GameObject part = new GameObject(f.Name + i);
 								part.transform.SetParent(c.transform, false);

@@ -100,7 +100,7 @@ public class UISpecialEventWindow : UIBaseWindow
 		if (levelsPart != null)
 		{
 			_progress.text = string.Format("{0}/{1}", levelsPart.Progress, levelsPart.levelCount);
-			waiting = levelsPart.IsRewardWaiting() ? levelsPart.GetRewardsList() : null;
+			waiting = levelsPart.Progress >= levelsPart.levelCount ? levelsPart.GetRewardsList() : null;
 		}
 		else if (linePart != null)
 		{

@@ -711,7 +711,7 @@ namespace Match3Engine
 							}
 							else if (6 > ch || ch == 10) {
 								if (cell.star) {
-									newChip = GetNewChip<BerryWithStar>("BerryWS" + ch, GetSlot(x, y));
+									newChip = GetNewChip<BerryWithStar>("BerryWS" + (ch == 10 ? 6 : ch), GetSlot(x, y));
 									(newChip as BerryWithStar).Initialize(cell.artSkinId);
 								}
 								else {

@@ -3,7 +3,7 @@ namespace Match3Engine
 	/// <summary>
 	/// Finish handler of a daily-challenge level sequence: a won level earns no level reward and does
 	/// not advance the map; it reports the win and opens the next level of the sequence, or ends the
-	/// sequence after its last level.
+	/// sequence after its last level, back in the garden.
 	/// </summary>
 	public class SequenceLevelFinishHandler : LevelFinishHandler
 	{
@@ -22,6 +22,8 @@ namespace Match3Engine
 			SessionAssistant.logic.AnalyticsCollector.OnLevelComplete(levelFinishData);
 			if (!loader.IsSequenceComplete())
 				loader.LoadNextLevelFromSequence();
+			else
+				loader.EndMatch3Game();
 		}
 	}//EndOfclass
 }//EndOfnamespace

@@ -147,7 +147,7 @@ namespace Match3Engine
             if (_state != null)
                 _state.OnDeactivate(this);
 
-            _state = state; UnityEngine.Debug.Log("TMPSNAIL " + state.GetType().Name);
+            _state = state;
             _state.OnActivate(this);
         }
 

@@ -149,7 +149,7 @@ namespace UnityEngine
 
         /// <summary>
         /// An asset of the class its "m_Script" names (Unity keeps an asset's script there; here it is the class
-        /// name), else of the type asked for; null when that class is abstract.
+        /// name), else of the type asked for, named by its "m_Name"; null when that class is abstract.
         /// </summary>
         static ScriptableObject NewScriptableObject(Type type, JsonElement obj)
         {
@@ -159,6 +159,7 @@ namespace UnityEngine
             if (type.IsAbstract) return null;
             var so = (ScriptableObject)Activator.CreateInstance(type, true);
             Populate(so, obj);
+            if (obj.TryGetProperty("m_Name", out JsonElement name) && name.ValueKind == JsonValueKind.String) so.name = name.GetString();
             Messages.Send(so, "Awake");
             Messages.Send(so, "OnEnable");
             return so;
