@@ -13,7 +13,7 @@ namespace Example
 {
 	public class Scene
 	{
-		public const string Commands = "wait <seconds> | frames <n> | click <button> | down|move|up|tap <x> <y> | swap <x> <y> <x2> <y2> | key <name> | " + BadgesAndInvites.Commands + " | set <input> <text> | longpress <x> <y> | rightclick | message <object> <method> [text] | quit";
+		public const string Commands = "wait <seconds> | frames <n> | click <button> | down|move|up|tap <x> <y> | swap <x> <y> <x2> <y2> | key <name> | " + BadgesAndInvites.Commands + " | " + TournamentsAndPushes.Commands + " | set <input> <text> | longpress <x> <y> | rightclick | message <object> <method> [text] | quit";
 
 		readonly TextWriter _out;
 
@@ -71,7 +71,7 @@ namespace Example
 					return true;
 				case "server":
 				case "facebook":
-					return BadgesAndInvites.Command(w);
+					return TournamentsAndPushes.Command(w) || BadgesAndInvites.Command(w);
 				case "key":
 					Host.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), w[1], true));
 					Host.Frames(2);

@@ -27,6 +27,7 @@ public class PNRewardController
 		string rewardsJson;
 		bool found = GameServer.Instance.TryGetPNReward(Token, out rewardsJson);
 		Token = null;
+		UIMainController.Instance.NotifyActiveWindows(new UIEventsArgs { eventType = UIEventType.PNRewardUpdated });
 		if (!found)
 			return PNGetRewardResult.RewardNotFound;
 		rewards = new RewardsList(JSON.Parse(rewardsJson).AsArray);

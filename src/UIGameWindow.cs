@@ -402,11 +402,11 @@ public class UIGameWindow : UIBaseWindow, ILocalize
 	        return;
 
 		// The tournament start popup takes priority over every other branch until the
-		// TournamentLevelCompleted FUE flag is set.
+		// TournamentLevelCompleted FUE flag is set, which closing it does.
 		if(GameController.Instance.IsUserReadyForTournaments() && FueUtils.CheckFUEFlags(StorageController.Instance.Progress.FUE, ProgressData.FUEFlags.None, ProgressData.FUEFlags.TournamentLevelCompleted))
 		{
 		    var tournamentStart1 = UIMainController.Instance.GetWindow<UIPopupWindow>("TournamentStart1");
-		    tournamentStart1.OpenPopup(x => { ShowBottomElements();ShowTopElements(); });
+		    tournamentStart1.OpenPopup(x => { StorageController.Instance.Progress.FUE |= ProgressData.FUEFlags.TournamentLevelCompleted; ShowBottomElements();ShowTopElements(); });
         }
         else if(GameController.Instance.GetMatch3Level() > ResourceManager.GetGameSettings().playableLevelsLimit && !GameController.Instance.IsRestrictedPopUpShownOneTime)
 		{

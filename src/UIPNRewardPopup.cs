@@ -14,7 +14,8 @@ public class UIPNRewardPopup : UIBaseWindow
 	{
 		if (_rewards != null)
 		{
-			_rewards.ReceiveAllRewards();
+			// Each reward is saved and shown on the counters at once.
+			_rewards.Rewards.ForEach(x => x.ReceiveReward());
 			_rewards.InvokeAllPostActions();
 			_rewards = null;
 		}

@@ -9,7 +9,7 @@ using Xunit;
 namespace Game.Tests
 {
 	/// <summary>
-	/// The level modes: tutorials in a level, a tutorial (FUE) level, a daily-challenge sequence and infinity mode.
+	/// The level modes: tutorials in a level, a tutorial (FUE) level, a daily-challenge sequence, infinity mode and tournament points.
 	/// The levels of Levels/modes: 1 and 2 are won by one cherry match, 3 has a bomb and a two-step tutorial.
 	/// </summary>
 	[Collection("engine")]
@@ -140,6 +140,23 @@ namespace Game.Tests
 			string screen = Run("click Play");
 			Assert.DoesNotContain("[GameInfo]", screen);
 			Assert.Contains("[TasksForLevelAdvanced] levelText: \u221E", screen);
+		}
+
+		[Fact]
+		public void InATournamentTheStartPopupComesFirstOnceThenALevelsPointsArePostedAndFlyIn()
+		{
+			Modes(ResourceManager.GetTournamentSettings().minM3LevelForTournaments, 2);
+			Assert.Contains("[TournamentStart1]", Run("server online", "server tournament Week 300", "click Play"));
+			Assert.Contains("[GameInfo]", Run("click Close", "click Play"));
+			Run("click PlaySpecialLevels", "click Play", "wait 3");
+
+			Assert.Contains("[LevelComplete]", Win());
+
+			int points = SessionAssistant.logic.TournamentPoints;
+			Assert.True(points > 0);
+			Assert.Equal(points, GameController.Instance.M3Tournaments.GetTournamentByType(M3Tournaments.M3TournamentType.Week).Score);
+			Assert.Contains("TPointsFlyText(Clone): +" + points, Run("click Continue"));
+			Assert.DoesNotContain("[TournamentStart1]", Run("wait 2", "click Play"));
 		}
 	}
 }

@@ -68,26 +68,16 @@ namespace Game.Tests
 		[Fact]
 		public void ThePushRewardButtonFollowsTheServersAnswer()
 		{
-			try
-			{
-				GameController.Instance.PN.Token = "push-1";
-				Notify(UIEventType.PNRewardUpdated);
-				Assert.Contains("[LostConnection]", Run("click PushReward"));
-				Run("click LostConnection/Close");
+			Assert.Contains("[LostConnection]", Run("server pn push-1 Coins 70", "click PushReward"));
+			Run("click LostConnection/Close", "server online");
+			Assert.Contains("[PNReward]", Run("click PushReward"));
+			string screen = Run("click Take");
+			Assert.Contains("coinsCountTextElement: 70", screen);
+			Assert.DoesNotContain("<PushReward>", screen);
 
-				GameServer.Instance.SetOnline(true);
-				GameServer.Instance.AddPNReward("push-1", "[{\"id\":\"Coins\",\"amount\":70}]");
-				Assert.Contains("[PNReward]", Run("click PushReward"));
-				Run("click Take");
-				Assert.Equal(70, GameController.Instance.GetCoins());
-
-				Notify(UIEventType.PNRewardUpdated);
-				Assert.Contains("no button PushReward", Run("click PushReward"));
-			}
-			finally
-			{
-				GameServer.Instance.SetOnline(false);
-			}
+			screen = Run("server pn push-2", "click PushReward");
+			Assert.DoesNotContain("[PNReward]", screen);
+			Assert.DoesNotContain("<PushReward>", screen);
 		}
 
 		[Fact]
@@ -142,38 +132,21 @@ namespace Game.Tests
 		[Fact]
 		public void TheTournamentIconShowsTheFirstEndingTournamentUntilItEnds()
 		{
-			TournamentSettings settings = ResourceManager.GetTournamentSettings();
-			bool disabled = settings.disableTournaments;
-			try
-			{
-				settings.disableTournaments = false;
-				GameServer.Instance.SetOnline(true);
-				GameServer.Instance.SetServerTime(1000);
-				GameController.Instance.GetProgress().Match3Level = settings.minM3LevelForTournaments;
-				GameController.Instance.M3Tournaments.tournaments.Add(new M3Tournaments.Tournament { Type = M3Tournaments.M3TournamentType.Month, EndTournamentTime = 9000 });
-				GameController.Instance.M3Tournaments.tournaments.Add(new M3Tournaments.Tournament { Type = M3Tournaments.M3TournamentType.Week, EndTournamentTime = 1003 });
-				Notify(UIEventType.TournamentUpdated);
+			Transform icon = GameUI.transform.Find("Tournament");
+			Assert.DoesNotContain("<Tournament>", Run("server online", "server tournament Week 3"));
+			GameController.Instance.GetProgress().Match3Level = ResourceManager.GetTournamentSettings().minM3LevelForTournaments;
 
-				Transform icon = GameUI.transform.Find("Tournament");
-				Assert.Contains("_tournamentTimer: 00:03", Run("frames 1"));
-				Assert.True(icon.Find("_tournamentSpecial/Week").gameObject.activeSelf);
-				Assert.False(icon.Find("_tournamentSpecial/Month").gameObject.activeSelf);
+			Assert.Contains("_tournamentTimer: 00:03", Run("server tournament Month 8000", "server tournament Week 3"));
+			Assert.True(icon.Find("_tournamentSpecial/Week").gameObject.activeSelf);
+			Assert.False(icon.Find("_tournamentSpecial/Month").gameObject.activeSelf);
 
-				Run("wait 4");
-				Assert.False(icon.Find("_tournamentSpecial").gameObject.activeSelf);
-				Assert.True(icon.Find("_tournamentAll").gameObject.activeSelf);
+			Run("wait 4");
+			Assert.False(icon.Find("_tournamentSpecial").gameObject.activeSelf);
+			Assert.True(icon.Find("_tournamentAll").gameObject.activeSelf);
 
-				GameServer.Instance.SetOnline(false);
-				Notify(UIEventType.ConnectionStatusChanged);
-				Assert.True(icon.Find("_tournamentNoConnection").gameObject.activeSelf);
-				Assert.False(icon.Find("_tournamentAll").gameObject.activeSelf);
-			}
-			finally
-			{
-				settings.disableTournaments = disabled;
-				GameServer.Instance.SetOnline(false);
-				GameServer.Instance.SetServerTime(0);
-			}
+			Run("server offline");
+			Assert.True(icon.Find("_tournamentNoConnection").gameObject.activeSelf);
+			Assert.False(icon.Find("_tournamentAll").gameObject.activeSelf);
 		}
 
 		[Fact]
