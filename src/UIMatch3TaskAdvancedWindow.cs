@@ -35,29 +35,8 @@ public class UIMatch3TaskAdvancedWindow : UIBaseWindow
 	{
 		var levelNum = _sequence ? LevelLoadController.Instance.LoadedLevelNum : GameController.Instance.GetMatch3Level();
 		levelText.text = _tournament ? "\u221E" : levelNum.ToString();
-		ShowTasks(LevelLoadController.Instance.GetLevelTasks(levelNum));
+		UITaskPanelWindow.ShowTasks(_rows, taskPrefab, tasksRoot, LevelLoadController.Instance.GetLevelTasks(levelNum));
 		base.OpenWindow();
-	}
-
-	private void ShowTasks(Dictionary<string, KeyValuePair<int, int>> tasks)
-	{
-		foreach (var row in _rows)
-		{
-			if (row != null)
-				Destroy(row.gameObject);
-		}
-		_rows.Clear();
-		if (tasks == null)
-			return;
-		foreach (var task in tasks)
-		{
-			var row = Instantiate(taskPrefab, tasksRoot, false);
-			row.gameObject.SetActive(true);
-			row.Id = task.Value.Key;
-			row.SetIcon(task.Value.Key);
-			row.SetData(task.Key, task.Value.Value);
-			_rows.Add(row);
-		}
 	}
 
 	public void OnPlayButtonClick()

@@ -17,22 +17,30 @@ public class UITaskPanelWindow : UIBaseWindow
 	/// </summary>
 	public void SetData(Dictionary<string, KeyValuePair<int, int>> data)
 	{
-		foreach (var row in _rows)
+		ShowTasks(_rows, taskPrefab, tasksRoot, data);
+	}
+
+	/// <summary>
+	/// Replaces the rows under root with one row a task, made from the prefab.
+	/// </summary>
+	public static void ShowTasks(List<UICollectTaskInfo> rows, UICollectTaskInfo prefab, RectTransform root, Dictionary<string, KeyValuePair<int, int>> tasks)
+	{
+		foreach (var row in rows)
 		{
 			if (row != null)
 				Destroy(row.gameObject);
 		}
-		_rows.Clear();
-		if (data == null)
+		rows.Clear();
+		if (tasks == null)
 			return;
-		foreach (var task in data)
+		foreach (var task in tasks)
 		{
-			var row = Instantiate(taskPrefab, tasksRoot, false);
+			var row = Instantiate(prefab, root, false);
 			row.gameObject.SetActive(true);
 			row.Id = task.Value.Key;
 			row.SetIcon(task.Value.Key);
 			row.SetData(task.Key, task.Value.Value);
-			_rows.Add(row);
+			rows.Add(row);
 		}
 	}
 
