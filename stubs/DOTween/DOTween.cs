@@ -26,7 +26,7 @@ namespace DG.Tweening
             return TweenManager.Register(Tweens.Float(getter, setter, endValue, duration));
         }
 
-        /// <summary>Kills the tweens whose target or id is targetOrId; returns how many.</summary>
+        /// <summary>Kills the tweens whose target is targetOrId; returns how many.</summary>
         public static int Kill(object targetOrId, bool complete = false)
         {
             if (targetOrId == null) return 0;
@@ -34,80 +34,13 @@ namespace DG.Tweening
             foreach (var t in TweenManager.Snapshot())
             {
                 if (!t.active) continue;
-                if (Equals(t.target, targetOrId) || Equals(t.id, targetOrId) || (t.stringId != null && Equals(t.stringId, targetOrId)))
+                if (Equals(t.target, targetOrId))
                 {
                     t.Kill(complete);
                     n++;
                 }
             }
             return n;
-        }
-
-        public static int KillAll(bool complete = false)
-        {
-            int n = 0;
-            foreach (var t in TweenManager.Snapshot())
-            {
-                if (!t.active) continue;
-                t.Kill(complete);
-                n++;
-            }
-            return n;
-        }
-
-        public static int Complete(object targetOrId, bool withCallbacks = false)
-        {
-            if (targetOrId == null) return 0;
-            int n = 0;
-            foreach (var t in TweenManager.Snapshot())
-            {
-                if (!t.active || t.complete) continue;
-                if (Equals(t.target, targetOrId) || Equals(t.id, targetOrId))
-                {
-                    t.Complete(withCallbacks);
-                    n++;
-                }
-            }
-            return n;
-        }
-
-        public static int CompleteAll(bool withCallbacks = false)
-        {
-            int n = 0;
-            foreach (var t in TweenManager.Snapshot())
-            {
-                if (!t.active || t.complete) continue;
-                t.Complete(withCallbacks);
-                n++;
-            }
-            return n;
-        }
-
-        public static bool IsTweening(object targetOrId, bool alsoCheckIfIsPlaying = false)
-        {
-            foreach (var t in TweenManager.Snapshot())
-                if (t.active && (Equals(t.target, targetOrId) || Equals(t.id, targetOrId)) && (!alsoCheckIfIsPlaying || t.IsPlaying()))
-                    return true;
-            return false;
-        }
-
-        public static int TotalPlayingTweens()
-        {
-            int n = 0;
-            foreach (var t in TweenManager.Snapshot()) if (t.IsPlaying()) n++;
-            return n;
-        }
-
-        /// <summary>Kills every tween without callbacks and forgets the runner (for a host resetting the world).</summary>
-        public static void Clear(bool destroy = false)
-        {
-            TweenManager.Clear();
-        }
-
-        /// <summary>Advances every live tween by deltaTime now (the runner calls this once a frame).</summary>
-        public static void ManualUpdate(float deltaTime, float unscaledDeltaTime)
-        {
-            TweenManager.Step(deltaTime);
         }
     }
 
@@ -172,12 +105,6 @@ namespace DG.Tweening
             _lastFrame = frame;
             _tick++;
             Advance(Time.deltaTime, _tick);
-        }
-
-        internal static void Step(float dt)
-        {
-            _tick++;
-            Advance(dt, _tick);
         }
 
         // A tween created before this update (between frames, or earlier in this frame) advances now by the whole

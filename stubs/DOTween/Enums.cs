@@ -54,12 +54,4 @@ namespace DG.Tweening
         WorldAxisAdd,
         LocalAxisAdd
     }
-
-    public enum UpdateType
-    {
-        Normal,
-        Late,
-        Fixed,
-        Manual
-    }
 }

@@ -45,15 +45,6 @@ namespace DG.Tweening
             return this;
         }
 
-        public Sequence Prepend(Tween t)
-        {
-            if (!CanAdd(t)) return this;
-            Shift(t.delay + t.FullDurationAsNested());
-            AddTween(0f, t);
-            _lastTweenInsertTime = 0f;
-            return this;
-        }
-
         public Sequence AppendInterval(float interval)
         {
             if (CanBuild() && interval > 0f) _duration += interval;
@@ -69,11 +60,6 @@ namespace DG.Tweening
         public Sequence AppendCallback(TweenCallback callback)
         {
             return InsertCallback(_duration, callback);
-        }
-
-        public Sequence PrependCallback(TweenCallback callback)
-        {
-            return InsertCallback(0f, callback);
         }
 
         public Sequence InsertCallback(float atPosition, TweenCallback callback)
@@ -210,10 +196,5 @@ namespace DG.Tweening
             foreach (var it in _items)
                 if (it.tween != null) { it.tween.active = false; it.tween.playing = false; }
         }
-    }
-
-    internal static class TweenNestingExtensions
-    {
-        internal static float FullDurationAsNested(this Tween t) => t.IsInfinite ? t.LoopDuration : t.FullDuration;
     }
 }

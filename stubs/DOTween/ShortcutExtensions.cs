@@ -91,10 +91,5 @@ namespace DG.Tweening
         {
             return DOTween.Kill(target, complete);
         }
-
-        public static int DOComplete(this Component target, bool withCallbacks = false)
-        {
-            return DOTween.Complete(target, withCallbacks);
-        }
     }
 }

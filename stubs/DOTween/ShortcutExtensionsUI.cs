@@ -12,16 +12,5 @@ namespace DG.Tweening
             t.target = target;
             return TweenManager.Register(t);
         }
-
-        public static TweenerCore<float> DOFade(this Graphic target, float endValue, float duration)
-        {
-            var t = Tweens.Float(() => target.color.a, a =>
-            {
-                Color c = target.color;
-                target.color = new Color(c.r, c.g, c.b, a);
-            }, endValue, duration);
-            t.target = target;
-            return TweenManager.Register(t);
-        }
     }
 }

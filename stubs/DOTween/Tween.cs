@@ -8,22 +8,11 @@ namespace DG.Tweening
     {
         internal const float Epsilon = 0.00001f;
 
-        public object id;
-        public string stringId;
-        public int intId = -999;
         public object target;
         public float timeScale = 1f;
-        public bool isRelative;
 
-        public TweenCallback onPlay;
-        public TweenCallback onPause;
-        public TweenCallback onRewind;
-        public TweenCallback onUpdate;
-        public TweenCallback onStepComplete;
         public TweenCallback onComplete;
-        public TweenCallback onKill;
         public TweenCallback<int> onWaypointChange;
-        internal TweenCallback onStart;
 
         internal float delay;
         internal int loops = 1;
@@ -82,8 +71,6 @@ namespace DG.Tweening
             if (started) return;
             started = true;
             Startup();
-            Fire(onStart);
-            Fire(onPlay);
         }
 
         internal void Fire(TweenCallback cb)
@@ -128,7 +115,6 @@ namespace DG.Tweening
             {
                 ApplyLoop(0f, completedLoops);
                 if (!active) return;
-                Fire(onUpdate);
                 if (IsInfinite) return;
                 completedLoops = loops;
                 Finish();
@@ -142,18 +128,13 @@ namespace DG.Tweening
                 {
                     ApplyLoop(d, completedLoops);
                     if (!active) return;
-                    Fire(onUpdate);
                     completedLoops++;
-                    Fire(onStepComplete);
-                    if (!active) return;
                     if (!IsInfinite && completedLoops >= loops) { Finish(); return; }
                     BeginLoop(completedLoops);
                     if (++guard > 100000) return;
                     continue;
                 }
                 ApplyLoop(Math.Max(0f, pos - completedLoops * d), completedLoops);
-                if (!active) return;
-                Fire(onUpdate);
                 return;
             }
         }
@@ -188,7 +169,6 @@ namespace DG.Tweening
             active = false;
             playing = false;
             TweenManager.Remove(this);
-            if (fireOnKill) Fire(onKill);
         }
 
         // ---- Control (DOTween's TweenExtensions) ----
@@ -227,61 +207,17 @@ namespace DG.Tweening
             return includeLoops ? FullDuration : LoopDuration;
         }
 
-        public float Delay() { return delay; }
-
-        public float Elapsed(bool includeLoops = true)
-        {
-            if (includeLoops) return position;
-            float d = LoopDuration;
-            return d <= 0f ? 0f : position - completedLoops * d;
-        }
-
-        public int CompletedLoops() { return completedLoops; }
-
-        public int Loops() { return loops; }
-
-        public bool IsActive() { return active; }
-
         public bool IsComplete() { return complete; }
-
-        public bool IsPlaying() { return active && playing && !complete; }
 
         public void Play()
         {
             if (!active || IsNested || playing || complete) return;
             playing = true;
-            Fire(onPlay);
         }
 
         public void Pause()
         {
             if (!active || IsNested || !playing) return;
-            playing = false;
-            Fire(onPause);
-        }
-
-        public void TogglePause()
-        {
-            if (playing) Pause(); else Play();
-        }
-
-        /// <summary>Goes back to the start (before the delay) and plays again.</summary>
-        public void Restart(bool includeDelay = true)
-        {
-            if (!active || IsNested) return;
-            Rewind(includeDelay);
-            playing = true;
-            Fire(onPlay);
-        }
-
-        public void Rewind(bool includeDelay = true)
-        {
-            if (!active || IsNested) return;
-            position = 0f;
-            completedLoops = 0;
-            complete = false;
-            if (includeDelay) { delayDone = delay <= 0f; delayElapsed = 0f; }
-            if (started) { RewindValues(); Fire(onRewind); }
             playing = false;
         }
     }

@@ -7,7 +7,6 @@ namespace DG.Tweening
     public abstract class Tweener : Tween
     {
         internal float duration;
-        internal bool isFrom;
 
         internal override float LoopDuration => duration;
 
@@ -32,17 +31,15 @@ namespace DG.Tweening
         private readonly DOGetter<T> _getter;
         private readonly DOSetter<T> _setter;
         private readonly Func<T, T, float, T> _lerp;
-        private readonly Func<T, T, T> _add;
         public T startValue;
         public T endValue;
 
         internal TweenerCore(DOGetter<T> getter, DOSetter<T> setter, T endValue, float duration,
-            Func<T, T, float, T> lerp, Func<T, T, T> add)
+            Func<T, T, float, T> lerp)
         {
             _getter = getter;
             _setter = setter;
             _lerp = lerp;
-            _add = add;
             this.endValue = endValue;
             this.duration = duration;
         }
@@ -50,13 +47,6 @@ namespace DG.Tweening
         internal override void Startup()
         {
             startValue = _getter();
-            if (isRelative && _add != null) endValue = _add(startValue, endValue);
-            if (isFrom)
-            {
-                T tmp = startValue;
-                startValue = endValue;
-                endValue = tmp;
-            }
         }
 
         internal override void ApplyEased(float e)
@@ -64,14 +54,6 @@ namespace DG.Tweening
             if (e >= 1f) _setter(endValue);
             else if (e <= 0f) _setter(startValue);
             else _setter(_lerp(startValue, endValue, e));
-        }
-
-        /// <summary>Changes the end value; if snapStartValue the start value is re-read now.</summary>
-        public TweenerCore<T> ChangeEndValue(T newEndValue, bool snapStartValue = false)
-        {
-            endValue = newEndValue;
-            if (snapStartValue && started) startValue = _getter();
-            return this;
         }
     }
 
@@ -99,20 +81,13 @@ namespace DG.Tweening
         {
             _start = _getEuler();
             Vector3 end = _target;
-            if (isRelative || _mode == RotateMode.WorldAxisAdd || _mode == RotateMode.LocalAxisAdd)
+            if (_mode == RotateMode.WorldAxisAdd || _mode == RotateMode.LocalAxisAdd)
                 end = new Vector3(_start.x + end.x, _start.y + end.y, _start.z + end.z);
             if (_mode == RotateMode.Fast)
                 end = new Vector3(_start.x + ShortDelta(_start.x, end.x), _start.y + ShortDelta(_start.y, end.y), _start.z + ShortDelta(_start.z, end.z));
             _end = end;
             // The exact rotation set at the end.
-            _final = _mode == RotateMode.Fast && !isRelative ? _target : _end;
-            if (isFrom)
-            {
-                _final = _start;
-                Vector3 tmp = _start;
-                _start = _end;
-                _end = tmp;
-            }
+            _final = _mode == RotateMode.Fast ? _target : _end;
         }
 
         private static float ShortDelta(float from, float to)
@@ -157,7 +132,7 @@ namespace DG.Tweening
             var wps = new Vector3[_waypoints.Length + 1];
             wps[0] = _transform.position;
             for (int i = 0; i < _waypoints.Length; i++)
-                wps[i + 1] = isRelative ? Tweens.Add(wps[0], _waypoints[i]) : _waypoints[i];
+                wps[i + 1] = _waypoints[i];
             var pts = new System.Collections.Generic.List<Vector3>();
             var wpIndexAtPoint = new System.Collections.Generic.List<int>();
             pts.Add(wps[0]);
@@ -269,12 +244,12 @@ namespace DG.Tweening
         public static float Lerp(float a, float b, float t) => a + (b - a) * t;
 
         public static TweenerCore<float> Float(DOGetter<float> getter, DOSetter<float> setter, float end, float duration)
-            => new TweenerCore<float>(getter, setter, end, duration, Lerp, (a, b) => a + b);
+            => new TweenerCore<float>(getter, setter, end, duration, Lerp);
 
         public static TweenerCore<Vector3> Vector(DOGetter<Vector3> getter, DOSetter<Vector3> setter, Vector3 end, float duration)
-            => new TweenerCore<Vector3>(getter, setter, end, duration, Lerp, Add);
+            => new TweenerCore<Vector3>(getter, setter, end, duration, Lerp);
 
         public static TweenerCore<Color> Color(DOGetter<Color> getter, DOSetter<Color> setter, Color end, float duration)
-            => new TweenerCore<Color>(getter, setter, end, duration, Lerp, Add);
+            => new TweenerCore<Color>(getter, setter, end, duration, Lerp);
     }
 }

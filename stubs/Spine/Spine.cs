@@ -26,7 +26,6 @@ namespace Spine
         public Skeleton(SkeletonData data) { this.data = data; }
 
         public SkeletonData data;
-        public SkeletonData Data => data;
     }
 
     public class TrackEntry
@@ -50,7 +49,5 @@ namespace Spine
             m_Tracks[trackIndex] = entry;
             return entry;
         }
-
-        public TrackEntry GetCurrent(int trackIndex) => m_Tracks.TryGetValue(trackIndex, out TrackEntry e) ? e : null;
     }
 }

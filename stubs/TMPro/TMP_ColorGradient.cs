@@ -1,13 +1,9 @@
-// Headless stand-in for TextMesh Pro's TMP_ColorGradient asset (TMPro): four corner colours of a text gradient.
+// Headless stand-in for TextMesh Pro's TMP_ColorGradient asset (TMPro): a text gradient asset; the game only holds references to it.
 using UnityEngine;
 
 namespace TMPro
 {
     public class TMP_ColorGradient : ScriptableObject
     {
-        public Color topLeft = Color.white;
-        public Color topRight = Color.white;
-        public Color bottomLeft = Color.white;
-        public Color bottomRight = Color.white;
     }
 }

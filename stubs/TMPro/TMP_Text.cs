@@ -20,11 +20,6 @@ namespace TMPro
             set { m_text = value ?? string.Empty; }
         }
 
-        public void SetText(string sourceText)
-        {
-            text = sourceText;
-        }
-
         public TMP_ColorGradient colorGradientPreset
         {
             get { return m_fontColorGradientPreset; }

@@ -7,10 +7,6 @@ namespace UnityEngine.Events
     [Serializable]
     public abstract class UnityEventBase
     {
-        internal abstract int ListenerCount { get; }
-
-        public int GetPersistentEventCount() { return 0; }
-
         /// <summary>Removes every listener added at run time.</summary>
         public abstract void RemoveAllListeners();
 
@@ -25,17 +21,9 @@ namespace UnityEngine.Events
         [NonSerialized]
         private readonly List<TDelegate> _listeners = new List<TDelegate>();
 
-        internal override int ListenerCount => _listeners.Count;
-
         protected void Add(TDelegate call)
         {
             if (call != null) _listeners.Add(call);
-        }
-
-        protected void Remove(TDelegate call)
-        {
-            if (call == null) return;
-            _listeners.RemoveAll(d => d.Equals(call));
         }
 
         public override void RemoveAllListeners() { _listeners.Clear(); }
@@ -47,7 +35,6 @@ namespace UnityEngine.Events
     public class UnityEvent : UnityEventListeners<UnityAction>
     {
         public void AddListener(UnityAction call) { Add(call); }
-        public void RemoveListener(UnityAction call) { Remove(call); }
 
         public void Invoke()
         {
@@ -59,35 +46,10 @@ namespace UnityEngine.Events
     public class UnityEvent<T0> : UnityEventListeners<UnityAction<T0>>
     {
         public void AddListener(UnityAction<T0> call) { Add(call); }
-        public void RemoveListener(UnityAction<T0> call) { Remove(call); }
 
         public void Invoke(T0 arg0)
         {
             foreach (var l in Snapshot()) l(arg0);
-        }
-    }
-
-    [Serializable]
-    public class UnityEvent<T0, T1> : UnityEventListeners<UnityAction<T0, T1>>
-    {
-        public void AddListener(UnityAction<T0, T1> call) { Add(call); }
-        public void RemoveListener(UnityAction<T0, T1> call) { Remove(call); }
-
-        public void Invoke(T0 arg0, T1 arg1)
-        {
-            foreach (var l in Snapshot()) l(arg0, arg1);
-        }
-    }
-
-    [Serializable]
-    public class UnityEvent<T0, T1, T2> : UnityEventListeners<UnityAction<T0, T1, T2>>
-    {
-        public void AddListener(UnityAction<T0, T1, T2> call) { Add(call); }
-        public void RemoveListener(UnityAction<T0, T1, T2> call) { Remove(call); }
-
-        public void Invoke(T0 arg0, T1 arg1, T2 arg2)
-        {
-            foreach (var l in Snapshot()) l(arg0, arg1, arg2);
         }
     }
 }

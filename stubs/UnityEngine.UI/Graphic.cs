@@ -1,4 +1,4 @@
-// Headless stand-in for Unity UI's Graphic and MaskableGraphic (UnityEngine.UI): colour, material and raycast flag of a UI element.
+// Headless stand-in for Unity UI's Graphic and MaskableGraphic (UnityEngine.UI): colour and material of a UI element.
 namespace UnityEngine.UI
 {
     [RequireComponent(typeof(RectTransform))]
@@ -10,9 +10,6 @@ namespace UnityEngine.UI
         [SerializeField]
         private Material m_Material;
 
-        [SerializeField]
-        private bool m_RaycastTarget = true;
-
         public virtual Color color
         {
             get { return m_Color; }
@@ -23,12 +20,6 @@ namespace UnityEngine.UI
         {
             get { return m_Material; }
             set { m_Material = value; }
-        }
-
-        public virtual bool raycastTarget
-        {
-            get { return m_RaycastTarget; }
-            set { m_RaycastTarget = value; }
         }
 
         /// <summary>The element's RectTransform (AddComponent gives a Graphic one).</summary>
@@ -43,13 +34,5 @@ namespace UnityEngine.UI
 
     public abstract class MaskableGraphic : Graphic
     {
-        [SerializeField]
-        private bool m_Maskable = true;
-
-        public bool maskable
-        {
-            get { return m_Maskable; }
-            set { m_Maskable = value; }
-        }
     }
 }

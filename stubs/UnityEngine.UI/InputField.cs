@@ -7,16 +7,10 @@ namespace UnityEngine.UI
     public class InputField : Selectable
     {
         [Serializable]
-        public class SubmitEvent : UnityEvent<string> { }
-
-        [Serializable]
         public class OnChangeEvent : UnityEvent<string> { }
 
         [SerializeField]
         private string m_Text = string.Empty;
-
-        [SerializeField]
-        private SubmitEvent m_OnEndEdit = new SubmitEvent();
 
         [SerializeField]
         private OnChangeEvent m_OnValueChanged = new OnChangeEvent();
@@ -32,12 +26,6 @@ namespace UnityEngine.UI
                 m_Text = v;
                 m_OnValueChanged.Invoke(v);
             }
-        }
-
-        public SubmitEvent onEndEdit
-        {
-            get { return m_OnEndEdit; }
-            set { m_OnEndEdit = value; }
         }
 
         public OnChangeEvent onValueChanged

@@ -23,7 +23,6 @@ namespace UnityEngine
 
         public float length { get; set; }
         public WrapMode wrapMode { get; set; }
-        public bool legacy { get; set; } = true;
     }
 
     /// <summary>The playback state of one clip. Its time runs with game time while it plays.</summary>
@@ -57,18 +56,6 @@ namespace UnityEngine
         {
             get { Settle(); return (float)RawTime; }
             set { m_BaseTime = value; m_StartGameTime = Time.s_Time; }
-        }
-
-        public float normalizedTime
-        {
-            get => length > 0f ? time / length : 0f;
-            set => time = value * length;
-        }
-
-        public bool enabled
-        {
-            get { Settle(); return m_Playing; }
-            set { if (value) Start(RawTime, Time.s_Time); else Stop(); }
         }
 
         internal bool IsPlaying { get { Settle(); return m_Playing; } }
@@ -117,7 +104,6 @@ namespace UnityEngine
         }
 
         public bool playAutomatically { get; set; } = true;
-        public WrapMode wrapMode { get; set; }
 
         Dictionary<string, AnimationState> States
         {
@@ -157,8 +143,6 @@ namespace UnityEngine
             if (i >= 0) return m_Clips[i];
             return clip != null && clip.name == name ? clip : null;
         }
-
-        public int GetClipCount() => m_Clips.Count;
 
         public bool isPlaying
         {
@@ -209,11 +193,6 @@ namespace UnityEngine
             foreach (AnimationState s in States.Values) s.Stop();
         }
 
-        public void Stop(string name)
-        {
-            if (name != null && States.TryGetValue(name, out AnimationState s)) s.Stop();
-        }
-
         public void Sample() { }
 
         /// <summary>Starts queued clips at the game time the previous ones ended.</summary>
@@ -252,19 +231,11 @@ namespace UnityEngine
         [NonSerialized] readonly Dictionary<string, object> m_Params = new Dictionary<string, object>();
         [NonSerialized] readonly HashSet<string> m_Triggers = new HashSet<string>();
 
-        public float speed { get; set; } = 1f;
-
         /// <summary>The last state passed to Play (headless: no state machine runs).</summary>
         public string currentStateName { get; private set; }
 
         public void SetBool(string name, bool value) => m_Params[name] = value;
-        public bool GetBool(string name) => m_Params.TryGetValue(name, out object v) && v is bool b && b;
-        public void SetInteger(string name, int value) => m_Params[name] = value;
-        public int GetInteger(string name) => m_Params.TryGetValue(name, out object v) && v is int i ? i : 0;
-        public void SetFloat(string name, float value) => m_Params[name] = value;
-        public float GetFloat(string name) => m_Params.TryGetValue(name, out object v) && v is float f ? f : 0f;
         public void SetTrigger(string name) => m_Triggers.Add(name);
-        public void ResetTrigger(string name) => m_Triggers.Remove(name);
         public void Play(string stateName) => currentStateName = stateName;
     }
 

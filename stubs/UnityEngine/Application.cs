@@ -19,19 +19,7 @@ namespace UnityEngine
 
         /// <summary>The platform the game believes it runs on (Host.Platform sets it; LinuxPlayer by default).</summary>
         public static RuntimePlatform platform => Host.Platform;
-
-        public static bool isEditor => false;
-        public static bool isPlaying => true;
         public static string version => "1.0.0";
-        public static int targetFrameRate { get; set; } = 60;
-
-        public static void OpenURL(string url) => Debug.Log("Application.OpenURL: " + url);
-
-        public static void Quit()
-        {
-            Host.QuitRequested = true;
-            Debug.Log("Application.Quit");
-        }
 
         internal static void RaiseLog(string condition, string stackTrace, LogType type) =>
             logMessageReceived?.Invoke(condition, stackTrace, type);

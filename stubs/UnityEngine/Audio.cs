@@ -23,7 +23,6 @@ namespace UnityEngine
 
         public AudioClip clip { get; set; }
         public float volume { get; set; } = 1f;
-        public float pitch { get; set; } = 1f;
         public bool mute { get; set; }
         public bool loop { get; set; }
 
@@ -41,13 +40,6 @@ namespace UnityEngine
 
         public void Pause() => m_Playing = false;
 
-        public void UnPause()
-        {
-            if (clip != null) m_Playing = true;
-        }
-
         public void PlayOneShot(AudioClip oneShot) { }
-
-        public void PlayOneShot(AudioClip oneShot, float volumeScale) { }
     }
 }

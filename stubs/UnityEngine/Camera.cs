@@ -11,8 +11,6 @@ namespace UnityEngine
         public bool orthographic { get; set; } = true;
         public float orthographicSize { get; set; } = 5f;
         public float fieldOfView { get; set; } = 60f;
-        public float nearClipPlane { get; set; } = 0.3f;
-        public float farClipPlane { get; set; } = 1000f;
 
         float m_Aspect = -1f;
 
@@ -69,10 +67,6 @@ namespace UnityEngine
 
         public Vector3 ScreenToWorldPoint(Vector3 screen) =>
             ViewportToWorldPoint(new Vector3(screen.x / pixelWidth, screen.y / pixelHeight, screen.z));
-
-        public Vector3 ScreenToViewportPoint(Vector3 screen) => new Vector3(screen.x / pixelWidth, screen.y / pixelHeight, screen.z);
-
-        public Vector3 ViewportToScreenPoint(Vector3 viewport) => new Vector3(viewport.x * pixelWidth, viewport.y * pixelHeight, viewport.z);
     }
 
     public sealed class Canvas : Behaviour

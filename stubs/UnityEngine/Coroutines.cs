@@ -17,8 +17,6 @@ namespace UnityEngine
 
     public class AsyncOperation : YieldInstruction
     {
-        public bool isDone => true;
-        public float progress => 1f;
     }
 
     public abstract class CustomYieldInstruction : IEnumerator
@@ -43,23 +41,6 @@ namespace UnityEngine
         public override bool keepWaiting => !m_Predicate();
     }
 
-    public class WaitForSecondsRealtime : CustomYieldInstruction
-    {
-        float m_End = -1f;
-        public float waitTime { get; set; }
-        public WaitForSecondsRealtime(float time) { waitTime = time; }
-        public override bool keepWaiting
-        {
-            get
-            {
-                if (m_End < 0f) m_End = Time.realtimeSinceStartup + waitTime;
-                if (Time.realtimeSinceStartup < m_End - 1e-5f) return true;
-                m_End = -1f;
-                return false;
-            }
-        }
-    }
-
     /// <summary>A running coroutine; also the scheduler that resumes them each frame.</summary>
     public sealed class Coroutine : YieldInstruction
     {
@@ -69,7 +50,6 @@ namespace UnityEngine
         const int MaxStepsPerResume = 1000000;
 
         internal readonly MonoBehaviour m_Owner;
-        readonly IEnumerator m_Routine;
         readonly Stack<IEnumerator> m_Stack = new Stack<IEnumerator>();
         internal bool m_Done;
         Wait m_Wait;
@@ -84,7 +64,6 @@ namespace UnityEngine
         Coroutine(MonoBehaviour owner, IEnumerator routine)
         {
             m_Owner = owner;
-            m_Routine = routine;
             m_Stack.Push(routine);
         }
 
@@ -102,12 +81,6 @@ namespace UnityEngine
             m_Stack.Clear();
         }
 
-        internal static void StopRoutine(MonoBehaviour owner, IEnumerator routine)
-        {
-            foreach (Coroutine c in s_All.ToArray())
-                if (c.m_Owner == (object)owner && !c.m_Done && c.m_Routine == routine) c.Stop();
-        }
-
         internal static void StopAll(MonoBehaviour owner)
         {
             foreach (Coroutine c in s_All.ToArray())
@@ -115,11 +88,6 @@ namespace UnityEngine
         }
 
         internal static void Clear() => s_All.Clear();
-
-        internal static int RunningCount
-        {
-            get { int n = 0; foreach (Coroutine c in s_All) if (!c.m_Done) n++; return n; }
-        }
 
         /// <summary>Runs the coroutine until it yields something that waits, or ends.</summary>
         void Step()

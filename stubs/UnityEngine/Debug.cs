@@ -15,11 +15,8 @@ namespace UnityEngine
         public static bool WriteToConsole { get; set; } = true;
 
         public static void Log(object message) => Write(LogType.Log, message);
-        public static void Log(object message, Object context) => Write(LogType.Log, message);
         public static void LogWarning(object message) => Write(LogType.Warning, message);
-        public static void LogWarning(object message, Object context) => Write(LogType.Warning, message);
         public static void LogError(object message) => Write(LogType.Error, message);
-        public static void LogError(object message, Object context) => Write(LogType.Error, message);
 
         public static void LogFormat(string format, params object[] args) => Write(LogType.Log, Format(format, args));
         public static void LogWarningFormat(string format, params object[] args) => Write(LogType.Warning, Format(format, args));
@@ -36,18 +33,6 @@ namespace UnityEngine
                 where = " (at " + first + ")";
             }
             Write(LogType.Exception, $"{exception.GetType().Name}: {exception.Message}{where}", exception.StackTrace ?? "");
-        }
-
-        public static void LogException(Exception exception, Object context) => LogException(exception);
-
-        public static void Assert(bool condition)
-        {
-            if (!condition) Write(LogType.Assert, "Assertion failed");
-        }
-
-        public static void Assert(bool condition, object message)
-        {
-            if (!condition) Write(LogType.Assert, "Assertion failed: " + message);
         }
 
         static string Format(string format, object[] args) => string.Format(CultureInfo.InvariantCulture, format, args);

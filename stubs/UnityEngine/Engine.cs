@@ -23,11 +23,6 @@ namespace UnityEngine
                 if (!go.m_Destroyed) yield return go;
         }
 
-        internal static int LiveGameObjectCount
-        {
-            get { int n = 0; foreach (GameObject go in s_GameObjects) if (!go.m_Destroyed) n++; return n; }
-        }
-
         internal static void ReportException(Exception e)
         {
             if (e is TargetInvocationException tie && tie.InnerException != null) e = tie.InnerException;
@@ -52,8 +47,7 @@ namespace UnityEngine
                 return go.m_Transform;
             }
             foreach (RequireComponent rc in type.GetCustomAttributes(typeof(RequireComponent), true))
-                foreach (Type req in new[] { rc.m_Type0, rc.m_Type1, rc.m_Type2 })
-                    if (req != null && go.GetComponent(req) == null) AddComponent(go, req);
+                if (rc.m_Type0 != null && go.GetComponent(rc.m_Type0) == null) AddComponent(go, rc.m_Type0);
 
             var c = (Component)Activator.CreateInstance(type, true);
             Attach(go, c);
@@ -203,16 +197,6 @@ namespace UnityEngine
                 if (m == null) continue;
                 try { m.Invoke(mb, null); }
                 catch (Exception ex) { ReportException(ex); }
-            }
-        }
-
-        /// <summary>Sends a message with no arguments or one argument to every live MonoBehaviour that declares it.</summary>
-        internal static void Broadcast(string message, object arg)
-        {
-            foreach (MonoBehaviour mb in s_Behaviours.ToArray())
-            {
-                if (mb.m_Destroyed || !mb.m_Awoken) continue;
-                Messages.Call(mb, message, false, arg);
             }
         }
 
@@ -399,9 +383,6 @@ namespace UnityEngine
 
         internal static void Cancel(MonoBehaviour target, string method) =>
             s_Entries.RemoveAll(e => (object)e.target == target && (method == null || e.method == method));
-
-        internal static bool IsInvoking(MonoBehaviour target, string method) =>
-            s_Entries.Exists(e => (object)e.target == target && (method == null || e.method == method));
 
         internal static void Clear() => s_Entries.Clear();
 

@@ -34,7 +34,6 @@ namespace UnityEngine
 
         public string tag { get => m_Tag; set => m_Tag = value ?? "Untagged"; }
         public int layer { get; set; }
-        public bool CompareTag(string t) => m_Tag == t;
 
         public bool activeSelf => m_ActiveSelf;
 
@@ -99,16 +98,12 @@ namespace UnityEngine
             return list.Count > 0 ? list[0] : default;
         }
 
-        public T[] GetComponentsInChildren<T>() => GetComponentsInChildren<T>(false);
-
         public T[] GetComponentsInChildren<T>(bool includeInactive)
         {
             var list = new List<T>();
             Collect(this, includeInactive, list, false);
             return list.ToArray();
         }
-
-        public T GetComponentInParent<T>() => GetComponentInParent<T>(false);
 
         public T GetComponentInParent<T>(bool includeInactive)
         {

@@ -11,9 +11,6 @@ namespace UnityEngine
         internal static readonly List<Exception> s_Exceptions = new List<Exception>();
         static int s_Seed;
 
-        /// <summary>Exceptions thrown by game code inside messages, coroutines and Invoke (logged as "ERROR: ..." too).</summary>
-        public static IReadOnlyList<Exception> Exceptions => s_Exceptions;
-
         /// <summary>When true, an exception in game code called by the engine is rethrown from Frame() instead of only logged.</summary>
         public static bool RethrowExceptions { get; set; }
 
@@ -40,12 +37,6 @@ namespace UnityEngine
             Resources.ClearCache();
             PlayerPrefs.Reload();
         }
-
-        /// <summary>Game time in seconds (same as Time.time).</summary>
-        public static float CurrentTime => Time.time;
-
-        /// <summary>Frames run so far (same as Time.frameCount).</summary>
-        public static int FrameCount => Time.frameCount;
 
         /// <summary>
         /// Runs one frame: input, Start for new behaviours, FixedUpdate, Update, coroutines waiting on
@@ -80,17 +71,6 @@ namespace UnityEngine
             Frames(n);
         }
 
-        /// <summary>Runs frames until <paramref name="condition"/> holds (checked before each frame); false if maxFrames ran out.</summary>
-        public static bool RunUntil(Func<bool> condition, int maxFrames = 60 * 60)
-        {
-            for (int i = 0; i < maxFrames; i++)
-            {
-                if (condition()) return true;
-                Frame();
-            }
-            return condition();
-        }
-
         /// <summary>Raised at the start of Reset(), before objects are destroyed, so other stand-ins can drop their state.</summary>
         public static event Action OnReset;
 
@@ -119,19 +99,10 @@ namespace UnityEngine
         /// <summary>Queues a key press: GetKeyDown/GetKey true during the next frame, GetKeyUp the frame after.</summary>
         public static void PressKey(KeyCode key) => Input.QueueKey(key);
 
-        public static void SetScreen(int width, int height)
-        {
-            Screen.width = width;
-            Screen.height = height;
-        }
-
         // ---- Assets and messages ----
 
         /// <summary>Makes Resources.Load(path) return <paramref name="asset"/> (a prefab GameObject, a ScriptableObject, ...).</summary>
         public static void RegisterResource(string path, Object asset) => Resources.Register(path, asset);
-
-        /// <summary>Sends OnApplicationFocus(bool) to every live MonoBehaviour.</summary>
-        public static void SendApplicationFocus(bool focus) => Engine.Broadcast("OnApplicationFocus", focus);
 
         /// <summary>A native plugin's UnitySendMessage: calls the method by name, with the text, on the scripts of the live GameObject of that name; false when there is none.</summary>
         public static bool SendMessage(string gameObjectName, string methodName, string message)
@@ -144,11 +115,5 @@ namespace UnityEngine
             }
             return false;
         }
-
-        // ---- Inspection ----
-
-        public static int LiveGameObjectCount => Engine.LiveGameObjectCount;
-        public static int RunningCoroutineCount => Coroutine.RunningCount;
-        public static IEnumerable<GameObject> AllGameObjects() => Engine.AllGameObjects();
     }
 }

@@ -19,15 +19,10 @@ namespace UnityEngine
         public static bool GetMouseButton(int button) => button == 0 && s_Pressed;
         public static bool GetMouseButtonDown(int button) => button == 0 && s_Down;
         public static bool GetMouseButtonUp(int button) => button == 0 && s_Up;
-        public static int touchCount => 0;
-
-        public static bool GetKey(KeyCode key) => s_KeysHeld.Contains(key);
         public static bool GetKeyDown(KeyCode key) => s_KeysDown.Contains(key);
-        public static bool GetKeyUp(KeyCode key) => s_KeysUp.Contains(key);
 
         internal static void QueuePointer(Vector3 screenPosition, bool pressed) => s_PointerQueue.Enqueue((screenPosition, pressed));
         internal static void QueueKey(KeyCode key) => s_KeyQueue.Enqueue(key);
-        internal static bool HasPending => s_PointerQueue.Count > 0 || s_KeyQueue.Count > 0 || s_KeysHeld.Count > 0;
 
         /// <summary>Applies queued input: at most one button change per frame, so "down" and "up" each last exactly one frame.</summary>
         internal static void BeginFrame()

@@ -30,17 +30,7 @@ namespace UnityEngine
             return Coroutine.Start(this, routine);
         }
 
-        public Coroutine StartCoroutine(string methodName)
-        {
-            object r = Messages.Call(this, methodName, true);
-            if (r is IEnumerator e) return StartCoroutine(e);
-            Debug.LogError($"Coroutine '{methodName}' couldn't be started!");
-            return null;
-        }
-
         public void StopCoroutine(Coroutine routine) => routine?.Stop();
-
-        public void StopCoroutine(IEnumerator routine) => Coroutine.StopRoutine(this, routine);
 
         public void StopAllCoroutines() => Coroutine.StopAll(this);
 
@@ -48,15 +38,6 @@ namespace UnityEngine
 
         /// <summary>Calls the method named <paramref name="methodName"/> (any visibility, base classes too) after <paramref name="time"/> seconds.</summary>
         public void Invoke(string methodName, float time) => Invoker.Add(this, methodName, time, -1f);
-
-        public void InvokeRepeating(string methodName, float time, float repeatRate) =>
-            Invoker.Add(this, methodName, time, repeatRate);
-
-        public void CancelInvoke() => Invoker.Cancel(this, null);
         public void CancelInvoke(string methodName) => Invoker.Cancel(this, methodName);
-        public bool IsInvoking() => Invoker.IsInvoking(this, null);
-        public bool IsInvoking(string methodName) => Invoker.IsInvoking(this, methodName);
-
-        public static void print(object message) => Debug.Log(message);
     }
 }

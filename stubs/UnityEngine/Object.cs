@@ -23,8 +23,6 @@ namespace UnityEngine
         internal virtual string GetNameCore() => m_Name;
         internal virtual void SetNameCore(string value) => m_Name = value ?? "";
 
-        public int GetInstanceID() => m_InstanceID;
-
         internal static bool IsAlive(Object o) => (object)o != null && !o.m_Destroyed;
 
         public static bool operator ==(Object a, Object b)
@@ -81,17 +79,12 @@ namespace UnityEngine
         public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) =>
             Cloner.Clone(original, null, CloneMode.Placed, position, rotation);
 
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent) =>
-            Cloner.Clone(original, parent, CloneMode.Placed, position, rotation);
-
         public static T Instantiate<T>(T original) where T : Object => (T)Instantiate((Object)original);
         public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Instantiate((Object)original, parent);
         public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object =>
             (T)Instantiate((Object)original, parent, worldPositionStays);
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object =>
             (T)Instantiate((Object)original, position, rotation);
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object =>
-            (T)Instantiate((Object)original, position, rotation, parent);
 
         // ---- Find ----
 

@@ -7,7 +7,6 @@ namespace UnityEngine
     public abstract class Collider2D : Behaviour
     {
         public Vector2 offset { get; set; }
-        public bool isTrigger { get; set; }
 
         /// <summary>Whether the world point lies inside the collider.</summary>
         public abstract bool OverlapPoint(Vector2 point);
@@ -91,22 +90,16 @@ namespace UnityEngine
         public Transform transform => collider != null ? collider.transform : null;
         public Vector2 point { get; internal set; }
         public float distance { get; internal set; }
-
-        public static implicit operator bool(RaycastHit2D hit) => hit.collider != null;
     }
 
     public static class Physics2D
     {
         public const int DefaultRaycastLayers = ~(1 << 2);
-        public const int AllLayers = ~0;
 
         internal static readonly List<Collider2D> s_Colliders = new List<Collider2D>();
 
         public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction) =>
             Raycast(origin, direction, float.PositiveInfinity, DefaultRaycastLayers);
-
-        public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance) =>
-            Raycast(origin, direction, distance, DefaultRaycastLayers);
 
         /// <summary>
         /// The nearest enabled, active collider along the ray (a zero direction tests the origin point). Among equal
@@ -135,12 +128,6 @@ namespace UnityEngine
             }
             if (best == null) return default;
             return new RaycastHit2D { collider = best, distance = bestDist, point = origin + dir * bestDist };
-        }
-
-        public static Collider2D OverlapPoint(Vector2 point)
-        {
-            RaycastHit2D hit = Raycast(point, Vector2.zero);
-            return hit.collider;
         }
     }
 }

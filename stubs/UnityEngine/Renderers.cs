@@ -27,8 +27,6 @@ namespace UnityEngine
             }
             set { m_Instance = value; m_SharedMaterial = value; }
         }
-
-        public Material sharedMaterial { get => m_SharedMaterial; set { m_SharedMaterial = value; m_Instance = null; } }
     }
 
     public class SpriteRenderer : Renderer
@@ -36,7 +34,6 @@ namespace UnityEngine
         public Sprite sprite { get; set; }
         public Color color { get; set; } = Color.white;
         public bool flipX { get; set; }
-        public bool flipY { get; set; }
     }
 
     /// <summary>A blank sprite: a name, a rectangle in pixels and a pivot.</summary>
@@ -87,16 +84,13 @@ namespace UnityEngine
         public Color color { get; set; } = Color.white;
 
         public void SetFloat(string propertyName, float value) => m_Floats[propertyName] = value;
-        public float GetFloat(string propertyName) => m_Floats.TryGetValue(propertyName, out float v) ? v : 0f;
     }
 
-    /// <summary>A particle system that "plays" for main.duration seconds of game time (forever if looping).</summary>
+    /// <summary>A particle system that draws nothing: Play and Stop change nothing; main keeps its duration and loop settings.</summary>
     public sealed class ParticleSystem : Component
     {
         float m_Duration = 5f;
         bool m_Loop;
-        [NonSerialized] bool m_Playing;
-        [NonSerialized] double m_StartTime;
 
         public struct MainModule
         {
@@ -108,18 +102,12 @@ namespace UnityEngine
 
         public MainModule main => new MainModule(this);
 
-        public bool isPlaying => m_Playing && (m_Loop || Time.s_Time < m_StartTime + m_Duration - 1e-5);
-
         public void Play() => Play(true);
 
-        public void Play(bool withChildren)
-        {
-            m_Playing = true;
-            m_StartTime = Time.s_Time;
-        }
+        public void Play(bool withChildren) { }
 
         public void Stop() => Stop(true);
 
-        public void Stop(bool withChildren) => m_Playing = false;
+        public void Stop(bool withChildren) { }
     }
 }

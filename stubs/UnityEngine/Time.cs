@@ -5,36 +5,22 @@ namespace UnityEngine
     {
         internal const double FrameStep = 1.0 / 60.0;
         internal static double s_Time;
-        internal static double s_Unscaled;
         internal static int s_FrameCount;
         static float s_TimeScale = 1f;
 
         public static float time => (float)s_Time;
-        public static float timeSinceLevelLoad => (float)s_Time;
         public static float deltaTime => (float)(FrameStep * s_TimeScale);
-        public static float unscaledTime => (float)s_Unscaled;
-        public static float unscaledDeltaTime => (float)FrameStep;
-        public static float fixedDeltaTime => (float)FrameStep;
-        public static float realtimeSinceStartup => (float)s_Unscaled;
         public static int frameCount => s_FrameCount;
-
-        public static float timeScale
-        {
-            get => s_TimeScale;
-            set => s_TimeScale = value < 0f ? 0f : value;
-        }
 
         internal static void Advance()
         {
             s_Time += FrameStep * s_TimeScale;
-            s_Unscaled += FrameStep;
             s_FrameCount++;
         }
 
         internal static void Reset()
         {
             s_Time = 0;
-            s_Unscaled = 0;
             s_FrameCount = 0;
             s_TimeScale = 1f;
         }
