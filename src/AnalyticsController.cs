@@ -16,11 +16,8 @@ public class AnalyticsController : MonoSingleton<AnalyticsController>
 	/// </summary>
 	public class TutorialStepsTracker
 	{
-		public int LastLevelStarted { get; private set; }
-
 		public void OnLevelStart(int level)
 		{
-			LastLevelStarted = level;
 			Track("tutorial_level_start", "level", level);
 		}
 

@@ -12,11 +12,6 @@ public class Character
 		Name = name;
 	}
 
-	public string Skin
-	{
-		get { return MonoSingleton<StorageController>.Instance.SavesData.Characters[Name]; }
-	}
-
 	public void SetCharacterSkin(string skinId)
 	{
 		MonoSingleton<StorageController>.Instance.SavesData.Characters[Name] = skinId;

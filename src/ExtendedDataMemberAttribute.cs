@@ -14,11 +14,8 @@ public class ExtendedDataMemberAttribute : Attribute
 {
 	public string Name { get; private set; }
 
-	public DataMemberSerializationOptions Options { get; private set; }
-
 	public ExtendedDataMemberAttribute(string name, DataMemberSerializationOptions options = DataMemberSerializationOptions.None)
 	{
 		Name = name;
-		Options = options;
 	}
 }//EndOfclass

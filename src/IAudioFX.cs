@@ -3,5 +3,4 @@
 /// </summary>
 public interface IAudioFX
 {
-	TileAudioFXData AudioFXData { get; }
 }//EndOfinterface

@@ -1,7 +1,6 @@
 /// <summary>
-/// A view whose texts follow the game's language; OnLanguageSwitch runs when the language changes.
+/// A view whose texts follow the game's language.
 /// </summary>
 public interface ILocalize
 {
-	void OnLanguageSwitch();
 }//EndOfclass

@@ -3,5 +3,4 @@
 /// </summary>
 public interface IWeightObject
 {
-	float Weight { get; }
 }

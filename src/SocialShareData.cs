@@ -5,12 +5,7 @@ public class SocialShareData
 {
 	public static readonly SocialShareData NOT_SHAREABLE = new SocialShareData(null, null);
 
-	public SocialShareType? ShareType { get; private set; }
-	public string ObjectId { get; private set; }
-
 	public SocialShareData(SocialShareType? shareType, string objectId)
 	{
-		ShareType = shareType;
-		ObjectId = objectId;
 	}
 }

@@ -5,11 +5,9 @@ using SimpleJSON;
 /// </summary>
 public class SpecialOfferMiniPack : StoreSpecialOffer
 {
-	public CombinedSpecialOffer Parent { get; private set; }
-
 	public static SpecialOfferMiniPack CreateSpecialOfferByJSON(JSONNode json, CombinedSpecialOffer parent)
 	{
-		var pack = new SpecialOfferMiniPack { Parent = parent };
+		var pack = new SpecialOfferMiniPack();
 		pack.InitByJSON(json);
 		return pack;
 	}

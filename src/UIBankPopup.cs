@@ -1,8 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// The coin shop. Opened over the level it can hide the level HUD until it closes; the source
-/// it was opened from is kept for the purchase reports.
+/// The coin shop. Opened over the level it can hide the level HUD until it closes.
 /// </summary>
 public class UIBankPopup : UIPopupWindow
 {
@@ -10,10 +9,6 @@ public class UIBankPopup : UIPopupWindow
 	public GameObject offersTab;
 
 	private bool _showHUDOnClose;
-
-	private string _sourceType;
-	private string _source;
-	private string _challengeId;
 
 	public void OnOffersTabClick()
 	{
@@ -23,9 +18,6 @@ public class UIBankPopup : UIPopupWindow
 
 	public void SetSource(string type, string source, string challengeId = null)
 	{
-		_sourceType = type;
-		_source = source;
-		_challengeId = challengeId;
 	}
 
 	/// <summary>

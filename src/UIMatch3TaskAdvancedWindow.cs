@@ -54,19 +54,6 @@ public class UIMatch3TaskAdvancedWindow : UIBaseWindow
 		}
 	}
 
-	/// <summary>
-	/// Closing a sequence's window leaves match-3.
-	/// </summary>
-	public void OnCloseButtonClick()
-	{
-		var sequence = _sequence;
-		CloseWindow();
-		if (sequence)
-		{
-			LevelLoadController.Instance.EndMatch3Game();
-		}
-	}
-
 	public override void CloseWindow()
 	{
 		_sequence = false;

@@ -9,10 +9,7 @@ public class UISceneLoadingScreen : UIBaseWindow
 		Locations
 	}
 
-	public LoadingMode Mode { get; private set; }
-
 	public void ChangeLoadingMode(LoadingMode mode)
 	{
-		Mode = mode;
 	}
 }//EndOfclass

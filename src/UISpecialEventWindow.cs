@@ -24,8 +24,6 @@ public class UISpecialEventWindow : UIBaseWindow
 
 	public EventItem EventItem { get; private set; }
 
-	public UISpecialEventParams Parameters { get; private set; }
-
 	protected override void CreateWindow()
 	{
 		base.CreateWindow();
@@ -42,7 +40,6 @@ public class UISpecialEventWindow : UIBaseWindow
 	public void OpenWindow(EventItem eventItem, UISpecialEventParams parameters)
 	{
 		EventItem = eventItem;
-		Parameters = parameters;
 		OpenWindow();
 		UpdateView();
 	}

@@ -7,11 +7,5 @@ namespace Match3Engine
 	{
 		public int X;
 		public int Y;
-
-		public Point(int x, int y)
-		{
-			X = x;
-			Y = y;
-		}
 	}
 }//EndOfnamespace

@@ -10,13 +10,8 @@ namespace Match3Engine
 	{
 		public float fadeTime = 0.2f;
 
-		public Vector3 From { get; private set; }
-		public Vector3 To { get; private set; }
-
 		public SmoothLightning Spawn(Transform parent, Vector3 from, Vector3 to)
 		{
-			From = from;
-			To = to;
 			base.Spawn(parent, from);
 			var dir = to - from;
 			transform.rotation = Quaternion.FromToRotation(Vector3.right, dir);

@@ -14,7 +14,6 @@ namespace Match3Engine
 		private int _gridSizeX = 1;
 		private int _gridSizeY = 1;
 		private bool[,] _cellMap;
-		private Sprite _sprite;
 
 		//! Quads of the shown cells, in local space, as CreateMesh built them.
 		public List<Rect> Quads { get; private set; } = new List<Rect>();
@@ -36,11 +35,8 @@ namespace Match3Engine
 			get { return _cellMap ?? (_cellMap = new bool[_gridSizeX, _gridSizeY]); }
 		}
 
-		public Sprite Sprite { get { return _sprite; } }
-
 		public void SetSprite(Sprite sprite)
 		{
-			_sprite = sprite;
 		}
 
 		//! Offset from the centre of cell (x,y) to the centre of cell (0,0).

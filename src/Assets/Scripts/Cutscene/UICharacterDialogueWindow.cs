@@ -5,11 +5,8 @@ namespace Assets.Scripts.Cutscene
 	/// </summary>
 	public class UICharacterDialogueWindow : UIBaseWindow
 	{
-		public bool IsParentQuest { get; private set; }
-
 		public void OpenCutScene(bool isParentQuest)
 		{
-			IsParentQuest = isParentQuest;
 			OpenWindow();
 		}
 

@@ -20,7 +20,6 @@ namespace Core.InputModule.GameHandlers
         void OnClick(Slot slot);
         void OnClick(Chip chip);
         void OnClick(Bomb bomb);
-        void OnClick(BombRocket bombRocket);
         void OnClick(Rainbow rainbow);
         void OnClick(Nut nut);
         void OnClick(Juice juice);
@@ -37,16 +36,12 @@ namespace Core.InputModule.GameHandlers
         void OnClick(Grass grass);
         void OnClick(Soil soil);
         void OnClick(Snail snail);
-        void OnClick(Transporter transporter);
 
         void OnSwap(Slot slot, Side swapSide);
         void OnSwap(Chip chip, Side swapSide);
         void OnSwap(Bomb bomb, Side swapSide);
         void OnSwap(Rainbow rainbow, Side swapSide);
         void OnSwap(LockAbility locker, Side swapSide);
-        void OnSwap(Stone stone, Side swapSide);
-        void OnSwap(ColorBottle bottle, Side swapSide);
-        void OnSwap(Snail snail, Side swapSide);
         void OnSwap(Block block, Side swapSide);
         void OnSwap(Juice juice, Side swapSide);
     }

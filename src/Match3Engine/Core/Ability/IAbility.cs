@@ -20,7 +20,6 @@ namespace Match3Engine.Core.Ability
 		void OnUnfocused();
 		int GetLayer();
 		void SetLayer(int layer);
-		AbilityRoot GetRoot();
 		void SetRoot(AbilityRoot root);
 
 		bool OnMatch();
@@ -32,7 +31,6 @@ namespace Match3Engine.Core.Ability
 		void OnPressUp(IHandlerVisitor visitor);
 		void OnClick(IHandlerVisitor visitor);
 		void OnSwap(IHandlerVisitor visitor, Side swapSide);
-		void OnMove(IHandlerVisitor visitor, Vector3 position, Side side);
 		void OnHighlight(bool status);
 	}//EndOfinterface
 }//EndOfnamespace
