@@ -11,15 +11,7 @@ using System.Text.Json.Serialization;
 /// </summary>
 public class ExtendedSaveItemSerializer<T> : JsonConverter<T> where T : class, new()
 {
-	private static readonly Dictionary<string, MemberInfo> _members = typeof(T)
-		.GetMembers(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
-		.Where(m => (m is FieldInfo || m is PropertyInfo) && m.IsDefined(typeof(ExtendedDataMemberAttribute)))
-		.ToDictionary(m => m.GetCustomAttribute<ExtendedDataMemberAttribute>().Name);
-
-	private static Type MemberType(MemberInfo m)
-	{
-		return m is FieldInfo f ? f.FieldType : ((PropertyInfo)m).PropertyType;
-	}
+	private static readonly Dictionary<string, MemberInfo> _members = ExtendedDataMembers.Of(typeof(T)).ToDictionary(ExtendedDataMembers.Key);
 
 	public override T Read(ref Utf8JsonReader reader, Type typeToConvert, JsonSerializerOptions options)
 	{
@@ -35,11 +27,7 @@ public class ExtendedSaveItemSerializer<T> : JsonConverter<T> where T : class, n
 				reader.Skip();
 				continue;
 			}
-			object value = JsonSerializer.Deserialize(ref reader, MemberType(member), options);
-			if (member is FieldInfo field)
-				field.SetValue(item, value);
-			else
-				((PropertyInfo)member).SetValue(item, value);
+			ExtendedDataMembers.Set(member, item, JsonSerializer.Deserialize(ref reader, ExtendedDataMembers.TypeOf(member), options));
 		}
 		return item;
 	}
@@ -47,12 +35,50 @@ public class ExtendedSaveItemSerializer<T> : JsonConverter<T> where T : class, n
 	public override void Write(Utf8JsonWriter writer, T value, JsonSerializerOptions options)
 	{
 		writer.WriteStartObject();
-		foreach (var pair in _members)
-		{
-			writer.WritePropertyName(pair.Key);
-			object member = pair.Value is FieldInfo field ? field.GetValue(value) : ((PropertyInfo)pair.Value).GetValue(value);
-			JsonSerializer.Serialize(writer, member, MemberType(pair.Value), options);
-		}
+		ExtendedDataMembers.Write(writer, value, _members.Values, options);
 		writer.WriteEndObject();
+	}
+}//EndOfclass
+
+/// <summary>
+/// The ExtendedDataMember fields and properties of a save item: their short keys, and reading and writing them.
+/// </summary>
+public static class ExtendedDataMembers
+{
+	public static MemberInfo[] Of(Type type)
+	{
+		return type.GetMembers(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
+			.Where(m => (m is FieldInfo || m is PropertyInfo) && m.IsDefined(typeof(ExtendedDataMemberAttribute))).ToArray();
+	}
+
+	public static string Key(MemberInfo m)
+	{
+		return m.GetCustomAttribute<ExtendedDataMemberAttribute>().Name;
+	}
+
+	public static Type TypeOf(MemberInfo m)
+	{
+		return m is FieldInfo f ? f.FieldType : ((PropertyInfo)m).PropertyType;
+	}
+
+	public static void Set(MemberInfo m, object item, object value)
+	{
+		if (m is FieldInfo field)
+			field.SetValue(item, value);
+		else
+			((PropertyInfo)m).SetValue(item, value);
+	}
+
+	/// <summary>
+	/// Writes each member's value under its key into the object being written.
+	/// </summary>
+	public static void Write(Utf8JsonWriter writer, object item, IEnumerable<MemberInfo> members, JsonSerializerOptions options)
+	{
+		foreach (var m in members)
+		{
+			writer.WritePropertyName(Key(m));
+			object value = m is FieldInfo field ? field.GetValue(item) : ((PropertyInfo)m).GetValue(item);
+			JsonSerializer.Serialize(writer, value, TypeOf(m), options);
+		}
 	}
 }//EndOfclass

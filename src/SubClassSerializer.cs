@@ -20,17 +20,6 @@ public class SubClassSerializer<T> : JsonConverter<T> where T : class
 		return id != null ? id.Id : 0;
 	}
 
-	private static MemberInfo[] Members(Type type)
-	{
-		return type.GetMembers(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
-			.Where(m => (m is FieldInfo || m is PropertyInfo) && m.IsDefined(typeof(ExtendedDataMemberAttribute))).ToArray();
-	}
-
-	private static Type MemberType(MemberInfo m)
-	{
-		return m is FieldInfo f ? f.FieldType : ((PropertyInfo)m).PropertyType;
-	}
-
 	public override T Read(ref Utf8JsonReader reader, Type typeToConvert, JsonSerializerOptions options)
 	{
 		using (var doc = JsonDocument.ParseValue(ref reader))
@@ -44,15 +33,10 @@ public class SubClassSerializer<T> : JsonConverter<T> where T : class
 			if (type == null)
 				return null;
 			var item = (T)Activator.CreateInstance(type);
-			foreach (var member in Members(type))
+			foreach (var member in ExtendedDataMembers.Of(type))
 			{
-				if (!root.TryGetProperty(member.GetCustomAttribute<ExtendedDataMemberAttribute>().Name, out var value))
-					continue;
-				object v = value.Deserialize(MemberType(member), options);
-				if (member is FieldInfo field)
-					field.SetValue(item, v);
-				else
-					((PropertyInfo)member).SetValue(item, v);
+				if (root.TryGetProperty(ExtendedDataMembers.Key(member), out var value))
+					ExtendedDataMembers.Set(member, item, value.Deserialize(ExtendedDataMembers.TypeOf(member), options));
 			}
 			return item;
 		}
@@ -62,12 +46,7 @@ public class SubClassSerializer<T> : JsonConverter<T> where T : class
 	{
 		writer.WriteStartObject();
 		writer.WriteNumber(ClassKey, ClassId(value.GetType()));
-		foreach (var member in Members(value.GetType()))
-		{
-			writer.WritePropertyName(member.GetCustomAttribute<ExtendedDataMemberAttribute>().Name);
-			object v = member is FieldInfo field ? field.GetValue(value) : ((PropertyInfo)member).GetValue(value);
-			JsonSerializer.Serialize(writer, v, MemberType(member), options);
-		}
+		ExtendedDataMembers.Write(writer, value, ExtendedDataMembers.Of(value.GetType()), options);
 		writer.WriteEndObject();
 	}
 }//EndOfclass
