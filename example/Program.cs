@@ -28,6 +28,7 @@ namespace Example
 				if (!scene.Run(line)) Console.WriteLine("unknown command: " + line + " (" + Scene.Commands + ")");
 				scene.Print();
 			}
+			Host.Quit();
 			return 0;
 		}
 	}

@@ -13,7 +13,7 @@ namespace Example
 {
 	public class Scene
 	{
-		public const string Commands = "wait <seconds> | frames <n> | click <button> | down|move|up|tap <x> <y> | swap <x> <y> <x2> <y2> | key <name> | " + BadgesAndInvites.Commands + " | " + TournamentsAndPushes.Commands + " | set <input> <text> | longpress <x> <y> | rightclick | message <object> <method> [text] | quit";
+		public const string Commands = "wait <seconds> | frames <n> | click <button> | down|move|up|tap <x> <y> | swap <x> <y> <x2> <y2> | key <name> | focus on|off | " + BadgesAndInvites.Commands + " | " + TournamentsAndPushes.Commands + " | set <input> <text> | longpress <x> <y> | rightclick | message <object> <method> [text] | quit";
 
 		readonly TextWriter _out;
 
@@ -75,6 +75,10 @@ namespace Example
 				case "key":
 					Host.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), w[1], true));
 					Host.Frames(2);
+					return true;
+				case "focus":
+					Host.Focus(w[1] == "on");
+					Host.Frame();
 					return true;
 				case "message":
 					if (!Host.SendMessage(w[1], w[2], w.Length > 3 ? string.Join(" ", w, 3, w.Length - 3) : ""))

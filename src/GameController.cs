@@ -130,12 +130,16 @@ public class GameController : MonoSingleton<GameController>
 	}
 
 	/// <summary>
-	/// The saved progress is in place once the scene has woken: the game's parts hear ProgressLoaded.
+	/// The saved progress is in place once the scene has woken: the game's parts and the open windows hear ProgressLoaded.
 	/// </summary>
 	private void Start()
 	{
 		_isOnline = GameServer.Instance.IsOnline();
 		RaiseEvent(new GameEventArgs { eventType = GameEventType.ProgressLoaded });
+		if (UIMainController.HasInstance())
+		{
+			UIMainController.Instance.NotifyActiveWindows(new UIEventsArgs { eventType = UIEventType.ProgressLoaded });
+		}
 		// The garden's location bundles load once the progress is in; OnLocationAssetsLoad tells when they are in the scene.
 		Locations.LoadLocationAssets();
 	}

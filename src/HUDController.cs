@@ -422,10 +422,12 @@ public class HUDController : MonoSingleton<HUDController>
             if (GameController.Instance.IsBoosterSelected(BoosterType.Broom))
             {
                 GameController.Instance.DeselectBooster(BoosterType.Broom);
+                ControlAssistant.Instance.SetVisitor(DefaultHandlerVisitor.GetInstance());
             }
             if (GameController.Instance.IsBoosterSelected(BoosterType.Swap))
             {
                 GameController.Instance.DeselectBooster(BoosterType.Swap);
+                ControlAssistant.Instance.SetVisitor(DefaultHandlerVisitor.GetInstance());
             }
 
             RefreshBoosterButtons();

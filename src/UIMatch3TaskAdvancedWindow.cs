@@ -48,10 +48,40 @@ public class UIMatch3TaskAdvancedWindow : UIBaseWindow
 			LevelLoadController.Instance.LoadCurrLevel();
 			FieldCamera.Instance.ShowField();
 		}
+		else if (GameController.Instance.GetHearts() <= 0 && GameController.Instance.CanSubstractHeart())
+		{
+			// No heart: the lives popup; its close brings the bars back and an accepted result starts the level.
+			UIMainController.Instance.GetWindow<UIMoreLivesPopUp>("GetMoreLives").OpenPopup(x =>
+			{
+				ShowGameHUD();
+				if (x.CallbackType == PopupCallbackType.Accepted)
+				{
+					SceneLoader.Instance.TryStartMatch3();
+				}
+			});
+		}
 		else
 		{
 			SceneLoader.Instance.TryStartMatch3();
 		}
+	}
+
+	/// <summary>
+	/// Closing without playing brings back the main screen's bars that its Play hid.
+	/// </summary>
+	public override void TryCloseWindowByEscapeButton()
+	{
+		var sequence = _sequence;
+		CloseWindow();
+		if (!sequence)
+		{
+			ShowGameHUD();
+		}
+	}
+
+	private static void ShowGameHUD()
+	{
+		UIMainController.Instance.GetWindow<UIGameWindow>("GameUI").ShowHUD();
 	}
 
 	public override void CloseWindow()

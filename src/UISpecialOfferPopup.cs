@@ -1,7 +1,7 @@
 using TMPro;
 
 /// <summary>
-/// A special offer: its old and new price and its discount; buying uses the offer and closes the popup.
+/// A special offer: its old and new price and its discount; buying uses the offer, closes the popup and refreshes the main screen.
 /// </summary>
 public class UISpecialOfferPopup : UIPopupWindow
 {
@@ -24,5 +24,7 @@ public class UISpecialOfferPopup : UIPopupWindow
 	{
 		CloseWindow();
 		Offer.Use();
+		// The offer is paid and granted without a refresh of the screen: the main screen shows the new amounts.
+		UIMainController.Instance.GetWindow<UIGameWindow>("GameUI").UpdateElements();
 	}
 }//EndOfclass

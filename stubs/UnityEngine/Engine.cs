@@ -200,6 +200,13 @@ namespace UnityEngine
             }
         }
 
+        /// <summary>A message of the application (quit, focus, pause) to every live script, as Unity sends it.</summary>
+        internal static void Broadcast(string message, params object[] args)
+        {
+            foreach (MonoBehaviour mb in s_Behaviours.ToArray())
+                if (!mb.m_Destroyed && mb.m_Awoken && mb.m_GameObject.activeInHierarchy) Messages.Call(mb, message, false, args);
+        }
+
         // ---- Destroy ----
 
         internal static void ScheduleDestroy(Object obj, float t)

@@ -101,6 +101,17 @@ namespace UnityEngine
 
         // ---- Assets and messages ----
 
+        /// <summary>The application quits: OnApplicationQuit to every live script.</summary>
+        public static void Quit() => Engine.Broadcast("OnApplicationQuit");
+
+        /// <summary>The application loses focus and goes to the background (false), or comes back (true): OnApplicationFocus and OnApplicationPause.</summary>
+        public static void Focus(bool focus)
+        {
+            if (!focus) Engine.Broadcast("OnApplicationFocus", false);
+            Engine.Broadcast("OnApplicationPause", !focus);
+            if (focus) Engine.Broadcast("OnApplicationFocus", true);
+        }
+
         /// <summary>Makes Resources.Load(path) return <paramref name="asset"/> (a prefab GameObject, a ScriptableObject, ...).</summary>
         public static void RegisterResource(string path, Object asset) => Resources.Register(path, asset);
 

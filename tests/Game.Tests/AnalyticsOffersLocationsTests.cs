@@ -107,6 +107,7 @@ namespace Game.Tests
 			screen = Run("click Buy");
 
 			Assert.DoesNotContain("[SpecialOfferPopup]", screen);
+			Assert.Contains("coinsCountTextElement: 50 |", screen);
 			Assert.Equal(50, GameController.Instance.GetCoins());
 			Assert.Equal(3, GameController.Instance.GetBoosterCount(BoosterType.Swap));
 			Assert.Equal("starter", Sent("special_offer_purchase")["offer_id"]);

@@ -84,6 +84,18 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void AHammerSelectedAsThePauseClosesDoesNotSmash()
+		{
+			StartLevel();
+			Game.AddBooster(BoosterType.Broom, 2);
+
+			Run("click Pause", "click Hammer");
+			Assert.True(ControlAssistant.Instance.IsCurrentHandlerDefault());
+
+			Assert.Contains("HammerCount: 2", Run("tap 3 3", "wait 2"));
+		}
+
+		[Fact]
 		public void SelectingOneBoosterDeselectsTheOtherAndASecondClickDeselects()
 		{
 			Assert.Contains("HammerPlus: + | SwapPlus: +", StartLevelAt(2));

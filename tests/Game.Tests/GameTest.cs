@@ -43,6 +43,20 @@ namespace Game.Tests
 			return _screen.ToString();
 		}
 
+		/// <summary>
+		/// The game quits and starts again on the same save; the screen a frame later.
+		/// </summary>
+		protected string Restart()
+		{
+			string data = Application.persistentDataPath;
+			Host.Quit();
+			Host.Reset();
+			Wiring.Reset();
+			Host.Configure(data, 1);
+			_scene.BuildGame();
+			return Run("frames 1");
+		}
+
 		protected static int Chip(int x, int y)
 		{
 			Slot s = FieldAssistant.Instance.GetSlot(x, y);

@@ -49,6 +49,33 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void ALevelLeftInProgressCostsAHeartThatTheMainScreenShowsAtTheNextStart()
+		{
+			StartLevel();
+			var (x, y, x2, y2) = FindMove();
+			Run($"swap {x} {y} {x2} {y2}", "wait 2");
+
+			string screen = Restart();
+
+			Assert.Equal(4, GameController.Instance.GetHearts());
+			Assert.Contains("heartsCountTextElement: 4 |", Line(screen, "GameUI"));
+		}
+
+		[Fact]
+		public void TheGoalsWindowLeftWithoutALevelBringsTheBarsBackAndWithoutAHeartOffersMoreLives()
+		{
+			Run("click Play");
+			Assert.Contains("<Play>", Line(Run("key Escape"), "GameUI"));
+			for (int i = 0; i < 5; i++) GameController.Instance.SubstractHeart();
+
+			string screen = Run("click Play", "click Play");
+
+			Assert.Contains("[GetMoreLives]", screen);
+			Assert.False(GameController.Instance.isMatch3Mode);
+			Assert.Contains("<Play>", Line(Run("click GetMoreLives/Close"), "GameUI"));
+		}
+
+		[Fact]
 		public void TheBankHidesTheHudUntilItClosesAndTheBackKeyAsksToQuit()
 		{
 			string screen = Run("click Coins");

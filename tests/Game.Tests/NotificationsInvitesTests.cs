@@ -52,6 +52,19 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void ViewedBadgesAreSavedWhenTheGameGoesToTheBackgroundAndWhenItQuits()
+		{
+			GameController.Instance.UINotifications.SetViewedNotifier("Quests", false);
+			GameController.Instance.UINotifications.SetViewedNotifier("Wardrobe", false);
+			Run("click Journal", "click Quests", "click Journal/Close", "focus off");
+			Assert.Contains("\"UINotifications\": 32,", File.ReadAllText(Path.Combine(Application.persistentDataPath, StorageController.SaveFileName)));
+
+			Run("focus on", "click Wardrobe", "click Wardrobe/Close");
+
+			Assert.DoesNotContain("Badge: !", Restart());
+		}
+
+		[Fact]
 		public void TheJournalBadgeStaysWhileAnotherTabHasNewsAndAViewedTabStaysViewedInTheGarden()
 		{
 			var notifications = GameController.Instance.UINotifications;

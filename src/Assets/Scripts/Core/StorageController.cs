@@ -7,7 +7,7 @@ namespace Assets.Scripts.Core
 {
 	/// <summary>
 	/// Keeps the player's SavesData as a JSON file in Application.persistentDataPath: loaded when the
-	/// controller starts, written by SaveAll.
+	/// controller starts, written by SaveAll and when the application quits or goes to the background.
 	/// </summary>
 	public class StorageController : MonoSingleton<StorageController>
 	{
@@ -74,6 +74,19 @@ namespace Assets.Scripts.Core
 				GameController.Instance.RaiseEvent(new GameEventArgs { eventType = GameEventType.SaveProgress });
 			}
 			File.WriteAllText(SavePath, JsonSerializer.Serialize(SavesData, _jsonOptions));
+		}
+
+		private void OnApplicationPause(bool paused)
+		{
+			if (paused)
+			{
+				SaveAll(true);
+			}
+		}
+
+		private void OnApplicationQuit()
+		{
+			SaveAll(true);
 		}
 	}//EndOfclass
 }
