@@ -28,7 +28,6 @@ public class M3Tournaments
 
 	public class ScoreData
 	{
-		public string tournamentId;
 		public int scoreReceived;
 	}
 
@@ -53,7 +52,7 @@ public class M3Tournaments
 	public ScoreData GetTournamnetScoreData()
 	{
 		var tournament = GetFirstEndingTournament(true);
-		return tournament == null ? null : new ScoreData { tournamentId = tournament.Id };
+		return tournament == null ? null : new ScoreData();
 	}
 
 	/// <summary>

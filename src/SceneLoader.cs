@@ -6,7 +6,6 @@ using Match3Engine;
 public class SceneLoader : MonoSingleton<SceneLoader>
 {
 	public const string GardenSceneName = "GardenScene";
-	public const string Match3SceneName = "Match3Scene";
 
 	public string CurrentSceneName { get; private set; } = GardenSceneName;
 

@@ -419,7 +419,7 @@ public class UIGameWindow : UIBaseWindow, ILocalize
         }
 		else if(GameController.Instance.IsRestrictedPopUpShownOneTime)
         {
-            LevelLoadController.Instance.SetLevelSequence(LevelSequenceMod.InfinityMode,new int[0], 0);
+            LevelLoadController.Instance.SetLevelSequence(LevelSequenceMod.InfinityMode,new int[0]);
             
             // A level starts when hearts are available, or when hearts cannot be taken right now
             // (the no-loss period). Otherwise the lives popup opens, and an accepted result starts
@@ -448,7 +448,7 @@ public class UIGameWindow : UIBaseWindow, ILocalize
 			"TasksForLevelAdvanced", 
 			(w)=>
                     {
-                        LevelLoadController.Instance.SetLevelSequence(LevelSequenceMod.None,new int[0], 0);
+                        LevelLoadController.Instance.SetLevelSequence(LevelSequenceMod.None,new int[0]);
                         w.OpenWindow();
 					HideBottomElements();
 					HideTopElements();
@@ -457,7 +457,7 @@ public class UIGameWindow : UIBaseWindow, ILocalize
 		}
 		else
 		{
-			LevelLoadController.Instance.SetLevelSequence(LevelSequenceMod.None, new int[0], 0);
+			LevelLoadController.Instance.SetLevelSequence(LevelSequenceMod.None, new int[0]);
             var window = UIMainController.Instance.GetWindow("TasksForLevelAdvanced");
             window.OpenWindow();
         }

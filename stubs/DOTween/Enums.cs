@@ -8,49 +8,32 @@ namespace DG.Tweening
 
     public enum Ease
     {
-        Unset,
         Linear,
-        InSine, OutSine, InOutSine,
-        InQuad, OutQuad, InOutQuad,
-        InCubic, OutCubic, InOutCubic,
-        InQuart, OutQuart, InOutQuart,
-        InQuint, OutQuint, InOutQuint,
-        InExpo, OutExpo, InOutExpo,
-        InCirc, OutCirc, InOutCirc,
-        InElastic, OutElastic, InOutElastic,
-        InBack, OutBack, InOutBack,
-        InBounce, OutBounce, InOutBounce,
-        Flash, InFlash, OutFlash, InOutFlash,
-        INTERNAL_Zero,
+        OutQuad, InOutQuad,
+        OutCirc,
         INTERNAL_Custom
     }
 
     public enum LoopType
     {
         Restart,
-        Yoyo,
-        Incremental
+        Yoyo
     }
 
     public enum PathType
     {
         Linear,
-        CatmullRom,
-        CubicBezier
+        CatmullRom
     }
 
     public enum PathMode
     {
-        Ignore,
-        Full3D,
-        TopDown2D,
-        Sidescroller2D
+        Full3D
     }
 
     public enum RotateMode
     {
         Fast,
-        FastBeyond360,
         WorldAxisAdd,
         LocalAxisAdd
     }

@@ -19,7 +19,6 @@ namespace UnityEngine
 
         /// <summary>The platform the game believes it runs on (Host.Platform sets it; LinuxPlayer by default).</summary>
         public static RuntimePlatform platform => Host.Platform;
-        public static string version => "1.0.0";
 
         internal static void RaiseLog(string condition, string stackTrace, LogType type) =>
             logMessageReceived?.Invoke(condition, stackTrace, type);
