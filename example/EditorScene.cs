@@ -132,11 +132,6 @@ namespace Example
 			return go.AddComponent<T>();
 		}
 
-		static void Button(Transform parent, string name, Action onClick)
-		{
-			Node<Button>(name, parent).onClick.AddListener(() => onClick());
-		}
-
 		/// <summary>
 		/// The inspector's value for a serialized field.
 		/// </summary>

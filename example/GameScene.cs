@@ -1,4 +1,5 @@
-// The host's main scene: the game's objects, prefabs and windows made in code, as the editor's scene and prefabs hold them.
+// The host's main scene: the game's objects, prefabs and windows made in code, as the editor's scene and prefabs hold them,
+// and the asset bundles' root from GAME_BUNDLES.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -7,7 +8,6 @@ using Assets.Scripts.Core;
 using Core.InputModule.GameHandlers;
 using Match3Engine;
 using UnityEngine;
-using UnityEngine.UI;
 using static Example.Wiring;
 
 namespace Example
@@ -57,8 +57,10 @@ namespace Example
 			SpecialEventsScene.Build(windowsRoot);
 			ui.SetActive(true);
 
-			Make("Services", null, typeof(AssetBundlesLoader), typeof(AnalyticsController), typeof(Achievements), typeof(ActionManager),
-				typeof(SceneLoader), typeof(SocialController), typeof(AudioManager)).SetActive(true);
+			GameObject services = Make("Services", null, typeof(AssetBundlesLoader), typeof(AnalyticsController), typeof(Achievements), typeof(ActionManager),
+				typeof(SceneLoader), typeof(SocialController), typeof(AudioManager));
+			services.GetComponent<AssetBundlesLoader>().bundlesRoot = Environment.GetEnvironmentVariable("GAME_BUNDLES");
+			services.SetActive(true);
 			Make("Location", null, typeof(LocationAssetsHolder)).SetActive(true);
 			Make("Game", null, typeof(GameController)).SetActive(true);
 			GameObject match3 = new GameObject("Match3Scene");
@@ -83,13 +85,6 @@ namespace Example
 		static T Window<T>(string name) where T : UIBaseWindow
 		{
 			return UIMainController.Instance.GetWindow<T>(name);
-		}
-
-		static void Button(Transform parent, string name, Action onClick)
-		{
-			GameObject go = new GameObject(name);
-			go.transform.SetParent(parent, false);
-			go.AddComponent<Button>().onClick.AddListener(() => onClick());
 		}
 
 		/// <summary>
@@ -120,14 +115,15 @@ namespace Example
 			Item(border);
 			Item(Prefab("MatchEffect", typeof(ParticleEffectBase)));
 			Item(Chip<Empty>("EmptyChip", 20, "_lockMatch", "_lockGravity"));
+			// The editor's ids: bombPower 6, 7 and 8 (radius 4, 5 and the rocket bomb) are 26, 27 and 28.
 			for (int r = 0; r <= 5; r++)
 			{
-				GameObject bomb = Chip<Bomb>("Bomb_R" + r, 21 + r);
+				GameObject bomb = Chip<Bomb>("Bomb_R" + r, r < 4 ? 21 + r : 22 + r);
 				bomb.GetComponent<Bomb>().Radius = r;
 				bomb.GetComponent<Bomb>().powerup = Match3Engine.Chip.PowerupType.Bomb;
 				Item(bomb);
 			}
-			GameObject rocket = Chip<BombRocket>("Bomb_Rocket", 27);
+			GameObject rocket = Chip<BombRocket>("Bomb_Rocket", 28);
 			rocket.GetComponent<BombRocket>().powerup = Match3Engine.Chip.PowerupType.Bomb;
 			Item(rocket);
 			GameObject rainbow = Chip<Rainbow>("Rainbow", 25);

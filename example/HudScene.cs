@@ -93,12 +93,5 @@ namespace Example
 			booster.lockIcon.name = name + "Lock";
 			booster.lockIcon.GetComponent<TMP_Text>().text = "locked";
 		}
-
-		static void Button(Transform parent, string name, Action onClick)
-		{
-			GameObject go = new GameObject(name);
-			go.transform.SetParent(parent, false);
-			go.AddComponent<Button>().onClick.AddListener(() => onClick());
-		}
 	}
 }

@@ -1,8 +1,6 @@
 // The host's garden location and store: the location's objects (a building, its shadow, a scene variant), the IAP service's
 // object and the special offer popup's buttons, as the scene and the popup's prefab hold them.
-using System;
 using UnityEngine;
-using UnityEngine.UI;
 using static Example.Wiring;
 
 namespace Example
@@ -22,13 +20,6 @@ namespace Example
 			house.GetComponent<BuildingGameObject>().buildingName = "house";
 			house.SetActive(true);
 			garden.SetActive(true);
-		}
-
-		static void Button(Transform parent, string name, Action onClick)
-		{
-			GameObject go = new GameObject(name);
-			go.transform.SetParent(parent, false);
-			go.AddComponent<Button>().onClick.AddListener(() => onClick());
 		}
 	}
 }

@@ -45,9 +45,6 @@ namespace Example
 				if (prefab.GetComponent<Rainbow>() && !prefab.GetComponent<Animator>()) prefab.AddComponent<Animator>();
 				Bomb bomb = prefab.GetComponent<Bomb>();
 				if (bomb && bomb.mixBombRange.max == 0) bomb.mixBombRange = new MinMaxValueInt(3, 6);
-				// The editor's ids: bombPower 6, 7 and 8 (radius 4, 5 and the rocket bomb) are 26, 27 and 28.
-				if (bomb && bomb.Radius >= 4) bomb.id = 22 + bomb.Radius;
-				if (bomb is BombRocket) bomb.id = 28;
 			}
 			string[] statics = { "_lockMatch", "_lockGravity", "_lockSwap" };
 

@@ -1,6 +1,5 @@
-// The host's special events: the event window and icon prefabs where the settings name them, the icon anchors and the
-// events button of the main screen, the reminders' popups' buttons, and the server's schedule from GAME_SPECIAL_EVENTS
-// (a JSON file).
+// The host's special events: the event window and icon prefabs where the settings name them, the icon anchors of the
+// main screen, the reminders' popups' buttons, and the server's schedule from GAME_SPECIAL_EVENTS (a JSON file).
 using System;
 using System.IO;
 using System.Reflection;
@@ -37,7 +36,6 @@ namespace Example
 			Transform[] places = Array.ConvertAll(anchors, a => new GameObject("SpecialEvents" + a).transform);
 			foreach (Transform place in places) place.SetParent(placements.transform, false);
 			typeof(UISpecialEventIconPlacements).GetField("_placements", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(placements, places);
-			Button(windowsRoot.Find("GameUI"), "Events", () => GameController.Instance.SpecialEvents.TryShowSpecialEventWindow(new UISpecialEventParams { invokerKey = "GameUI" }));
 
 			foreach (string name in new[] { "FacebookSignIn", "FollowUs", "AskForPushes", "RateUs" })
 				Button(windowsRoot.Find(name), "Close", windowsRoot.Find(name).GetComponent<UIBaseWindow>().CloseWindow);
@@ -57,13 +55,6 @@ namespace Example
 		static T Field<T>(object o, string name)
 		{
 			return (T)o.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(o);
-		}
-
-		static void Button(Transform parent, string name, Action onClick)
-		{
-			GameObject go = new GameObject(name);
-			go.transform.SetParent(parent, false);
-			go.AddComponent<Button>().onClick.AddListener(() => onClick());
 		}
 	}
 }

@@ -1,4 +1,5 @@
-// The host's stand-in for Unity's inspector: fills the serialized object references that the scene and prefabs carry.
+// The host's stand-in for Unity's inspector: fills the serialized object references that the scene and prefabs carry,
+// and makes their buttons.
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -37,6 +38,27 @@ namespace Example
 			GameObject go = Make(name, _prefabs, components);
 			go.SetActive(true);
 			return go;
+		}
+
+		/// <summary>
+		/// A Button under the parent that runs onClick, holding the given texts and images as a prefab groups them.
+		/// </summary>
+		public static Transform Button(Transform parent, string name, Action onClick, params object[] contents)
+		{
+			GameObject go = new GameObject(name);
+			go.transform.SetParent(parent, false);
+			foreach (object c in contents) (c is GameObject g ? g.transform : ((Component)c).transform).SetParent(go.transform, false);
+			return AsButton(go, name, onClick);
+		}
+
+		/// <summary>
+		/// The object, under the given name, made a Button that runs onClick.
+		/// </summary>
+		public static Transform AsButton(GameObject go, string name, Action onClick)
+		{
+			go.name = name;
+			go.AddComponent<UnityEngine.UI.Button>().onClick.AddListener(() => onClick());
+			return go.transform;
 		}
 
 		public static void Reset()

@@ -7,27 +7,19 @@ using UnityEngine;
 
 /// <summary>
 /// Looks assets up in the named asset bundles, falling back to Resources. A bundle is a folder
-/// under bundlesRoot (or the GAME_BUNDLES environment variable when the field is empty), and an
-/// asset is a file in it named after the asset.
+/// under bundlesRoot, and an asset is a file in it named after the asset.
 /// </summary>
 public class AssetBundlesLoader : MonoSingleton<AssetBundlesLoader>
 {
 	public const string SettingsBundle = "settings";
-	public const string BundlesRootVariable = "GAME_BUNDLES";
 
 	public string bundlesRoot;
 
 	private readonly Dictionary<string, UnityEngine.Object> _cache = new Dictionary<string, UnityEngine.Object>();
 
-	private string BundlesRoot
-	{
-		get { return string.IsNullOrEmpty(bundlesRoot) ? Environment.GetEnvironmentVariable(BundlesRootVariable) : bundlesRoot; }
-	}
-
 	private string GetBundlePath(string bundle)
 	{
-		string root = BundlesRoot;
-		return string.IsNullOrEmpty(root) ? null : Path.Combine(root, bundle);
+		return string.IsNullOrEmpty(bundlesRoot) ? null : Path.Combine(bundlesRoot, bundle);
 	}
 
 	public bool IsAssetBundleLoaded(string bundle)

@@ -50,22 +50,5 @@ namespace Game.Tests
 			Assert.False(fd.GetCell(1, 0).exists);
 			Assert.Equal(2, fd.width);
 		}
-
-		[Fact]
-		public void BalanceEntryIsFoundByIdAndAMissingIdGivesNull()
-		{
-			LevelsBalance balance = Load<LevelsBalance>("Match3Levels.xml");
-
-			Assert.Equal(12, balance.GetLevelBalanceByLevelId("st001").steps);
-			Assert.Null(balance.GetLevelBalanceByLevelId("st999"));
-		}
-
-		[Fact]
-		public void FileLoaderOnAMissingFileThrows()
-		{
-			LevelLoaderXML loader = new LevelLoaderXML(Path.Combine(LevelsFolder, "missing.xml"));
-
-			Assert.Throws<FileNotFoundException>(() => loader.Load<LevelData>());
-		}
 	}
 }

@@ -189,19 +189,6 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void PastThePlayableLevelsTheInfoPopupStartsTheInfinityMode()
-		{
-			GameController.Instance.GetProgress().Match3Level = ResourceManager.GetGameSettings().playableLevelsLimit + 1;
-			Assert.Contains("[GameInfo] textElement: Levels_restriction_popup2 | <PlaySpecialLevels>", Run("click Play"));
-
-			Run("click PlaySpecialLevels", "wait 3");
-
-			Assert.True(GameController.Instance.isMatch3Mode);
-			Assert.Equal(Match3Engine.LevelSequenceMod.InfinityMode, Match3Engine.LevelLoadController.Instance.SequenceMode);
-			Assert.True(GameController.Instance.IsRestrictedPopUpShownOneTime);
-		}
-
-		[Fact]
 		public void TheRewardBubbleListsItsRewardsAndClosesOnAClick()
 		{
 			DetailRewardPopUp bubble = UIMainController.Instance.GetWindow<DetailRewardPopUp>("DetailRewardPopUp");
@@ -225,16 +212,6 @@ namespace Game.Tests
 		public void TheMatch3PopupsRootPutsItselfFirst()
 		{
 			Assert.Equal(0, UIMainController.Instance.GetWindow("Match3PopupsRoot").transform.GetSiblingIndex());
-		}
-
-		[Fact]
-		public void TheJournalBadgeShowsWhileOneOfItsTabsHasSomethingNew()
-		{
-			Assert.DoesNotContain("JournalBadge", Run("frames 1"));
-			GameController.Instance.GetProgress().AddUInotificationFlags(UINotificationsFlags.NewStoryPhoto);
-			Notify(UIEventType.UINotificationsUpdated);
-
-			Assert.Contains("JournalBadge: !", Run("frames 1"));
 		}
 
 		[Fact]

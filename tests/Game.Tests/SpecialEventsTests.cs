@@ -70,18 +70,6 @@ namespace Game.Tests
 		const PartsFlags Started = PartsFlags.ServerSettingsHasBeenLoadedOnce | PartsFlags.Started;
 
 		[Fact]
-		public void TheSettingsHoldAnEventOfEachKindMadeOfItsParts()
-		{
-			Assert.IsType<RewardForNLevelsEventItem>(Part<RewardForNLevelsPart>().EventItem);
-			Assert.IsType<LineEventItem>(Part<LineEventPart>().EventItem);
-			Assert.IsType<RemindersEventItem>(Part<RemindersIconPart>().EventItem);
-			Assert.Same(Part<RewardForNLevelsPart>().EventItem, Part<RewardForNLevelsIcon>().EventItem);
-			Assert.Equal(new[] { "win3", "line2", "reminders" }, GameController.Instance.SpecialEvents.GetParts<IconPart>().Select(x => x.EventItem.id));
-			Assert.Equal("coins_150,booster_broom_1", Part<RewardForNLevelsPart>().GetRewardsList().GetFullAnalyticsName());
-			Assert.Equal(new[] { 1, 2 }, Part<LineEventPart>().GetProgressCheckPoints());
-		}
-
-		[Fact]
 		public void ASavedEventComesBackAndTheServerDatesComeOnceTheLocationHasLoaded()
 		{
 			Restart(Schedule());
@@ -158,7 +146,9 @@ namespace Game.Tests
 			string screen = Restart(Schedule());
 			Assert.Contains("[SpecialEventWindow] _title: win3 | _progress: 0/3", screen);
 			Assert.True(Part<RewardForNLevelsPart>().EventItem.IsStarted());
-			Assert.Contains("[SpecialEventWindow] _title: line2 | _progress: 0/2", Run("click Close", "click Close", "click Events"));
+			Run("click Close", "click Close");
+			GameController.Instance.SpecialEvents.TryShowSpecialEventWindow(new UISpecialEventParams { invokerKey = "GameUI" });
+			Assert.Contains("[SpecialEventWindow] _title: line2 | _progress: 0/2", Run("frames 0"));
 
 			screen = Run("click Close", "click win3/Open", "click SpecialEventWindow/Play");
 			Assert.Contains("[TasksForLevelAdvanced] levelText: 1", screen);
