@@ -1,4 +1,5 @@
-// Headless stand-in for the game server client: it answers from what it holds, offline and with no server time until the host gives them.
+// Headless stand-in for the game server client: it answers from what it holds, offline and with no server time until the host gives them;
+// a player who goes online with no id gets one as a new player.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -26,7 +27,7 @@ public class GameServer
 
     string _actualId = "";
 
-    /// <summary>The player's id on the server; empty until the host gives one.</summary>
+    /// <summary>The player's id on the server; empty until the host gives one or the server gives a new player one on going online.</summary>
     public string GetActualId => _actualId;
 
     public void SetActualId(string id) => _actualId = id ?? "";
@@ -40,7 +41,14 @@ public class GameServer
     /// <summary>Whether the server has told its time.</summary>
     public bool HasServerTime => _serverTime > 0;
 
-    public void SetOnline(bool online) => _online = online;
+    /// <summary>Going online with no id, the player signs in as a new player and the server gives them an id.</summary>
+    public void SetOnline(bool online)
+    {
+        _online = online;
+        if (!online || _actualId != "") return;
+        _actualId = Invite.AddNewPlayer().ToString();
+        Debug.Log("[GameServer] new player id " + _actualId);
+    }
 
     /// <summary>The time the server last reported (unix seconds), advanced by the game time since.</summary>
     public ServerTime GetServerTime() => new ServerTime { value = _serverTime + (int)(Time.time - _receivedAt) };

@@ -23,6 +23,14 @@ namespace Assets.Scripts.Network
 		/// <summary>A player account the server knows, with the Facebook id it signed in with (or null).</summary>
 		public void AddPlayer(int id, string facebookId) => _facebookIds[id] = facebookId;
 
+		/// <summary>A new player account, with an id above every id the server knows, signed in without Facebook.</summary>
+		public int AddNewPlayer()
+		{
+			int id = _facebookIds.Keys.Concat(_invitedBy.Keys).Concat(_invitedBy.Values).DefaultIfEmpty(0).Max() + 1;
+			AddPlayer(id, null);
+			return id;
+		}
+
 		/// <summary>The player came into the game through the inviter's link.</summary>
 		public void AddInvite(int playerId, int inviterId) => _invitedBy[playerId] = inviterId;
 

@@ -140,6 +140,15 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void APlayerWhoGoesOnlineWithNoIdGetsANewOneAndTheFriendsWindowOpens()
+		{
+			Run("server player 7 fb7", "server online", "click Frendies");
+
+			Assert.Contains("[GameServer] new player id 8", _log);
+			Assert.DoesNotContain(_log, l => l.Contains("Exception"));
+		}
+
+		[Fact]
 		public void TheInviteLinkFromTheSocialSettingsIsSharedOrCopied()
 		{
 			Run("click Frendies", "click Share", "click CopyLink");
