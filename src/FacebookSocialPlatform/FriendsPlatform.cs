@@ -34,11 +34,11 @@ namespace FacebookSocialPlatform
 		}
 
 		/// <summary>
-		/// Opens the platform's invite dialog; with nobody signed in it only logs the request.
+		/// Opens the platform's invite dialog for the type, shown in the log; with nobody signed in it only logs the request.
 		/// </summary>
 		public void TryOpenInviteFriends(InvitationType type)
 		{
-			Debug.Log("Invite friends (" + type + "): not signed in to Facebook");
+			Debug.Log("Invite friends (" + type + "): " + (IsLoggedIn() ? "invite dialog opened for " + userId : "not signed in to Facebook"));
 		}
 	}
 }

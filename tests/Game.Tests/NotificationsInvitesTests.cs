@@ -149,6 +149,15 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void TheInviteButtonOpensTheInviteDialogOnlyWhenSignedInToFacebook()
+		{
+			Run("click InviteFriends", "facebook login fb5", "click InviteFriends");
+
+			Assert.Equal(new[] { "Invite friends (MainScene): not signed in to Facebook", "Invite friends (MainScene): invite dialog opened for fb5" },
+				_log.Where(l => l.StartsWith("Invite friends")));
+		}
+
+		[Fact]
 		public void TheInviteLinkFromTheSocialSettingsIsSharedOrCopied()
 		{
 			Run("click Frendies", "click Share", "click CopyLink");
