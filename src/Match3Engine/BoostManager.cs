@@ -36,10 +36,10 @@ namespace Match3Engine
 			public ExplosionType explosionType;
 		}
 
-		//! Tournament points of a plain bomb blast, by radius.
-		public int[] radiusPoints;
-		//! Tournament points of a mixed blast, by (int)ExplosionMixType.
-		public int[] mixPoints;
+		//! Tournament points of a plain bomb blast, by radius: 10 a size (a leftover move's worth).
+		public int[] radiusPoints = { 10, 20, 30, 40, 50 };
+		//! Tournament points of a mixed blast, by (int)ExplosionMixType: the points of its two bombs.
+		public int[] mixPoints = { 0, 20, 30, 30, 40, 40, 50, 50, 40, 60, 80, 50, 60, 70 };
 		//! Seconds a cell of distance adds to the board-wide blast of two rainbows.
 		public float rainbowMixWavePerCell = 0.05f;
 

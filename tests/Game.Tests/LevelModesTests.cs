@@ -158,5 +158,16 @@ namespace Game.Tests
 			Assert.Contains("TPointsFlyText(Clone): +" + points, Run("click Continue"));
 			Assert.DoesNotContain("[TournamentStart1]", Run("wait 2", "click Play"));
 		}
+
+		[Fact]
+		public void InATournamentABombBlastEarnsPoints()
+		{
+			Modes(ResourceManager.GetTournamentSettings().minM3LevelForTournaments, 30);
+			AssetBundlesLoader.Instance.bundlesRoot = Path.Combine(AppContext.BaseDirectory, "Pieces");
+			LevelLoadController.Instance.DebugLevelName = "st003";
+			Run("server online", "server tournament Week 300", "click Play", "click Close", "click Play", "click Play", "wait 3");
+
+			Assert.Contains("tournamentPointsText: 20 |", Run("tap 3 2", "tap 3 2", "wait 3"));
+		}
 	}
 }
