@@ -128,7 +128,7 @@ namespace Game.Tests
 		public void PastThePlayableLevelsTheRestrictionShowsOnceThenRandomPassedLevelsArePlayed()
 		{
 			Modes(3, 2);
-			Assert.Contains("[GameInfo] textElement: Levels_restriction_popup2", Run("click Play"));
+			Assert.Contains("[GameInfo] textElement: You have played every level", Run("click Play"));
 			Assert.Contains("[TasksForLevelAdvanced] levelText: \u221E", Run("click PlaySpecialLevels"));
 			Assert.Contains("levelText: \u221E | movesText: 8", Run("click Play", "wait 3"));
 
