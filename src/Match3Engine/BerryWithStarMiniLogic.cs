@@ -223,7 +223,7 @@ namespace Match3Engine
                 var ws = _berries[i] as BerryWithStar;
                 // Berries being destroyed or merging into a power-up are not counted as on the
                 // field.
-                if (ws.id == id && !ws.destroing && !ws.collapseToPowerup)
+                if (ws.collectId - 40 == id && !ws.destroing && !ws.collapseToPowerup)
                     res++;
             }
 

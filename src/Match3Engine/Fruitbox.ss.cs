@@ -164,7 +164,7 @@ namespace Match3Engine
             {
                 if (collectId == 6)
                 {
-                    usedSlots[key] = MonoSingleton<FieldAssistant>.Instance.GetNewChip<Nut>("Nut", slot);
+                    usedSlots[key] = MonoSingleton<FieldAssistant>.Instance.GetNewChip<Nut>("Nut", slot, false);
                 }
                 else
                 {
@@ -189,7 +189,7 @@ namespace Match3Engine
             {
                 Chip chip = null;
                 if (chipId == 6)
-                    chip = MonoSingleton<FieldAssistant>.Instance.GetNewChip<Nut>("Nut", slot);
+                    chip = MonoSingleton<FieldAssistant>.Instance.GetNewChip<Nut>("Nut", slot, false);
                 else
                     chip = MonoSingleton<FieldAssistant>.Instance.GetNewBerry(chipId, slot, pos[0].position, true);
 

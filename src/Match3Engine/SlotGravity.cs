@@ -40,7 +40,8 @@ namespace Match3Engine
 
 		/// <summary>
 		/// Every slot is in shadow except those reached from a birth slot going straight down (and on
-		/// through portals) until a wall, a gravity-locked slot or a gravity-locked chip.
+		/// through portals, and below whole water, which chips skip) until a wall, a gravity-locked slot or a
+		/// gravity-locked chip.
 		/// </summary>
 		static void Reshade()
 		{
@@ -61,6 +62,12 @@ namespace Match3Engine
 			{
 				var chip = s.GetChip();
 				var sg = s.GetSlotGravity();
+				var water = s.GetAbility<Water>();
+				if (water && water.whole && !s.GetWall(Side.Bottom))
+				{
+					s = s.bottomSlot;
+					continue;
+				}
 				if (!sg || !sg.shadow || s.LockGravity || (chip && chip.LockGravity))
 					return;
 				sg.shadow = false;

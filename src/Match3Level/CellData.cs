@@ -5,7 +5,7 @@ namespace Match3Level
 {
 	/// <summary>
 	/// One "Clmn" element of a level row; every value is an attribute, named as M3Creator writes it.
-	/// Colour values that FieldAssistant tests with ">= 0" default to -1 (absent).
+	/// Colour values that FieldAssistant tests with ">= 0" default to -1 (absent); a snail's movingSpeed to 1, as the editor writes it.
 	/// </summary>
 	[Serializable]
 	public class CellData
@@ -79,7 +79,7 @@ namespace Match3Level
 		[XmlAttribute("sleepMoves")]
 		public int sleepMoves;
 		[XmlAttribute("movingSpeed")]
-		public float movingSpeed;
+		public float movingSpeed = 1;
 		[XmlAttribute("water")]
 		public bool water;
 		[XmlAttribute("whole")]

@@ -92,6 +92,24 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void AFruitboxOfNutsThrowsItsNutsAndStays()
+		{
+			Level("st016");
+
+			Run("swap 0 3 1 3", "wait 2", "swap 4 3 3 3", "wait 2");
+
+			Assert.IsType<Fruitbox>(At(2, 2));
+			Assert.InRange(OnBoard<Nut>(), 1, 5);
+		}
+
+		[Fact]
+		public void APhotoStarBerryIsNotAddedAtTheStartWhenTheFieldHoldsItsMaximum()
+		{
+			Level("st015");
+			Assert.Equal(1, OnBoard<BerryWithStar>());
+		}
+
+		[Fact]
 		public void RainbowBombsAndRocketClearWhatTheyReach()
 		{
 			Level("st005");
@@ -149,6 +167,27 @@ namespace Game.Tests
 			screen = Run("tap 0 2", "tap 0 2", "wait 3");
 			Assert.Contains("[layers] 3,2 Water", screen);
 			Assert.Contains("[LevelComplete]", Run("wait 20"));
+		}
+
+		[Fact]
+		public void ASnailWithNoSpeedInItsCellWalksAndTheNextSwapIsPlayed()
+		{
+			Level("st018");
+			Assert.DoesNotContain("4,3 Snail", Run("swap 2 1 2 0", "wait 5"));
+
+			var (x, y, x2, y2) = FindMove();
+			Assert.Contains("movesText: 18", Run($"swap {x} {y} {x2} {y2}", "wait 3"));
+		}
+
+		[Fact]
+		public void AChipAboveWholeWaterPassesToTheSlotBelowItBeforeASideChipSlidesIn()
+		{
+			Level("st017");
+			Chip above = At(2, 3);
+
+			Run("swap 2 1 2 0", "frames 30");
+
+			Assert.Same(above, At(2, 1));
 		}
 
 		[Fact]
