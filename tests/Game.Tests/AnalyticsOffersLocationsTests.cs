@@ -4,7 +4,6 @@ using System.IO;
 using System.Linq;
 using Assets.Scripts.Core;
 using BackOfficeSDK;
-using Example;
 using Match3Engine;
 using SimpleJSON;
 using UnityEngine;
@@ -185,11 +184,7 @@ namespace Game.Tests
 			}
 			GameController.Instance.Locations.ProgressBuilding("house", "gold");
 
-			string data = Application.persistentDataPath;
-			Host.Reset();
-			Wiring.Reset();
-			Host.Configure(data, 1);
-			new Scene(_screen).BuildGame();
+			Restart();
 			Assert.Equal(new Dictionary<string, int> { ["red"] = 3 }, StorageController.Instance.SavesData.Buildings[1]);
 		}
 

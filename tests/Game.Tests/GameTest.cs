@@ -44,12 +44,11 @@ namespace Game.Tests
 		}
 
 		/// <summary>
-		/// The game quits and starts again on the same save; the screen a frame later.
+		/// The game starts again on the same save; the screen a frame later.
 		/// </summary>
 		protected string Restart()
 		{
 			string data = Application.persistentDataPath;
-			Host.Quit();
 			Host.Reset();
 			Wiring.Reset();
 			Host.Configure(data, 1);

@@ -60,6 +60,7 @@ namespace Game.Tests
 			Assert.Contains("\"UINotifications\": 32,", File.ReadAllText(Path.Combine(Application.persistentDataPath, StorageController.SaveFileName)));
 
 			Run("focus on", "click Wardrobe", "click Wardrobe/Close");
+			Host.Quit();
 
 			Assert.DoesNotContain("Badge: !", Restart());
 		}

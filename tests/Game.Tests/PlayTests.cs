@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using Example;
 using Match3Engine;
 using UnityEngine;
 using Xunit;
@@ -83,12 +82,7 @@ namespace Game.Tests
 			Assert.Contains("coinsCountTextElement: 44", screen);
 			Assert.Contains("levelMatch3TextElement: 2", screen);
 			Assert.False(GameController.Instance.isMatch3Mode);
-			string data = Application.persistentDataPath;
-			Host.Reset();
-			Wiring.Reset();
-			Host.Configure(data, 1);
-			new Scene(_screen).BuildGame();
-			Assert.Contains("levelMatch3TextElement: 2", Run("frames 1"));
+			Assert.Contains("levelMatch3TextElement: 2", Restart());
 		}
 
 		[Fact]
