@@ -275,6 +275,7 @@ namespace M3Creator
             {
                 ClearSelection();
                 CloseSelectionPanel();
+                CloseInfoPanel();
                 return;
             }
 

@@ -192,7 +192,7 @@ namespace Match3Engine
 			_isWork = false;
 
 			// Moves on at once if the next slot is already empty.
-			var relativeupSlot = parentSlot ? parentSlot[Side.Bottom] : null;
+			var relativeupSlot = parentSlot && road.Count > 0 ? road[0].slot : null;
 			if (relativeupSlot && relativeupSlot.GetChip() == null)
 			{
 				TryMoveByRoad();

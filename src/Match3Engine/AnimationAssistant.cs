@@ -367,7 +367,7 @@ namespace Match3Engine
                 {
                     if (a.powerup == Chip.PowerupType.None)
                     {
-                        a.swapping = true;
+                        b.swapping = true;
                         (b as Rainbow).ActivateForChipsById(a.id);
                     }
                     else if (a is Bomb)

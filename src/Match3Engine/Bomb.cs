@@ -85,7 +85,7 @@ namespace Match3Engine
 			}
 			
 			// Multi-hit bombs only get destroyed once their charge runs out
-			if( ( Charge -- ) <= 0 ){
+			if( ( -- Charge ) <= 0 ){
 				destroing = true;
 			}
 
@@ -152,7 +152,7 @@ namespace Match3Engine
 
 				for (int i = 0, ic = slotList.Count; i < ic; i++) {
 					// Slots are reserved in the static list so that rockets do not target them
-					// while this blast is resolving. The list is cleared when Crush finishes.
+					// while this blast is resolving. They leave the list when Crush finishes.
 					if (!BombRocket.unavailableTargetSlots.Contains(slotList[i].slot)) {
 						if (!slotList[i].slot.GetFirstSlotAbility(true)) BombRocket.unavailableTargetSlots.Add(slotList[i].slot);
 					}
@@ -306,7 +306,7 @@ namespace Match3Engine
 			MonoSingleton< SessionAssistant >.Instance.Animate( -1 );
 			_explosion = false;
 			ExplosionMix = BoostManager.ExplosionMixType.None;
-			BombRocket.unavailableTargetSlots.Clear();
+			BombRocket.unavailableTargetSlots.RemoveAll(s => slotList.Exists(d => d.slot == s));
 		}
 
 		private float ProcessExplosionSlot(BoostManager.SlotDistance slDist){

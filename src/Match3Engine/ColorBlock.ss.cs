@@ -177,7 +177,8 @@ namespace Match3Engine
         /// </summary>
         protected override bool DoClear()
         {
-            _level = 1;
+            if (_birth != MonoSingleton<SessionAssistant>.Instance.EventCount)
+                _level = 1;
             TryCrush(false);
             return true;
         }

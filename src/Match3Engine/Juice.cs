@@ -49,14 +49,14 @@ namespace Match3Engine
                 item = _tr,
                 bornPos = _tr.position
             };
-            // If the goal logic rejects the item the chip stays on the board and only matching is
-            // reset.
+            // If the goal logic rejects the item the chip stays on the board and matching and
+            // destroing are reset.
             if (colLogic.Collect(colItem))
             {
                 DestroyChip();
             }
             else
-                matching = false;
+                matching = destroing = false;
         }
 
         protected override void DestroyChip()

@@ -316,7 +316,7 @@ namespace Match3Engine
 
 						if (0 < useableSlots.Count)
 						{
-							var index = UnityEngine.Random.Range(0, useableSlots.Count - 1);
+							var index = UnityEngine.Random.Range(0, useableSlots.Count);
 							FieldAssistant.Instance.AddPowerup(useableSlots[index].x, useableSlots[index].y, 1);
 							remainSlots.Remove(useableSlots[index]);
 						}
@@ -336,7 +336,7 @@ namespace Match3Engine
 
 						if (0 < useableSlots.Count)
 						{
-							var index = UnityEngine.Random.Range(0, useableSlots.Count - 1);
+							var index = UnityEngine.Random.Range(0, useableSlots.Count);
 							FieldAssistant.Instance.AddPowerup(useableSlots[index].x, useableSlots[index].y, 1);
 							remainSlots.Remove(useableSlots[index]);
 						}
@@ -349,7 +349,7 @@ namespace Match3Engine
 
 						if (0 < useableRainbowSlots.Count)
 						{
-							var index = UnityEngine.Random.Range(0, useableRainbowSlots.Count - 1);
+							var index = UnityEngine.Random.Range(0, useableRainbowSlots.Count);
 							useableRainbowSlots[index].GetChip().HideChip();
 							FieldAssistant.Instance.GetNewChip<Rainbow>("Rainbow", useableRainbowSlots[index], true);
 							remainSlots.Remove(useableRainbowSlots[index]);
@@ -370,12 +370,12 @@ namespace Match3Engine
 						// useableSlots so the second cannot repeat it.
 						if (2 <= useableSlots.Count)
 						{
-							var index = UnityEngine.Random.Range(0, useableSlots.Count - 1);
+							var index = UnityEngine.Random.Range(0, useableSlots.Count);
 							FieldAssistant.Instance.AddPowerup(useableSlots[index].x, useableSlots[index].y, 2);
 							remainSlots.Remove(useableSlots[index]);
 							useableSlots.RemoveAt(index);
 
-							index = UnityEngine.Random.Range(0, useableSlots.Count - 1);
+							index = UnityEngine.Random.Range(0, useableSlots.Count);
 							FieldAssistant.Instance.AddPowerup(useableSlots[index].x, useableSlots[index].y, 1);
 							remainSlots.Remove(useableSlots[index]);
 						}
@@ -393,7 +393,7 @@ namespace Match3Engine
 
 						if (0 < useableSlots.Count)
 						{
-							var index = UnityEngine.Random.Range(0, useableSlots.Count - 1);
+							var index = UnityEngine.Random.Range(0, useableSlots.Count);
 							FieldAssistant.Instance.AddPowerup(useableSlots[index].x, useableSlots[index].y, 3);
 							remainSlots.Remove(useableSlots[index]);
 						}
@@ -411,7 +411,7 @@ namespace Match3Engine
 
 						if (0 < useableSlots.Count)
 						{
-							var index = UnityEngine.Random.Range(0, useableSlots.Count - 1);
+							var index = UnityEngine.Random.Range(0, useableSlots.Count);
 							FieldAssistant.Instance.AddPowerup(useableSlots[index].x, useableSlots[index].y, 5);
 							remainSlots.Remove(useableSlots[index]);
 						}

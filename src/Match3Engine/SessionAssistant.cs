@@ -610,7 +610,7 @@ namespace Match3Engine
                 // With four or five chips, a side arm, a vertical arm and the diagonal between
                 // them form a block shape. These become a double bonus: type 0 for four chips,
                 // type 1 for five.
-                if (chips.Count < 6)
+                if (chips.Count < 6 && canMatchBombs && AnimationAssistant.HasInstance)
                 {
                     if (solution.rH > 0)
                     {

@@ -136,7 +136,8 @@ namespace Match3Engine
         public override bool OnClear()
         {
             // A clear sets power to 1, so a crush allowed in this event removes the soil.
-            power = 1;
+            if (_birth != SessionAssistant.Instance.EventCount)
+                power = 1;
             TryCrush();
             return true;
         }
