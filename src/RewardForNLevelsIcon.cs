@@ -20,8 +20,8 @@ public class RewardForNLevelsIcon : IconPart
     {
         base.OnGameEvent(args);
 
-        // Checked on several triggers. Until the window opens, each trigger can queue another
-        // popup.
+        // Checked on several triggers. Until the window opens, the popup stays queued once, by its
+        // key.
         switch (args.eventType)
         {
             case GameEventType.LevelCompleted:
@@ -100,7 +100,7 @@ public class RewardForNLevelsIcon : IconPart
                         windowPrefabName, (x) => {
                             x.OpenWindow(this.EventItem);
                             _isStarted = true;
-                        }, GameEventsPriority.Normal));
+                        }, GameEventsPriority.Normal, "fue_" + EventItem.id));
             }
         }
     }

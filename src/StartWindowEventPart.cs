@@ -60,15 +60,15 @@ public class StartWindowEventPart: EventPart
 
             if (windowName != null)
             {
-                // Queued popups can pile up, because _isStarted stays false until the first one
-                // actually opens.
+                // Keyed, so the popup is queued once while _isStarted stays false until it actually
+                // opens.
                 GameController.Instance.GardenSceneGameEventsQueue.Enqueue(new ShowPopupGameEvent<UISpecialEventWindow>(windowName, (eventWindow) =>
                 {
                     eventWindow.OpenWindow(EventItem);
                     // Set only when the window really opens, so a queued popup that never shows
                     // leaves the event unstarted.
                     _isStarted = true;
-                }, GameEventsPriority.Normal));
+                }, GameEventsPriority.Normal, "fue_" + EventItem.id));
             }
         }
     }

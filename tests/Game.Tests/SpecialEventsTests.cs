@@ -156,6 +156,32 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void AnIntroWaitingBehindAnotherIsQueuedOnceWhateverTriggersIt()
+		{
+			Restart(Schedule());
+			Won(LevelSequenceMod.None);
+			Won(LevelSequenceMod.None);
+
+			Assert.Contains("_title: win3", Run("frames 1"));
+			Assert.Contains("_title: line2", Run("click Close"));
+			Assert.DoesNotContain("[SpecialEventWindow]", Run("click Close"));
+		}
+
+		[Fact]
+		public void TheIconsIntroWaitingBehindAMailIsQueuedOnce()
+		{
+			Restart(Schedule());
+			Load(Part<LineEventPart>(), Started);
+			var mails = new MailSystem();
+			mails.AddMailAndOpenInQueue(mails.GetMailById("welcome"), null);
+			Won(LevelSequenceMod.None);
+			Won(LevelSequenceMod.None);
+
+			Assert.Contains("_title: win3", Run("click _claimButton"));
+			Assert.DoesNotContain("[SpecialEventWindow]", Run("click Close"));
+		}
+
+		[Fact]
 		public void TheWindowOpensOnlyForAListedKeyOfAStartedEvent()
 		{
 			Restart(Schedule());
