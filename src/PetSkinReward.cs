@@ -32,9 +32,10 @@ public class PetSkinReward : BaseReward
         if (petSkinById != null)
         {
             petSkinById.Locked = false;
-            // This assumes the character exists; it is not checked here as it is in the roulette
-            // test.
-            MonoSingleton<GameController>.Instance.Characters.GetCharacterByName(_petName).SetCharacterSkin(_skinId);
+            // The skin is put on the pet only once the player has the pet.
+            var characterById = MonoSingleton<GameController>.Instance.Characters.GetCharacterByName(_petName);
+            if (characterById != null)
+                characterById.SetCharacterSkin(_skinId);
         }
     }
 

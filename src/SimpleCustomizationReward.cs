@@ -74,8 +74,11 @@ public class SimpleCustomizationReward : BaseReward
         var building = MonoSingleton<GameController>.Instance.Locations.GetBuildingByName(ObjectId);
         if (building != null)
         {
-            // This reads SkinOptions only, so a skin held only in SkinProgress throws here.
-            building.TryUpdateCustomization(building.SkinOptions[SkinId]);
+            // The skin is looked up as ReceiveReward does: SkinOptions first, then SkinProgress.
+            if (building.SkinOptions.ContainsKey(SkinId))
+                building.TryUpdateCustomization(building.SkinOptions[SkinId]);
+            else if (building.SkinProgress.ContainsKey(SkinId))
+                building.TryUpdateCustomization(building.SkinProgress[SkinId]);
         }
     }
 }

@@ -19,8 +19,21 @@ public class WeightedRewardPack : BaseRewardPack
 
     public override IEnumerable<BaseReward> GetRewards()
     {
-        // Every group has equal odds and weight is not used; an empty array throws.
-        var rewardsData = _elements[UnityEngine.Random.Range(0, _elements.Length)];
+        // Each group's odds are its weight over the sum of the weights; an empty array throws.
+        int total = 0;
+        foreach (var element in _elements)
+            total += element.weight;
+        int roll = UnityEngine.Random.Range(0, total);
+        var rewardsData = _elements[_elements.Length - 1];
+        foreach (var element in _elements)
+        {
+            if (roll < element.weight)
+            {
+                rewardsData = element;
+                break;
+            }
+            roll -= element.weight;
+        }
         var baseRewardsList = new List<BaseReward>(rewardsData.rewardsData.Count);
         for (int i = 0; i < rewardsData.rewardsData.Count; i++)
         {

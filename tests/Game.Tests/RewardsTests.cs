@@ -111,6 +111,17 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void ABuildingSkinReachedStepByStepIsGivenAndPutOnByThePostAction()
+		{
+			var skin = new SimpleCustomizationReward("house", "red");
+
+			skin.ReceiveReward();
+			skin.DoPostAction();
+
+			Assert.Equal("red", Saves.BuildingSkins[1]);
+		}
+
+		[Fact]
 		public void RewardsAreBuiltFromTypeRewardDataJsonAndTheOldFormat()
 		{
 			Assert.IsType<SimpleDressReward>(BaseReward.CreateRewardByType(RewardType.Dress, 1, "x", "dress_red"));
@@ -159,7 +170,18 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void ASimplePackGivesFreshRewardsAndAWeightedPackPicksAnyGroupWhateverItsWeight()
+		public void APetSkinGivenBeforeThePetIsUnlockedAndPutOnNoPet()
+		{
+			FillCatalog();
+
+			new PetSkinReward("cat", "cat_black").ReceiveReward();
+
+			Assert.False(Game.MagicBox.GetPetSkinById("cat_black").Locked);
+			Assert.False(Saves.Characters.ContainsKey("cat"));
+		}
+
+		[Fact]
+		public void ASimplePackGivesFreshRewardsAndAWeightedPackPicksGroupsByTheirWeight()
 		{
 			var simple = ScriptableObject.CreateInstance<SimpleRewardPack>();
 			simple.rewardsData = new List<RewardData> { new RewardData { type = RewardType.Coins, amount = 5 } };
@@ -172,8 +194,7 @@ namespace Game.Tests
 				new WeightedRewardsData { weight = 0, rewardsData = new List<RewardData> { new RewardData { type = RewardType.Keys, amount = 1 } } },
 			});
 			var picked = Enumerable.Range(0, 40).Select(_ => weighted.GetRewards().Single().GetRewardType()).ToList();
-			Assert.Contains(RewardType.Keys, picked);
-			Assert.Contains(RewardType.Coins, picked);
+			Assert.All(picked, type => Assert.Equal(RewardType.Coins, type));
 		}
 
 		[Fact]
