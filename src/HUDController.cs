@@ -622,11 +622,11 @@ public class HUDController : MonoSingleton<HUDController>
     /// </summary>
     public void HideBoosterPanel(bool dontRefresh = false)
     {
-        BoosterPanelTrans.HideElement();
         if (!dontRefresh)
         {
             OnSettingsPressed(false);
         }
+        BoosterPanelTrans.HideElement();
     }
 
     public void EnableBoosterPanel()

@@ -27,7 +27,7 @@ public class UIExplosionChainPopupTween : UIElementBaseAnimation
     int index = Random.Range(0, this.colors.Length);
     component.colorGradientPreset = this.colors[index];
     component.color = Color.clear;
-    this.transform.localPosition = Vector3.zero;
+    this.transform.position = this.pos;
     this.transform.localScale = Vector3.one * 0.5f;
     this._seq = DOTween.Sequence();
     // Timeline: 0.1 s pop-in, 0.5 s hold, 0.2 s shrink and fade, then self-destroy, about 0.8 s in

@@ -209,6 +209,27 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void TheBoosterPanelHiddenFromTheHudStaysHidden()
+		{
+			StartLevel();
+
+			HUDController.Instance.HideBoosterPanel();
+
+			Assert.DoesNotContain("<Hammer>", Run("wait 1"));
+		}
+
+		[Fact]
+		public void TheComboPopupShowsWhereTheChainWas()
+		{
+			Vector3 spot = UIMainController.Instance.GetUICamera().WorldToScreenPoint(new Vector3(2, 3, 0));
+			spot.z = 0f;
+
+			HUDController.Instance.ShowExplosionChainPopup(new Vector3(2, 3, 0), 3);
+
+			Assert.Equal(spot, UnityEngine.Object.FindObjectOfType<UIExplosionChainPopupTween>().transform.position);
+		}
+
+		[Fact]
 		public void TheMatch3PopupsRootPutsItselfFirst()
 		{
 			Assert.Equal(0, UIMainController.Instance.GetWindow("Match3PopupsRoot").transform.GetSiblingIndex());
