@@ -42,14 +42,16 @@ public class UIBoosterButton : MonoBehaviour
       if ((Object) this.plusIcon != (Object) null)
         this.plusIcon.SetActive(true);
     }
-    // Each activation builds a new looping sequence: a 0.1 s delay, then fade out and back in over
-    // 0.8 s each, repeated forever until deactivation kills it.
+    // Each activation kills the running sequence and builds a new looping one: a 0.1 s delay, then
+    // fade out and back in over 0.8 s each, repeated forever until deactivation kills it.
     if (active)
     {
       if (!((Object) this.highlight != (Object) null))
         return;
       this.highlight.gameObject.SetActive(true);
       this.highlight.color = Color.white;
+      if (this._highlightSq != null)
+        this._highlightSq.Kill();
       this._highlightSq = DOTween.Sequence();
       this._highlightSq.Append((Tween)this.highlight.DOColor(new Color(1f, 1f, 1f, 0.0f), 0.8f).SetEase<Tweener>(Ease.Linear));
       this._highlightSq.Append((Tween)this.highlight.DOColor(Color.white, 0.8f).SetEase<Tweener>(Ease.Linear));

@@ -83,9 +83,9 @@ public class UICollectTaskInfo : MonoBehaviour
         else
         {
             GetCurrentCounterElement(false).text = string.Empty;
-            // The activeInHierarchy check makes the sound and appear animation play once, on the
+            // The activeSelf check makes the sound and appear animation play once, on the
             // first call that reaches Count == Need, and not on later refreshes.
-            if (checkMark != null && !checkMark.activeInHierarchy)
+            if (checkMark != null && !checkMark.activeSelf)
             {
                 MonoSingleton<AudioAssistant>.Instance.Shot("TilesCollected");
                 checkMark.SetActive(true);

@@ -16,6 +16,7 @@ public class UIMatch3AliceWindow : UIBaseWindow
   private string _sadIdleAnimName;
   [SerializeField]
   private Vector2 _eventOffset;
+  private Coroutine _animation;
 
   /// <summary>
   /// The event offset shifts the first child so the character avoids an event panel when one is
@@ -36,7 +37,9 @@ public class UIMatch3AliceWindow : UIBaseWindow
 
   private void PlayAnimation(string animName, string idleAnimName)
   {
-    this.StartCoroutine(this.PlayAnimationCoroutine(animName, idleAnimName));
+    if (this._animation != null)
+      this.StopCoroutine(this._animation);
+    this._animation = this.StartCoroutine(this.PlayAnimationCoroutine(animName, idleAnimName));
   }
 
   /// <summary>
