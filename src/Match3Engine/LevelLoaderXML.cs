@@ -34,16 +34,16 @@ namespace Match3Engine
 		}
 
 		/// <summary>
-		/// A filename-based loader opens its file on the first call and closes it afterwards, so a
-		/// second call reads a closed stream; a stream-based loader closes the caller's stream.
+		/// A filename-based loader opens its file on each call and closes it afterwards; a
+		/// stream-based loader closes the caller's stream, also when the data does not parse.
 		/// </summary>
 		public T Load<T>()
 		{
 			XmlSerializer ser = new XmlSerializer(typeof(T));
 
-			if(_inputStream == null)
+			if(_filename != null)
 			{
-				_inputStream = new FileStream(_filename, FileMode.Open);
+				_inputStream = new FileStream(_filename, FileMode.Open, FileAccess.Read);
 			}
 
 			XmlReaderSettings settings = new XmlReaderSettings();
@@ -51,6 +51,7 @@ namespace Match3Engine
 			// are never fetched while parsing.
 			settings.DtdProcessing = DtdProcessing.Ignore;
 			settings.XmlResolver = null;
+			settings.CloseInput = true;
 
 			T data;
 			using (XmlReader reader = XmlReader.Create(_inputStream, settings))

@@ -36,6 +36,15 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void ALoaderOfALevelFileLoadsItAgain()
+		{
+			var loader = new LevelLoaderXML(Path.Combine(LevelsFolder, "st001.xml"));
+			loader.Load<LevelData>();
+
+			Assert.Equal(6, loader.Load<LevelData>().levelData.width);
+		}
+
+		[Fact]
 		public void CellAttributesAsTheEditorWritesThem()
 		{
 			const string xml = "<root><Level><Row><Clmn cell=\"true\" fruit=\"3\" blockCol=\"2\" rope=\"1\" streamLen=\"4\" collector=\"true\"/><Clmn/></Row></Level></root>";
