@@ -90,7 +90,7 @@ namespace Match3Engine
         public override void Clear()
         {
             base.Clear();
-            UnityEngine.Object.Destroy(_parent);
+            UnityEngine.Object.Destroy(_parent.gameObject);
         }
     }
 }

@@ -168,5 +168,18 @@ namespace Game.Tests
 			Assert.DoesNotContain("!", screen);
 			Assert.Contains("!", Run("wait 6"));
 		}
+
+		[Fact]
+		public void AClearedPoolTakesItsHolderAndItsObjectsAway()
+		{
+			Transform parent = new GameObject("Pools").transform;
+			var pool = new UnityPool<EffectBase>(() => new GameObject("Effect").AddComponent<EffectBase>(), parent, "Effects");
+			pool.Cache(2);
+
+			pool.Clear();
+			Run("frames 1");
+
+			Assert.Equal(0, parent.childCount);
+		}
 	}
 }
