@@ -684,8 +684,8 @@ namespace Match3Engine
         /// <summary>
         /// Keeps matching the best ready solution. While solutions exist it loops without waiting
         /// for a delay. If the solution count stays the same, the match was likely not resolved:
-        /// after 5 repeats it yields a frame per pass, and after 15 it ends for the rest of the
-        /// session.
+        /// after 5 repeats it yields a frame per pass, and after 15 it waits the search delay and
+        /// searches again, so it keeps running for the matches that come later.
         /// </summary>
         IEnumerator FindingSolutionsRoutine()
         {
@@ -712,7 +712,11 @@ namespace Match3Engine
                             if (counter > 5)
                                 yield return null;
                             if (counter > 15)
-                                yield break;
+                            {
+                                counter = 0;
+                                yield return wait_searchSolutions;
+                                continue;
+                            }
                         }
                         else counter = 0;
                         prevSolutionsCount = solutionsCount;

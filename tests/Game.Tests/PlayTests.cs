@@ -159,6 +159,18 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void ThreeRainbowsInARowThatNoMatchClearsDoNotStopTheMatchesAfterThem()
+		{
+			StartLevel("engine");
+			Run("wait 1", "swap 1 2 0 2", "wait 5");
+			var (x, y, x2, y2) = FindMove();
+
+			Run($"swap {x} {y} {x2} {y2}", "wait 4");
+
+			Assert.False(SessionAssistant.Instance.AnySolutionsExist());
+		}
+
+		[Fact]
 		public void ABoardWithNoMoveIsShuffledAndAnIdleBoardShowsAHint()
 		{
 			string screen = StartPowerupLevel(5);
