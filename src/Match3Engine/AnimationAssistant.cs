@@ -510,8 +510,8 @@ namespace Match3Engine
                     MonoSingleton<SessionAssistant>.Instance.MatchSolution(solution);
                 }
 
-                // A moved Bomb detonates after its match, if any, is resolved.
-                if (a is Bomb)
+                // A moved Bomb detonates after its match, if any, is resolved, unless forceSwap is set.
+                if (a is Bomb && !forceSwap)
                 {
                     (a as Bomb).ActivatePowerupNow();
                 }

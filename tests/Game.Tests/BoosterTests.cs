@@ -68,6 +68,20 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void TheSwapBoosterMovesABombIntoAnEmptySlotWithoutSettingItOff()
+		{
+			Game.CompleteMatch3Level(0, 0, false);
+			StartLevel("engine");
+			Game.AddBooster(BoosterType.Broom, 1);
+			Game.AddBooster(BoosterType.Swap, 1);
+			Run("click Hammer", "tap 3 4", "wait 2");
+
+			Run("click Swap", "swap 2 4 3 4", "wait 3");
+
+			Assert.IsType<Bomb>(FieldAssistant.Instance.GetSlot(3, 4).GetChip());
+		}
+
+		[Fact]
 		public void APressAwayFromTheChosenChipClosesTheSwapBoosterWithoutSpendingIt()
 		{
 			StartLevelAt(2);
