@@ -1426,10 +1426,11 @@ namespace Match3Engine
 			if (forceFinish)
 			{
 				// On a forced finish, the reward and the coin total are each clamped to 0 to 100,
-				// and leftover moves are turned into points without animation.
+				// and leftover moves of a move-limit level are turned into points without animation.
 				_rewardForLevelComplete = Mathf.Clamp(_rewardForLevelComplete, 0, 100);
 				_collectedCoinsCount    = Mathf.Clamp(_collectedCoinsCount, 0, 100);
-				_tournamentPoints      += _movesCount * _endTPointsCoef;
+				if (!_timerSession)
+					_tournamentPoints  += _movesCount * _endTPointsCoef;
 			}
 
 			// The second value is the number of extra coins beyond the base reward; for example, a

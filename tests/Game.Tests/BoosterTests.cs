@@ -233,6 +233,28 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void TheDebugFinishButtonOnATimeLevelGivesNoPointsForItsMoves()
+		{
+			GeneralSettings settings = ResourceManager.GetGeneralSettings();
+			var saved = (settings.environment, settings.DebugMode, settings.enableM3ForceFinishButton);
+			try
+			{
+				(settings.environment, settings.DebugMode, settings.enableM3ForceFinishButton) = (GeneralSettings.Environment.Development, true, true);
+				Game.CompleteMatch3Level(0, 0, false);
+				Game.CompleteMatch3Level(0, 0, false);
+				ResourceManager.GetGameSettings().playableLevelsLimit = 3;
+				StartLevel("engine");
+
+				Assert.Contains("[LevelComplete]", Run("click FinishButton", "wait 10"));
+				Assert.Equal(0, SessionAssistant.logic.TournamentPoints);
+			}
+			finally
+			{
+				(settings.environment, settings.DebugMode, settings.enableM3ForceFinishButton) = saved;
+			}
+		}
+
+		[Fact]
 		public void TheComboPopupShowsItsLengthAndGoesAway()
 		{
 			StartLevel();
