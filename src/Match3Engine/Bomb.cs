@@ -151,6 +151,8 @@ namespace Match3Engine
 				}
 
 				for (int i = 0, ic = slotList.Count; i < ic; i++) {
+					// A surviving multi-charge bomb must not explode its own slot.
+					if (slotList[i].slot == _parentSlot && Charge > 0) continue;
 					// Slots are reserved in the static list so that rockets do not target them
 					// while this blast is resolving. They leave the list when Crush finishes.
 					if (!BombRocket.unavailableTargetSlots.Contains(slotList[i].slot)) {

@@ -169,5 +169,19 @@ namespace Game.Tests
 
 			Assert.Contains("tournamentPointsText: 20 |", Run("tap 3 2", "tap 3 2", "wait 3"));
 		}
+
+		[Fact]
+		public void InATournamentABombWithAChargeLeftGetsNoChainBonusFromItself()
+		{
+			Modes(ResourceManager.GetTournamentSettings().minM3LevelForTournaments, 30);
+			AssetBundlesLoader.Instance.bundlesRoot = Path.Combine(AppContext.BaseDirectory, "Pieces");
+			LevelLoadController.Instance.DebugLevelName = "st003";
+			Run("server online", "server tournament Week 300", "click Play", "click Close", "click Play", "click Play", "wait 3");
+			Bomb bomb = (Bomb)FieldAssistant.Instance.GetSlot(3, 2).GetChip();
+			bomb.Charge = 2;
+
+			Assert.Contains("tournamentPointsText: 20 |", Run("tap 3 2", "tap 3 2", "wait 3"));
+			Assert.True(bomb);
+		}
 	}
 }
