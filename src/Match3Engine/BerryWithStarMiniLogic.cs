@@ -108,6 +108,7 @@ namespace Match3Engine
             if (_tasks != null)
                 _tasks.Clear();
             _taskData = null;
+            SlotGenerator.OnChipGenerated -= RandChipGenerationHandler;
         }
 
         private void ChipGenerationHandler(SlotGenerator sg) {
@@ -195,9 +196,9 @@ namespace Match3Engine
         private void RandChipGenerationHandler(SlotGenerator slotGen)
         {
             var collectingData = _collecting.FirstOrDefault(x => x.id == _taskData.id);
-            // True when berries already collected plus on the field exactly equal the goal,
-            // meaning no more spawns are needed.
-            var endLevelGen = (collectingData.collectedNow + _berries.Count) == collectingData.need;
+            // True when berries already collected plus on the field reach the goal, meaning no
+            // more spawns are needed.
+            var endLevelGen = (collectingData.collectedNow + _berries.Count) >= collectingData.need;
 
             if (collectingData.collectedNow < collectingData.need - _berries.Count && _berries.Count < _taskData.maxOnField)
                 for (var i = 0; i < _randStars.Count; i++)
@@ -232,6 +233,7 @@ namespace Match3Engine
 
         private void OnDestroy() {
             SlotGenerator.OnChipGenerated -= ChipGenerationHandler;
+            SlotGenerator.OnChipGenerated -= RandChipGenerationHandler;
         }
 
         public class TaskData {

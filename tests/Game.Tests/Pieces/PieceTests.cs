@@ -110,6 +110,38 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void ARandomStarLevelThatIsResetGeneratesChipsWithoutAFault()
+		{
+			Level("st019");
+			SessionAssistant.logic.GetMiniLogic<BerryWithStarMiniLogic>().ResetAll();
+			var (x, y, x2, y2) = FindMove();
+			var log = new List<string>();
+			Debug.OnLog += log.Add;
+			try
+			{
+				Run($"swap {x} {y} {x2} {y2}", "wait 3");
+			}
+			finally
+			{
+				Debug.OnLog -= log.Add;
+			}
+			Assert.DoesNotContain(log, l => l.Contains("Exception"));
+		}
+
+		[Fact]
+		public void ARandomStarLevelGivenUpSpawnsNoStarBerriesInTheNextLevel()
+		{
+			Level("st019");
+			var (x, y, x2, y2) = FindMove();
+			Run($"swap {x} {y} {x2} {y2}", "wait 5", "click GiveUp", "wait 1");
+
+			Level("st007");
+			Run("swap 2 1 3 1", "wait 3");
+
+			Assert.Equal(0, OnBoard<BerryWithStar>());
+		}
+
+		[Fact]
 		public void RainbowBombsAndRocketClearWhatTheyReach()
 		{
 			Level("st005");
