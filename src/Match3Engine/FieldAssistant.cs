@@ -537,6 +537,7 @@ namespace Match3Engine
 				for (int j = 0; j < field.height; j++) {
 					Match3Level.CellData cell = fieldData.GetCell(i, field.height - j - 1);
 					Slot sl = GetSlot(i, j);
+					if (!sl) continue;
 					if (cell.borderRight) {
 						AddNewWall(sl, Side.Right);
 					}
@@ -1345,7 +1346,7 @@ namespace Match3Engine
 			List<Slot> slotList = new List<Slot>();
 			Slot sl;
 			for (i = 0; i < height2; i++) {
-				if ((0 <= x && x < width) && (0 <= y && y < height)) {
+				if ((0 <= x + map[i, 0] && x + map[i, 0] < width) && (0 <= y + map[i, 1] && y + map[i, 1] < height)) {
 					sl = slots[x + map[i, 0], y + map[i, 1]];
 					if(sl) slotList.Add(sl);
 				}

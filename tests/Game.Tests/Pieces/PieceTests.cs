@@ -252,6 +252,13 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void AWallFlagOnACellThatIsNoSlotLeavesTheFieldWhole()
+		{
+			Assert.Contains("movesText: 20", Level("st020"));
+			Assert.NotNull(At(1, 0));
+		}
+
+		[Fact]
 		public void APortalPassesChipsOnAndATransporterRingCarriesItsChipsAndAnEmptyOne()
 		{
 			Level("st010");
