@@ -370,7 +370,7 @@ namespace Match3Engine
 
             for (int i = 0; i < _collecting.Length; i ++)
             {
-                if (_collecting[i].id == slotId)
+                if (_collecting[i].id == slotId && _collecting[i].collected < _collecting[i].collectedNow)
                 {
                     _collecting[i].collected += count;
                     MonoSingleton<HUDController>.Instance.SetCollectPanelSlotData(slotId, _collecting[i].collected, _collecting[i].need);
@@ -388,6 +388,7 @@ namespace Match3Engine
                     {
                         collectInfo.PlayPulseAnimation();
                     }
+                    break;
                 }
             }
         }
@@ -402,12 +403,13 @@ namespace Match3Engine
 
             for (int i = 0; i < _collecting.Length; i ++)
             {
-                if (_collecting[i].id == slotId)
+                if (_collecting[i].id == slotId && _collecting[i].collected < _collecting[i].collectedNow)
                 {
                     _collecting[i].collected += count;
                     MonoSingleton<HUDController>.Instance.SetCollectPanelSlotData(slotId, _collecting[i].collected, _collecting[i].need);
                     if (go != null)
                         Destroy(go);
+                    break;
                 }
             }
 
