@@ -69,7 +69,7 @@ namespace Match3Engine
 
             // Falls back to a LiquidBottle on the same object when none is assigned in the
             // inspector.
-            bottleImpl = bottleImpl ?? GetComponent<LiquidBottle>();
+            bottleImpl = bottleImpl ? bottleImpl : GetComponent<LiquidBottle>();
             _targetColorIndex = -1;
 
             // -1 means no target color yet, so ItSameColor returns false until Initialize runs.
