@@ -107,7 +107,7 @@ namespace Example
 		/// </summary>
 		void Pointer(int x, int y, bool pressed)
 		{
-			Slot slot = FieldAssistant.HasInstance ? FieldAssistant.Instance.GetSlot(x, y) : null;
+			Slot slot = FieldAssistant.HasInstance && FieldAssistant.Instance.field != null ? FieldAssistant.Instance.GetSlot(x, y) : null;
 			if (slot == null)
 			{
 				_out.WriteLine("no board cell " + x + " " + y);
