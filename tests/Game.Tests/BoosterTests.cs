@@ -212,19 +212,17 @@ namespace Game.Tests
 			Assert.Contains("<Pause> | <Hammer> | <Swap>", Run("click Pause", "wait 0.5"));
 		}
 
-		[Fact]
-		public void TheDebugFinishButtonShowsWhenTheSettingsAllowAndFinishesTheLevel()
+		/// <summary>
+		/// Runs the body with the settings that show the debug finish button, and puts them back after.
+		/// </summary>
+		static void WithFinishButton(System.Action body)
 		{
 			GeneralSettings settings = ResourceManager.GetGeneralSettings();
 			var saved = (settings.environment, settings.DebugMode, settings.enableM3ForceFinishButton);
 			try
 			{
 				(settings.environment, settings.DebugMode, settings.enableM3ForceFinishButton) = (GeneralSettings.Environment.Development, true, true);
-				Assert.Contains("<FinishButton>", StartLevel());
-
-				string screen = Run("click FinishButton", "wait 10");
-
-				Assert.Contains("[LevelComplete]", screen);
+				body();
 			}
 			finally
 			{
@@ -233,13 +231,23 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void TheDebugFinishButtonShowsWhenTheSettingsAllowAndFinishesTheLevel()
+		{
+			WithFinishButton(() =>
+			{
+				Assert.Contains("<FinishButton>", StartLevel());
+
+				string screen = Run("click FinishButton", "wait 10");
+
+				Assert.Contains("[LevelComplete]", screen);
+			});
+		}
+
+		[Fact]
 		public void TheDebugFinishButtonOnATimeLevelGivesNoPointsForItsMoves()
 		{
-			GeneralSettings settings = ResourceManager.GetGeneralSettings();
-			var saved = (settings.environment, settings.DebugMode, settings.enableM3ForceFinishButton);
-			try
+			WithFinishButton(() =>
 			{
-				(settings.environment, settings.DebugMode, settings.enableM3ForceFinishButton) = (GeneralSettings.Environment.Development, true, true);
 				Game.CompleteMatch3Level(0, 0, false);
 				Game.CompleteMatch3Level(0, 0, false);
 				ResourceManager.GetGameSettings().playableLevelsLimit = 3;
@@ -247,11 +255,7 @@ namespace Game.Tests
 
 				Assert.Contains("[LevelComplete]", Run("click FinishButton", "wait 10"));
 				Assert.Equal(0, SessionAssistant.logic.TournamentPoints);
-			}
-			finally
-			{
-				(settings.environment, settings.DebugMode, settings.enableM3ForceFinishButton) = saved;
-			}
+			});
 		}
 
 		[Fact]

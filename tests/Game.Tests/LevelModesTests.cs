@@ -159,13 +159,21 @@ namespace Game.Tests
 			Assert.DoesNotContain("[TournamentStart1]", Run("wait 2", "click Play"));
 		}
 
-		[Fact]
-		public void InATournamentABombBlastEarnsPoints()
+		/// <summary>
+		/// The piece level with a bomb at 3,2 (Pieces st003), started in a weekly tournament.
+		/// </summary>
+		void StartBombLevelInATournament()
 		{
 			Modes(ResourceManager.GetTournamentSettings().minM3LevelForTournaments, 30);
 			AssetBundlesLoader.Instance.bundlesRoot = Path.Combine(AppContext.BaseDirectory, "Pieces");
 			LevelLoadController.Instance.DebugLevelName = "st003";
 			Run("server online", "server tournament Week 300", "click Play", "click Close", "click Play", "click Play", "wait 3");
+		}
+
+		[Fact]
+		public void InATournamentABombBlastEarnsPoints()
+		{
+			StartBombLevelInATournament();
 
 			Assert.Contains("tournamentPointsText: 20 |", Run("tap 3 2", "tap 3 2", "wait 3"));
 		}
@@ -173,10 +181,7 @@ namespace Game.Tests
 		[Fact]
 		public void InATournamentABombWithAChargeLeftGetsNoChainBonusFromItself()
 		{
-			Modes(ResourceManager.GetTournamentSettings().minM3LevelForTournaments, 30);
-			AssetBundlesLoader.Instance.bundlesRoot = Path.Combine(AppContext.BaseDirectory, "Pieces");
-			LevelLoadController.Instance.DebugLevelName = "st003";
-			Run("server online", "server tournament Week 300", "click Play", "click Close", "click Play", "click Play", "wait 3");
+			StartBombLevelInATournament();
 			Bomb bomb = (Bomb)FieldAssistant.Instance.GetSlot(3, 2).GetChip();
 			bomb.Charge = 2;
 
