@@ -45,8 +45,8 @@ namespace Match3Engine
         {
             var anim = GetComponent<Animation>();
             PlayAnimation("Destroy");
-            MonoSingleton<AudioAssistant>.Instance.Shot(AudioFXData.CrushClipName);
-            MonoSingleton<PoolManager>.Instance.BerryCrushEffect_Pools[6].GetObject().Spawn(null, _tr.position);
+            AudioAssistant.Instance.Shot(AudioFXData.CrushClipName);
+            PoolManager.Instance.BerryCrushEffect_Pools[6].GetObject().Spawn(null, _tr.position);
 
             var wait_anim = new WaitWhile(() => anim.isPlaying);
             yield return wait_anim;

@@ -21,7 +21,7 @@ namespace Match3Engine
 		public void TryAddNut()
 		{
 			var nuts = _fieldData.nuts;
-			var onField = MonoSingleton<FieldAssistant>.Instance.GetChips<Nut>().Count;
+			var onField = FieldAssistant.Instance.GetChips<Nut>().Count;
 			var data = SessionAssistant.logic != null ? SessionAssistant.logic.GetCollectingProgressData(NUT_ID) : null;
 			int need = data != null ? data.need : nuts.count;
 			int collected = data != null ? data.collectedNow : 0;

@@ -19,14 +19,14 @@ namespace Match3Engine
 
         private void Awake()
         {
-            MonoSingleton<FieldAssistant>.Instance.CacheItem(this);
+            FieldAssistant.Instance.CacheItem(this);
         }
 
         private void OnDestroy()
         {
-            if (MonoSingleton<FieldAssistant>.HasInstance)
+            if (FieldAssistant.HasInstance)
             {
-                MonoSingleton<FieldAssistant>.Instance.RemoveCachedItem(this);
+                FieldAssistant.Instance.RemoveCachedItem(this);
             }
         }
 
@@ -109,7 +109,7 @@ namespace Match3Engine
 
         public void Crush(bool destroy)
         {
-            Field _field = MonoSingleton<FieldAssistant>.Instance.field;
+            Field _field = FieldAssistant.Instance.field;
             try
             {
                 // Explodes every covered slot; any exception stops the loop but the photo can

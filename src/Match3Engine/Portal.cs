@@ -49,7 +49,7 @@ namespace Match3Engine
                 // alone.
                 slot.waitChip = true;
                 Connected.slot.waitChip = true;
-                MonoSingleton<AudioAssistant>.Instance.Shot(AudioFXData.MoveClipName);
+                AudioAssistant.Instance.Shot(AudioFXData.MoveClipName);
                 StartCoroutine(TransferChipRoutine(_otherChip));
             }
         }

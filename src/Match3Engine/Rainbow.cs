@@ -28,11 +28,11 @@ namespace Match3Engine
 
             // Activations in the same event as the rainbow's birth are ignored, so a freshly
             // created rainbow does not fire at once.
-            birth = MonoSingleton<SessionAssistant>.Instance.EventCount;
+            birth = SessionAssistant.Instance.EventCount;
 
             PlayAnimation("Appear");
             PlayAnimation("Idle", true);
-            MonoSingleton<AudioAssistant>.Instance.Shot(AudioFXData.AppearClipName);
+            AudioAssistant.Instance.Shot(AudioFXData.AppearClipName);
         }
 
         private void OnEnable()
@@ -59,7 +59,7 @@ namespace Match3Engine
             if (destroing)
                 return;
 
-            if (birth != MonoSingleton<SessionAssistant>.Instance.EventCount)
+            if (birth != SessionAssistant.Instance.EventCount)
             {
                 _actId = new List<int>
                 {
@@ -74,7 +74,7 @@ namespace Match3Engine
             if (destroing)
                 return;
 
-            if (birth != MonoSingleton<SessionAssistant>.Instance.EventCount)
+            if (birth != SessionAssistant.Instance.EventCount)
             {
                 _actId = new List<int> 
                 {
@@ -89,20 +89,20 @@ namespace Match3Engine
             LockSwap = true;
             // Waits until the board settles before taking the animate and matching counters, which
             // must be released at the end.
-            while (!MonoSingleton<SessionAssistant>.Instance.CanIWait())
+            while (!SessionAssistant.Instance.CanIWait())
                 yield return null;
 
             destroing = true;
             matching = true;
-            MonoSingleton<SessionAssistant>.Instance.Animate(+1);
-            MonoSingleton<SessionAssistant>.Instance.Matching(+1);
+            SessionAssistant.Instance.Animate(+1);
+            SessionAssistant.Instance.Matching(+1);
 
             int rand = bomb.mixBombRange.GetRandom();
 
             var bombList = new List<Chip>() { bomb };
 
-            var targetSlotlist = MonoSingleton<FieldAssistant>.Instance.GetSlotlist(
-                MonoSingleton<FieldAssistant>.Instance.allSlots, SessionAssistant.logic.RandomSlotForBombCondition);
+            var targetSlotlist = FieldAssistant.Instance.GetSlotlist(
+                FieldAssistant.Instance.allSlots, SessionAssistant.logic.RandomSlotForBombCondition);
             // The random count is capped by the free slots; with 10 rolled and 6 slots, 6 bombs
             // spawn.
             var targetsCount = rand >= targetSlotlist.Count ? targetSlotlist.Count : rand;
@@ -121,17 +121,17 @@ namespace Match3Engine
                 // bombs keep their own radius.
                 if (bomb is BombRocket)
                 {
-                    var rocket = MonoSingleton<FieldAssistant>.Instance.GetNewChip<BombRocket>("Bomb_Rocket", destinationSlot);
+                    var rocket = FieldAssistant.Instance.GetNewChip<BombRocket>("Bomb_Rocket", destinationSlot);
                     rocket.Initialize((bomb as BombRocket).rocketCount);
                     spawnBomb = rocket;
                 }
                 else if (bomb.id == 27)
                 {
-                    spawnBomb = MonoSingleton<FieldAssistant>.Instance.GetNewChip<Bomb>("Bomb_R" + 5, destinationSlot);
+                    spawnBomb = FieldAssistant.Instance.GetNewChip<Bomb>("Bomb_R" + 5, destinationSlot);
                 }
                 else
                 {
-                    spawnBomb = MonoSingleton<FieldAssistant>.Instance.GetNewChip<Bomb>("Bomb_R" + bomb.Radius, destinationSlot);
+                    spawnBomb = FieldAssistant.Instance.GetNewChip<Bomb>("Bomb_R" + bomb.Radius, destinationSlot);
                 }
                 if (spawnBomb != null)
                 {
@@ -155,7 +155,7 @@ namespace Match3Engine
             }
             // Advancing the event count lets the spawned bombs react, since chips born in the
             // current event ignore hits.
-            MonoSingleton<SessionAssistant>.Instance.EventCount++;
+            SessionAssistant.Instance.EventCount++;
 
             var s = parentSlot;
             int sx = s.x, sy = s.y;
@@ -170,11 +170,11 @@ namespace Match3Engine
             bombList.Sort((a, b) => (int)(Vector2.Angle(Vector2.up, new Vector2(b.X - sx, b.Y - sy)) -
                 Vector2.Angle(Vector2.up, new Vector2(a.X - sx, a.Y - sy))));
 
-            MonoSingleton<AudioAssistant>.Instance.Shot("CollectTiles");
+            AudioAssistant.Instance.Shot("CollectTiles");
             GetComponent<Animator>().SetBool("rotate", true);
             foreach (var ch in bombList)
             {
-                defeatList.Add(MonoSingleton<PoolManager>.Instance.RainbowChipsDefeatEffect_Pool.GetObject().Spawn(null, ch.transform.position));
+                defeatList.Add(PoolManager.Instance.RainbowChipsDefeatEffect_Pool.GetObject().Spawn(null, ch.transform.position));
                 var anim = ch.GetAnimation();
                 if (anim)
                 {
@@ -186,7 +186,7 @@ namespace Match3Engine
                     ch.PlayAnimation("Defeat");
                 }
 
-                var lightning = MonoSingleton<PoolManager>.Instance.RainbowLightning_Pool.GetObject().Spawn(null, _tr.position, ch.transform.position);
+                var lightning = PoolManager.Instance.RainbowLightning_Pool.GetObject().Spawn(null, _tr.position, ch.transform.position);
                 if (!lightning)
                     continue;
 
@@ -197,7 +197,7 @@ namespace Match3Engine
                 ch.DoHighlight(false);
             }
 
-            MonoSingleton<PoolManager>.Instance.RainbowCrushEffect_Pool.GetObject().Spawn(null, _tr.position);
+            PoolManager.Instance.RainbowCrushEffect_Pool.GetObject().Spawn(null, _tr.position);
             SessionAssistant.logic.CollectEnergy(1, this);
 
             var colLogic = SessionAssistant.logic;
@@ -212,7 +212,7 @@ namespace Match3Engine
 
             yield return wait_sound;
 
-            MonoSingleton<AudioAssistant>.Instance.Shot(AudioFXData.CrushClipName);
+            AudioAssistant.Instance.Shot(AudioFXData.CrushClipName);
 
             yield return wait_fade;
 
@@ -222,8 +222,8 @@ namespace Match3Engine
             GetComponent<Animator>().SetBool("rotate", false);
             // Hides the rainbow's art while the bombs fire, before the chip is destroyed.
             artRootComponent.GetRenders()[0].gameObject.SetActive(false);
-            MonoSingleton<SessionAssistant>.Instance.Animate(-1);
-            MonoSingleton<SessionAssistant>.Instance.Matching(-1);
+            SessionAssistant.Instance.Animate(-1);
+            SessionAssistant.Instance.Matching(-1);
             parentSlot.ProcessMatch(true);
             ParentRemove();
 
@@ -256,7 +256,7 @@ namespace Match3Engine
                 if (waitCounterLimit <= waitCounter)
                 {
                     waitCounter = 0;
-                    while (!MonoSingleton<SessionAssistant>.Instance.CanIWait())
+                    while (!SessionAssistant.Instance.CanIWait())
                         yield return null;
                 }
             }
@@ -278,12 +278,12 @@ namespace Match3Engine
             parSl.waitChip = true;
             LockSwap = true;
 
-            while (!MonoSingleton<SessionAssistant>.Instance.CanIWait())
+            while (!SessionAssistant.Instance.CanIWait())
                 yield return 0;
 
             destroing = true;
-            MonoSingleton<SessionAssistant>.Instance.Animate(+1);
-            MonoSingleton<SessionAssistant>.Instance.Matching(+1);
+            SessionAssistant.Instance.Animate(+1);
+            SessionAssistant.Instance.Matching(+1);
             var s = parentSlot;
             matching = true;
             ParentRemove();
@@ -294,7 +294,7 @@ namespace Match3Engine
             var wait_fade = new WaitForSeconds(LightningLifeTime - 0.1f);
             var wait_born = new WaitForSeconds(LightningBornDelay);
 
-            var allChips = MonoSingleton<FieldAssistant>.Instance.allChips.ToArray();
+            var allChips = FieldAssistant.Instance.allChips.ToArray();
             var slotList = new List<Slot>();
             var defeatList = new List<EffectBase>();
             var prevAnims = new Dictionary<Chip, string>();
@@ -314,7 +314,7 @@ namespace Match3Engine
 
             slotList.Sort((a, b) => (int)(Vector2.Angle(Vector2.up, new Vector2(b.x - sx, b.y - sy)) - Vector2.Angle(Vector2.up, new Vector2(a.x - sx, a.y - sy))));
 
-            MonoSingleton<AudioAssistant>.Instance.Shot("CollectTiles");
+            AudioAssistant.Instance.Shot("CollectTiles");
 
             // When destroyed like a bomb the lightning and defeat animations are skipped, but the
             // target slots are still matched.
@@ -322,7 +322,7 @@ namespace Match3Engine
             {
                 foreach (var sl in slotList)
                 {
-                    defeatList.Add(MonoSingleton<PoolManager>.Instance.RainbowChipsDefeatEffect_Pool.GetObject().Spawn(null, sl.transform.position));
+                    defeatList.Add(PoolManager.Instance.RainbowChipsDefeatEffect_Pool.GetObject().Spawn(null, sl.transform.position));
                     var anim = sl.GetChip() == null ? null : sl.GetChip().GetAnimation();
                     if (anim)
                     {
@@ -332,7 +332,7 @@ namespace Match3Engine
                         sl.GetChip().PlayAnimation("Defeat");
                     }
 
-                    var lightning = MonoSingleton<PoolManager>.Instance.RainbowLightning_Pool.GetObject().Spawn(null, _tr.position, sl.transform.position);
+                    var lightning = PoolManager.Instance.RainbowLightning_Pool.GetObject().Spawn(null, _tr.position, sl.transform.position);
                     if (!lightning)
                         continue;
 
@@ -350,7 +350,7 @@ namespace Match3Engine
             }
 
             slotList.RemoveAll(x => x.GetAbility<Snail>());
-            MonoSingleton<PoolManager>.Instance.RainbowCrushEffect_Pool.GetObject().Spawn(null, _tr.position);
+            PoolManager.Instance.RainbowCrushEffect_Pool.GetObject().Spawn(null, _tr.position);
             SessionAssistant.logic.CollectEnergy(1, this);
 
             var colLogic = SessionAssistant.logic;
@@ -365,7 +365,7 @@ namespace Match3Engine
 
             yield return wait_sound;
 
-            MonoSingleton<AudioAssistant>.Instance.Shot(AudioFXData.CrushClipName);
+            AudioAssistant.Instance.Shot(AudioFXData.CrushClipName);
 
             yield return wait_fade;
 
@@ -398,15 +398,15 @@ namespace Match3Engine
             {
                 int explosionPoints = 0;
                 // Tournament points are only given when the player can take part in tournaments.
-                if (MonoSingleton<GameController>.Instance.IsUserReadyForTournaments())
+                if (GameController.Instance.IsUserReadyForTournaments())
                 {
-                    explosionPoints = MonoSingleton<BoostManager>.Instance.GetExplosionPoints(BoostManager.ExplosionMixType.None, 4, SessionAssistant.logic.EndTPointsMultiplier);
+                    explosionPoints = BoostManager.Instance.GetExplosionPoints(BoostManager.ExplosionMixType.None, 4, SessionAssistant.logic.EndTPointsMultiplier);
                     FlyingElementAnimType anim = FlyingElementAnimType.M3UpThenTarget;
                     // An explosion chained from another bomb gets 1.5 times the points unless the
                     // level is finished; with X3 active, 100 base points become 150 and then 450.
                     if (isExplodeAnotherBomb && !SessionAssistant.logic.IsFinished)
                         explosionPoints = (int)((float)explosionPoints * 1.5f);
-                    if (MonoSingleton<HUDController>.Instance.GetEnergyBar().IsX3ScoreActive)
+                    if (HUDController.Instance.GetEnergyBar().IsX3ScoreActive)
                     {
                         explosionPoints *= 3;
                         anim = FlyingElementAnimType.M3UpThenTargetX3;
@@ -414,17 +414,17 @@ namespace Match3Engine
                     SessionAssistant.logic.AddTournamentPoints(explosionPoints, _tr.position + new Vector3(0, 0, 90), anim);
                     isExplodeAnotherBomb = false;
                     // The X3 bonus is spent by this one explosion and then switched off.
-                    if (MonoSingleton<HUDController>.Instance.GetEnergyBar().IsX3ScoreActive)
+                    if (HUDController.Instance.GetEnergyBar().IsX3ScoreActive)
                     {
-                        MonoSingleton<HUDController>.Instance.GetEnergyBar().IsX3ScoreActive = false;
+                        HUDController.Instance.GetEnergyBar().IsX3ScoreActive = false;
                         UIMainController.Instance.GetWindow<UIMatch3Window>("Match3Window").ProcessX3TPoints(explosionPoints, 0.5f);
                     }
                 }
                 isExplodeAnotherBomb = false;
             }
             GetComponent<Animator>().SetBool("rotate", false);
-            MonoSingleton<SessionAssistant>.Instance.Animate(-1);
-            MonoSingleton<SessionAssistant>.Instance.Matching(-1);
+            SessionAssistant.Instance.Animate(-1);
+            SessionAssistant.Instance.Matching(-1);
 
             DestroyChip();
         }
@@ -467,7 +467,7 @@ namespace Match3Engine
             // and an empty board gives 0.
             var colors = new int[7];
 
-            foreach (var item in MonoSingleton<FieldAssistant>.Instance.allChips)
+            foreach (var item in FieldAssistant.Instance.allChips)
             {
                 if (item.id > -1 && item.id < 7)
                     colors[item.id]++;

@@ -16,8 +16,8 @@ namespace Match3Engine
 
 		public override void OnLevelWasFinished(LevelFinishData levelFinishData)
 		{
-			MonoSingleton<AudioAssistant>.Instance.Shot("YouWin", 0);
-			var loader = MonoSingleton<LevelLoadController>.Instance;
+			AudioAssistant.Instance.Shot("YouWin", 0);
+			var loader = LevelLoadController.Instance;
 			loader.OnLevelEnd(true);
 			SessionAssistant.logic.AnalyticsCollector.OnLevelComplete(levelFinishData);
 			if (!loader.IsSequenceComplete())

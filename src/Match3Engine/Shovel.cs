@@ -14,18 +14,18 @@ namespace Match3Engine
         {
             base.Awake();
 
-            _birth = MonoSingleton<SessionAssistant>.Instance.EventCount;
+            _birth = SessionAssistant.Instance.EventCount;
         }
 
         public bool TryCrush(bool force = false)
         {
             // Forced crushes from clears skip both the same-event and already-destroying checks.
             if (!force)
-                if (_birth == MonoSingleton<SessionAssistant>.Instance.EventCount ||
+                if (_birth == SessionAssistant.Instance.EventCount ||
                     destroing)
                     return false;
 
-            _birth = MonoSingleton<SessionAssistant>.Instance.EventCount;
+            _birth = SessionAssistant.Instance.EventCount;
             destroing = true;
 
             var colLogic = SessionAssistant.logic;

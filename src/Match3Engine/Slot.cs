@@ -46,14 +46,14 @@ namespace Match3Engine
         private void Awake()
         {
             _slotGravity = GetComponent<SlotGravity>();
-            MonoSingleton<FieldAssistant>.Instance.allSlots.Add(this);
+            FieldAssistant.Instance.allSlots.Add(this);
         }
 
         private void OnDestroy()
         {
             // HasInstance guards teardown, when the field singleton may already be gone.
-            if (MonoSingleton<FieldAssistant>.HasInstance)
-                MonoSingleton<FieldAssistant>.Instance.allSlots.Remove(this);
+            if (FieldAssistant.HasInstance)
+                FieldAssistant.Instance.allSlots.Remove(this);
         }
 
         public Slot this[Side index] => GetNearSlot(index);
@@ -66,7 +66,7 @@ namespace Match3Engine
         {
             foreach (Side side in Utils.allSides)
             {
-                SetNearSlot(side, MonoSingleton<FieldAssistant>.Instance.GetNearSlot(x, y, side));
+                SetNearSlot(side, FieldAssistant.Instance.GetNearSlot(x, y, side));
             }
         }
 
@@ -169,20 +169,20 @@ namespace Match3Engine
         /// </summary>
         public void SetChip(Chip c)
         {
-            MonoSingleton<FieldAssistant>.Instance.field.chips[x, y] = c != null ? c.id : -1;
+            FieldAssistant.Instance.field.chips[x, y] = c != null ? c.id : -1;
 
             if (_chip)
                 _chip.parentSlot = null;
 
             _chip = c;
-            MonoSingleton<SessionAssistant>.Instance.changes++;
+            SessionAssistant.Instance.changes++;
             if (_chip)
             {
                 _chip.transform.SetParent(transform);
                 if (_chip.parentSlot)
                 {
                     _chip.parentSlot.SetChipEmpty();
-                    MonoSingleton<FieldAssistant>.Instance.field.chips[_chip.parentSlot.x, _chip.parentSlot.y] = -1;
+                    FieldAssistant.Instance.field.chips[_chip.parentSlot.x, _chip.parentSlot.y] = -1;
                 }
 
                 _chip.parentSlot = this;
@@ -241,10 +241,10 @@ namespace Match3Engine
         public void ProcessMatchNear(int nearId)
         {
 
-            Slot s = MonoSingleton<FieldAssistant>.Instance.GetSlot(x, y + 1);
-            Slot s2 = MonoSingleton<FieldAssistant>.Instance.GetSlot(x, y - 1);
-            Slot s3 = MonoSingleton<FieldAssistant>.Instance.GetSlot(x - 1, y);
-            Slot s4 = MonoSingleton<FieldAssistant>.Instance.GetSlot(x + 1, y);
+            Slot s = FieldAssistant.Instance.GetSlot(x, y + 1);
+            Slot s2 = FieldAssistant.Instance.GetSlot(x, y - 1);
+            Slot s3 = FieldAssistant.Instance.GetSlot(x - 1, y);
+            Slot s4 = FieldAssistant.Instance.GetSlot(x + 1, y);
 
             if (s != null) s.ProcessSlotMatchNear(nearId);
             if (s2 != null) s2.ProcessSlotMatchNear(nearId);
@@ -469,7 +469,7 @@ namespace Match3Engine
                 OnPressDown(visitor);
             }
 
-            MonoSingleton<SessionAssistant>.Instance.StopHintsAnim();
+            SessionAssistant.Instance.StopHintsAnim();
         }
 
         public void HandleUp(IHandlerVisitor visitor)
@@ -501,7 +501,7 @@ namespace Match3Engine
                 OnClick(visitor);
             }
 
-            MonoSingleton<SessionAssistant>.Instance.StopHintsAnim();
+            SessionAssistant.Instance.StopHintsAnim();
         }
 
         public void HandleSwap(IHandlerVisitor visitor, Side side)
@@ -630,8 +630,8 @@ namespace Match3Engine
 
             int v = 0, h = 0, cX = x, cY = y;
 
-            int width = MonoSingleton<FieldAssistant>.Instance.field.width;
-            int height = MonoSingleton<FieldAssistant>.Instance.field.height;
+            int width = FieldAssistant.Instance.field.width;
+            int height = FieldAssistant.Instance.field.height;
 
             Slot slot;
             Chip chip;
@@ -639,7 +639,7 @@ namespace Match3Engine
 
             for (cX = x + 1; cX < width; cX++)
             {
-                slot = MonoSingleton<FieldAssistant>.Instance.GetSlot(cX, y);
+                slot = FieldAssistant.Instance.GetSlot(cX, y);
 
                 if (!slot || !slot.MatchUnlocked())
                 {
@@ -660,7 +660,7 @@ namespace Match3Engine
 
             for (cX = x - 1; cX >= 0; cX--)
             {
-                slot = MonoSingleton<FieldAssistant>.Instance.GetSlot(cX, y);
+                slot = FieldAssistant.Instance.GetSlot(cX, y);
 
                 if (!slot || !slot.MatchUnlocked())
                 {
@@ -682,7 +682,7 @@ namespace Match3Engine
 
             for (cY = y + 1; cY < height; cY++)
             {
-                slot = MonoSingleton<FieldAssistant>.Instance.GetSlot(x, cY);
+                slot = FieldAssistant.Instance.GetSlot(x, cY);
 
                 if (!slot || !slot.MatchUnlocked())
                 {
@@ -704,7 +704,7 @@ namespace Match3Engine
 
             for (cY = y - 1; cY >= 0; cY--)
             {
-                slot = MonoSingleton<FieldAssistant>.Instance.GetSlot(x, cY);
+                slot = FieldAssistant.Instance.GetSlot(x, cY);
 
                 if (!slot || !slot.MatchUnlocked())
                 {
@@ -774,7 +774,7 @@ namespace Match3Engine
         private void CheckDiagonals(SessionAssistant.Solution sol)
         {
             SessionAssistant.Solution s = sol;
-            Slot slot = MonoSingleton<FieldAssistant>.Instance.GetSlot(x - 1, y - 1);
+            Slot slot = FieldAssistant.Instance.GetSlot(x - 1, y - 1);
             Chip chip;
 
             if (slot && slot.MatchUnlocked())
@@ -795,7 +795,7 @@ namespace Match3Engine
                 }
             }
 
-            slot = MonoSingleton<FieldAssistant>.Instance.GetSlot(x + 1, y - 1);
+            slot = FieldAssistant.Instance.GetSlot(x + 1, y - 1);
             if (slot && slot.MatchUnlocked())
             {
                 if (
@@ -814,7 +814,7 @@ namespace Match3Engine
                 }
             }
 
-            slot = MonoSingleton<FieldAssistant>.Instance.GetSlot(x - 1, y + 1);
+            slot = FieldAssistant.Instance.GetSlot(x - 1, y + 1);
             if (slot && slot.MatchUnlocked())
             {
                 if (
@@ -833,7 +833,7 @@ namespace Match3Engine
                 }
             }
 
-            slot = MonoSingleton<FieldAssistant>.Instance.GetSlot(x + 1, y + 1);
+            slot = FieldAssistant.Instance.GetSlot(x + 1, y + 1);
             if (slot && slot.MatchUnlocked())
             {
                 if (

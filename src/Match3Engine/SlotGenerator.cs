@@ -28,7 +28,7 @@ namespace Match3Engine
         /// </summary>
         private void Update()
         {
-            if (!MonoSingleton<SessionAssistant>.Instance.CanISolveGravity())
+            if (!SessionAssistant.Instance.CanISolveGravity())
                 return;
 
             if (slot.GetChip() || slot.LockGravity || slot.waitChip)
@@ -51,9 +51,9 @@ namespace Match3Engine
             if (slot.GetChip() || slot.waitChip)
                 return;
 
-            MonoSingleton<FieldAssistant>.Instance.GetNewRandomChip(slot);
+            FieldAssistant.Instance.GetNewRandomChip(slot);
 
-            MonoSingleton<AudioAssistant>.Instance.Shot("tile_fruit_fall");
+            AudioAssistant.Instance.Shot("tile_fruit_fall");
 
             if (OnChipGenerated != null)
             {

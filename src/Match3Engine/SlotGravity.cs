@@ -17,7 +17,7 @@ namespace Match3Engine
 		public void Initialize(Slot s)
 		{
 			slot = s;
-			var field = MonoSingleton<FieldAssistant>.Instance;
+			var field = FieldAssistant.Instance;
 			if (!field.allSlotGravities.Contains(this))
 				field.allSlotGravities.Add(this);
 			Reshading();
@@ -25,8 +25,8 @@ namespace Match3Engine
 
 		private void OnDestroy()
 		{
-			if (MonoSingleton<FieldAssistant>.HasInstance)
-				MonoSingleton<FieldAssistant>.Instance.allSlotGravities.Remove(this);
+			if (FieldAssistant.HasInstance)
+				FieldAssistant.Instance.allSlotGravities.Remove(this);
 		}
 
 		/// <summary>
@@ -46,7 +46,7 @@ namespace Match3Engine
 		static void Reshade()
 		{
 			_reshade = false;
-			var all = MonoSingleton<FieldAssistant>.Instance.allSlotGravities;
+			var all = FieldAssistant.Instance.allSlotGravities;
 			foreach (var sg in all)
 				sg.shadow = true;
 			foreach (var sg in all)
@@ -82,11 +82,11 @@ namespace Match3Engine
 
 		private void Update()
 		{
-			if (!slot || !MonoSingleton<SessionAssistant>.HasInstance)
+			if (!slot || !SessionAssistant.HasInstance)
 				return;
 			if (_reshade)
 				Reshade();
-			var session = MonoSingleton<SessionAssistant>.Instance;
+			var session = SessionAssistant.Instance;
 			if (!session.isPlaying || !session.CanIGravity())
 				return;
 			GravityReaction();

@@ -17,15 +17,15 @@ namespace Match3Engine
 		/// </summary>
 		public void Initialize()
 		{
-			var field = MonoSingleton<FieldAssistant>.Instance;
+			var field = FieldAssistant.Instance;
 			if (!field.allTransporters.Contains(this))
 				field.allTransporters.Add(this);
 		}
 
 		private void OnDestroy()
 		{
-			if (MonoSingleton<FieldAssistant>.HasInstance)
-				MonoSingleton<FieldAssistant>.Instance.allTransporters.Remove(this);
+			if (FieldAssistant.HasInstance)
+				FieldAssistant.Instance.allTransporters.Remove(this);
 		}
 
 		/// <summary>

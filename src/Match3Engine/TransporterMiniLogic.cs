@@ -20,7 +20,7 @@ namespace Match3Engine
 
 		public void MoveTransporters()
 		{
-			foreach (var main in MonoSingleton<FieldAssistant>.Instance.allTransporters)
+			foreach (var main in FieldAssistant.Instance.allTransporters)
 			{
 				if (main && main.Main)
 					MoveRing(main);
@@ -47,7 +47,7 @@ namespace Match3Engine
 				chips.Add(chip);
 			}
 
-			var session = MonoSingleton<SessionAssistant>.Instance;
+			var session = SessionAssistant.Instance;
 			for (int i = 0; i < ring.Count; i++)
 			{
 				var slot = ring[i].Next.slot;

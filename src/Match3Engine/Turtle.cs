@@ -42,9 +42,9 @@ namespace Match3Engine
         {
             base.Awake();
 
-            if (MonoSingleton<FieldAssistant>.HasInstance)
+            if (FieldAssistant.HasInstance)
             {
-                MonoSingleton<FieldAssistant>.Instance.CacheItem(this);
+                FieldAssistant.Instance.CacheItem(this);
             }
         }
 
@@ -59,9 +59,9 @@ namespace Match3Engine
                 simple = true
             });
 
-            if (MonoSingleton<FieldAssistant>.HasInstance)
+            if (FieldAssistant.HasInstance)
             {
-                MonoSingleton<FieldAssistant>.Instance.RemoveCachedItem(this);
+                FieldAssistant.Instance.RemoveCachedItem(this);
             }
 
             base.DestroyChip();
@@ -131,7 +131,7 @@ namespace Match3Engine
             // slower.
             _tr.DOMove(nextSlot.transform.position, moveSpeed).OnComplete(() =>
                 {
-                    MonoSingleton<AudioAssistant>.Instance.Shot(AudioFXData.MoveClipName);
+                    AudioAssistant.Instance.Shot(AudioFXData.MoveClipName);
                     // Anything that dropped into the slot during the tween is cleared before the
                     // turtle takes it.
                     if (nextSlot.GetChip())
@@ -216,7 +216,7 @@ namespace Match3Engine
             // Only a match of the current shell colour makes the turtle walk.
             if (nearId == colorsID[colorIndex])
             {
-                MonoSingleton<AudioAssistant>.Instance.Shot(AudioFXData.MatchClipName);
+                AudioAssistant.Instance.Shot(AudioFXData.MatchClipName);
                 return TryCrush(false);
             }
             return false;

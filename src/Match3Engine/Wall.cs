@@ -13,14 +13,14 @@ namespace Match3Engine
 
         private void Awake()
         {
-            MonoSingleton<FieldAssistant>.Instance.CacheItem<Wall>(this);
+            FieldAssistant.Instance.CacheItem<Wall>(this);
         }
 
         private void OnDestroy()
         {
-            if (MonoSingleton<FieldAssistant>.HasInstance)
+            if (FieldAssistant.HasInstance)
             {
-                MonoSingleton<FieldAssistant>.Instance.RemoveCachedItem<Wall>(this);
+                FieldAssistant.Instance.RemoveCachedItem<Wall>(this);
             }
         }
 

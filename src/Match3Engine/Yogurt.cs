@@ -32,15 +32,15 @@ namespace Match3Engine
                 Sr = GetComponentInChildren<SpriteRenderer>();
             }
 
-            MonoSingleton<FieldAssistant>.Instance.CacheItem(this);
+            FieldAssistant.Instance.CacheItem(this);
         }
 
         private void OnDestroy()
         {
             // Guarded because the singleton may already be gone during scene teardown.
-            if (MonoSingleton<FieldAssistant>.HasInstance)
+            if (FieldAssistant.HasInstance)
             {
-                MonoSingleton<FieldAssistant>.Instance.RemoveCachedItem(this);
+                FieldAssistant.Instance.RemoveCachedItem(this);
             }
         }
 
@@ -79,7 +79,7 @@ namespace Match3Engine
         /// </summary>
         public void TryCrush()
         {
-            MonoSingleton<PoolManager>.Instance.HoneyCrushEffect_Pool
+            PoolManager.Instance.HoneyCrushEffect_Pool
                 .GetObject().Spawn(null, transform.position);
 
             var collector = SessionAssistant.logic;
@@ -88,7 +88,7 @@ namespace Match3Engine
                 id = (int)ChipType.Honey,
                 item = transform,
                 bornPos = transform.position,
-                objGenerator = () => MonoSingleton<PoolManager>.Instance.FlyHoney_Pool
+                objGenerator = () => PoolManager.Instance.FlyHoney_Pool
                     .GetObject().Spawn(null, Vector3.down * 100).gameObject
             };
             collector.Collect(data);
@@ -106,7 +106,7 @@ namespace Match3Engine
             foreach (var dirs in Utils.DirMap)
             {
                 var neighborPos = dirs.Value;
-                var neighborSlot= MonoSingleton<FieldAssistant>.Instance.GetSlot(X + neighborPos[0], Y + neighborPos[1]);
+                var neighborSlot= FieldAssistant.Instance.GetSlot(X + neighborPos[0], Y + neighborPos[1]);
                 _tile.Env[dirs.Key] = neighborSlot == null || neighborSlot.GetChip() == null ||
                                       !neighborSlot.GetChip().GetAbility<Yogurt>();
             }
@@ -143,7 +143,7 @@ namespace Match3Engine
 
         public override bool OnMatchNear(int nearId)
         {
-            MonoSingleton<AudioAssistant>.Instance.Shot(AudioFXData.MatchClipName);
+            AudioAssistant.Instance.Shot(AudioFXData.MatchClipName);
             TryCrush();
             return true;
         }

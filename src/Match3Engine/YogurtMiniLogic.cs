@@ -21,7 +21,7 @@ namespace Match3Engine
 		{
 			base.Initialize(fd);
 			_complete = true;
-			_yogurts = MonoSingleton<FieldAssistant>.Instance.ForceCachedItemsList(typeof(Yogurt));
+			_yogurts = FieldAssistant.Instance.ForceCachedItemsList(typeof(Yogurt));
 			_lastCount = _yogurts.Count;
 		}
 
@@ -36,18 +36,18 @@ namespace Match3Engine
 				{
 					foreach (var side in new[] { Side.Top, Side.Bottom, Side.Left, Side.Right })
 					{
-						var slot = MonoSingleton<FieldAssistant>.Instance.GetSlot(yogurt.X + Utils.SideOffsetX(side), yogurt.Y + Utils.SideOffsetY(side));
+						var slot = FieldAssistant.Instance.GetSlot(yogurt.X + Utils.SideOffsetX(side), yogurt.Y + Utils.SideOffsetY(side));
 						var chip = slot ? slot.GetChip() : null;
 						if (chip && chip.powerup == Chip.PowerupType.None && chip.GetFirstAbility() == null
 							&& !chip.matching && !chip.destroing && !targets.Contains(chip)
-							&& MonoSingleton<FieldAssistant>.Instance.CanReplaceChip(slot))
+							&& FieldAssistant.Instance.CanReplaceChip(slot))
 							targets.Add(chip);
 					}
 				}
 				if (targets.Count > 0)
 				{
 					var target = targets[Random.Range(0, targets.Count)];
-					MonoSingleton<FieldAssistant>.Instance.GetNewAbility<Yogurt>("Yogurt", target).Initialize();
+					FieldAssistant.Instance.GetNewAbility<Yogurt>("Yogurt", target).Initialize();
 				}
 			}
 			_lastCount = _yogurts.Count;

@@ -494,17 +494,17 @@ namespace Match3Engine.StatebleItem.SnailStates
         private IEnumerator DoMovingAnimation(Snail context)
         {
             // Waits until the session is idle so the move does not overlap matching or falling.
-            while (!MonoSingleton<SessionAssistant>.Instance.CanIWait())
+            while (!SessionAssistant.Instance.CanIWait())
                 yield return 0;
 
-            MonoSingleton<SessionAssistant>.Instance.Matching();
+            SessionAssistant.Instance.Matching();
 
             var currentSlot = context.GetSlot();
             var targetSlot = GetTargetSlot(currentSlot);
             // The chip is checked again in case the target emptied after the search.
             if (targetSlot != null && targetSlot.GetChip() != null)
             {
-                MonoSingleton<SessionAssistant>.Instance.Animate();
+                SessionAssistant.Instance.Animate();
                 // The occupied-slot set is updated before the move so no other snail picks the
                 // same target.
                 Snail.slotsWithSnails.Remove(currentSlot);
@@ -526,7 +526,7 @@ namespace Match3Engine.StatebleItem.SnailStates
 
                 context.PlaySnailAnimation("SnailIdle");
                 FinishMove(context);
-                MonoSingleton<SessionAssistant>.Instance.Animate(-1);
+                SessionAssistant.Instance.Animate(-1);
             }
             else
             {
@@ -535,14 +535,14 @@ namespace Match3Engine.StatebleItem.SnailStates
             }
 
             // Matching is lowered on both paths, matching the raise above.
-            MonoSingleton<SessionAssistant>.Instance.Matching(-1);
+            SessionAssistant.Instance.Matching(-1);
         }
 
         private IEnumerator MoveTo(Transform snail, Vector3 position, float speed)
         {
             while (snail.position != position)
             {
-                if (MonoSingleton<FieldCamera>.Instance.IsFieldMoving())
+                if (FieldCamera.Instance.IsFieldMoving())
                 {
                     // If the field camera moves, the snail jumps straight to its target rather
                     // than lagging behind.
