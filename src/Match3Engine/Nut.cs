@@ -48,8 +48,7 @@ namespace Match3Engine
             AudioAssistant.Instance.Shot(AudioFXData.CrushClipName);
             PoolManager.Instance.BerryCrushEffect_Pools[6].GetObject().Spawn(null, _tr.position);
 
-            var wait_anim = new WaitWhile(() => anim.isPlaying);
-            yield return wait_anim;
+            yield return new WaitWhile(() => anim.isPlaying);
 
             DestroyChip();
         }
@@ -84,7 +83,7 @@ namespace Match3Engine
             return true;
         }
 
-        protected override void DoClick(global::Core.InputModule.GameHandlers.IHandlerVisitor visitor)
+        protected override void DoClick(IHandlerVisitor visitor)
         {
             visitor.OnClick(this);
         }
