@@ -405,7 +405,7 @@ namespace Match3Engine
                     // An explosion chained from another bomb gets 1.5 times the points unless the
                     // level is finished; with X3 active, 100 base points become 150 and then 450.
                     if (isExplodeAnotherBomb && !SessionAssistant.logic.IsFinished)
-                        explosionPoints = (int)((float)explosionPoints * 1.5f);
+                        explosionPoints = (int)(explosionPoints * 1.5f);
                     if (HUDController.Instance.GetEnergyBar().IsX3ScoreActive)
                     {
                         explosionPoints *= 3;

@@ -107,7 +107,7 @@ namespace Match3Engine
                 var other = FieldAssistant.Instance.GetSlot(self.x + vector[0], self.y + vector[1]);
                 // A side gets a border unless the neighbour slot exists and holds ground or a soil
                 // chip.
-                _tile.Env[env.Key] = !((bool)other && (other.GetChip<Ground>()
+                _tile.Env[env.Key] = !(other && (other.GetChip<Ground>()
                                                     || (other.GetChip() && other.GetChip().GetAbility<Soil>())));
             }
 
