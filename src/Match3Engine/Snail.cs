@@ -39,7 +39,7 @@ namespace Match3Engine
         /// </summary>
         public float movingSpeed;
 
-        private Match3Engine.StatebleItem.IState<Snail> _state;
+        private IState<Snail> _state;
         private int _lastMovesCount;
         private IState<Snail> _explosionEventState;
         private bool _isWork;

@@ -28,7 +28,7 @@ namespace Match3Engine
 
         public void Initialize(int level)
         {
-            this._level = level;
+            _level = level;
             _birth = SessionAssistant.Instance.EventCount;
             artRoot.SetFirstRenderer(sprites[_level - 1]);
         }
