@@ -220,15 +220,15 @@ namespace Match3Engine
                 int id = _chip.id;
 
                 // match and near match
-                bool b = near && (!_chip.LockMatchNear);
+                bool matchNear = near && (!_chip.LockMatchNear);
                 var res = _chip.OnMatch();
 
                 // Neighbours get a near-match only when it was asked for, the chip allows it and
                 // OnMatch returned true.
-                if (b)
-                    b = res;
+                if (matchNear)
+                    matchNear = res;
 
-                if (b)
+                if (matchNear)
                     ProcessMatchNear(id);
             }
 
@@ -279,17 +279,17 @@ namespace Match3Engine
                 return true;
             }
 
-            bool pID = false;
+            bool result = false;
 
             if (_chip != null)
             {
 
                 if (_chip.OnExplode()) return true;
 
-                pID = true;
+                result = true;
             }
 
-            return pID;
+            return result;
         }
 
         public void AddWall(Wall wall)
@@ -548,44 +548,44 @@ namespace Match3Engine
         {
             TryDestroyGrass();
 
-            bool pID;
+            bool result;
             if (_chip != null)
             {
-                pID = _chip.OnExplode();
+                result = _chip.OnExplode();
             }
             else
             {
-                pID = false;
+                result = false;
             }
 
             // Flash lasts 0.5 s.
             OnHighlight(true);
             InvokeHelper.Invoke(() => OnHighlight(false), 0.5f);
 
-            return pID;
+            return result;
         }
 
         protected override bool DoMatchNear(int nearId)
         {
-            bool pID;
+            bool result;
             if (_chip != null)
             {
                 // Only friable chips react to a neighbouring match.
                 if (_chip.friable)
                 {
-                    pID = _chip.OnMatchNear(nearId);
+                    result = _chip.OnMatchNear(nearId);
                 }
                 else
                 {
-                    pID = false;
+                    result = false;
                 }
             }
             else
             {
-                pID = false;
+                result = false;
             }
 
-            return pID;
+            return result;
         }
 
         protected override void DoPressDown(IHandlerVisitor visitor)
