@@ -167,12 +167,12 @@ namespace Match3Engine
             for (int i = 0; i < CollectChip_Prototypes.Count; i++)
             {
                 // A fresh local per iteration, so each factory instantiates its own prototype.
-                GameObject obj = CollectChip_Prototypes[i];
+                GameObject prototype = CollectChip_Prototypes[i];
                 // The prototype's object name is both the pool name and the dictionary key. Two
                 // prototypes with the same name make Dictionary.Add throw, and the remaining pools
                 // are then never created.
-                var pool = new UnityPool<EffectBase>(() => Instantiate(obj).GetComponent<EffectBase>(), container, obj.gameObject.name);
-                CollectChip_Pools.Add(obj.gameObject.name, pool);
+                var pool = new UnityPool<EffectBase>(() => Instantiate(prototype).GetComponent<EffectBase>(), container, prototype.gameObject.name);
+                CollectChip_Pools.Add(prototype.gameObject.name, pool);
             }
             
             BerryCrushEffect_Pools = new List<UnityPool<ParticleEffectBase>>();
@@ -201,8 +201,8 @@ namespace Match3Engine
             for (int i = 0; i < BombCrushEffect_Prototypes.Count; i++)
             {
                 PoolPrototype prot = BombCrushEffect_Prototypes[i];
-                GameObject obj = prot.prototype;
-                var pool = new UnityPool<ParticleEffectBase>(() => Instantiate(obj).GetComponent<ParticleEffectBase>(), container, BombCrushEffect_Prototypes[i].name);
+                GameObject prototype = prot.prototype;
+                var pool = new UnityPool<ParticleEffectBase>(() => Instantiate(prototype).GetComponent<ParticleEffectBase>(), container, BombCrushEffect_Prototypes[i].name);
                 // These pools are keyed by PoolPrototype.name, not by the GameObject name.
                 // Duplicate names throw here, just as for the collect chips.
                 BombCrushEffect_Pools.Add(BombCrushEffect_Prototypes[i].name, pool);
