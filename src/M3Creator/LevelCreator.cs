@@ -76,10 +76,10 @@ namespace M3Creator
                     // ProcessFruitChance maps colour 10 back to the last field. For example, with
                     // 6 fields, the fields at indexes 0 to 4 write colours 0 to 4 and the field at
                     // index 5 writes colour 10.
-                    int fChance = i != _fruitsChanceInp.Length - 1 ? i : 10;
+                    int color = i != _fruitsChanceInp.Length - 1 ? i : 10;
                     fruitChances.Add(
                         new XElement("fruit",
-                            new XAttribute("color", fChance),
+                            new XAttribute("color", color),
                             new XAttribute("chance", _fruitsChanceInp[i].text)
                         )
                     );
@@ -106,10 +106,10 @@ namespace M3Creator
 
                         for (int j = 0; j < tmpCell.substrates.Count; j++)
                         {
-                            BaseSubstrate tmpT = tmpCell.substrates[j];
-                            for (int i = 0; i < tmpT.attributes.Length; i++)
+                            BaseSubstrate tmpSubstrate = tmpCell.substrates[j];
+                            for (int i = 0; i < tmpSubstrate.attributes.Length; i++)
                             {
-                                tmpT.AddAttributeToXML(MainCeil, tmpT.attributes[i]);
+                                tmpSubstrate.AddAttributeToXML(MainCeil, tmpSubstrate.attributes[i]);
                             }
                         }
 
@@ -419,7 +419,7 @@ namespace M3Creator
         private void ProcessXMLAbilitiesAttributes(XAttribute xAtt, Cell cell)
         {
             string attName = xAtt.Name.LocalName;
-            var chipId = GetAbilityId(attName);
+            var abilityId = GetAbilityId(attName);
 
             BaseAbility ability = null;
 
@@ -431,19 +431,19 @@ namespace M3Creator
                 {
                     return;
                 }
-                ability = cell.GetChip().GetAbilityById(chipId);
+                ability = cell.GetChip().GetAbilityById(abilityId);
             }
 
             // Chip abilities are searched first, then cell abilities, and only then is a new
             // ability created on the cell.
             if (ability == null)
             {
-                ability = cell.GetAbilityById(chipId);
+                ability = cell.GetAbilityById(abilityId);
             }
 
             if (ability == null)
             {
-                ability = AddAbilityOnField(chipId, cell);
+                ability = AddAbilityOnField(abilityId, cell);
                 if (ability)
                 {
                     ability.OnAttributeValueChanged(ability.GetAttributeIndexByName(attName), xAtt.Value);
@@ -461,13 +461,13 @@ namespace M3Creator
         private void ProcessXMLSubstratesAttributes(XAttribute xAtt, Cell cell)
         {
             string attName = xAtt.Name.LocalName;
-            var chipId = GetSubstrateId(attName);
+            var substrateId = GetSubstrateId(attName);
 
-            BaseSubstrate substrate = cell.GetSubstrateById(chipId);
+            BaseSubstrate substrate = cell.GetSubstrateById(substrateId);
 
             if (substrate == null)
             {
-                substrate = AddSubstrateOnField(chipId, cell);
+                substrate = AddSubstrateOnField(substrateId, cell);
                 if (substrate)
                 {
                     substrate.OnAttributeValueChanged(substrate.GetAttributeIndexByName(attName), xAtt.Value);
