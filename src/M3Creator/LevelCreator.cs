@@ -162,7 +162,7 @@ namespace M3Creator
             root.Add(MainLvl);
             xDoc.Add(root);
 
-            string path = UnityEngine.Application.persistentDataPath + "/Levels";
+            string path = Application.persistentDataPath + "/Levels";
 
             if (!System.IO.Directory.Exists(path))
             {
@@ -171,7 +171,7 @@ namespace M3Creator
 
             xDoc.Save(path + "/" + fName);
             DebugConsole.LogFormat("Уровень " + _levelNumInp.text + " успешно создан! Путь к файлу: " + path + "/" + fName,
-                UnityEngine.Color.green);
+                Color.green);
         }
 
         /// <summary>
@@ -180,7 +180,7 @@ namespace M3Creator
         /// </summary>
         public void LoadLevel()
         {
-            string path = UnityEngine.Application.persistentDataPath + "/Levels";
+            string path = Application.persistentDataPath + "/Levels";
             string fName = "st" + _levelNumInp.text + ".xml";
 
             if (!System.IO.File.Exists(path + "/" + fName))
@@ -307,7 +307,7 @@ namespace M3Creator
             }
 
             DebugConsole.LogFormat("Уровень " + _levelNumInp.text + " успешно загружен!",
-                UnityEngine.Color.green);
+                Color.green);
         }
 
         /// <summary>
