@@ -101,7 +101,7 @@ namespace M3Creator
             Cell newCell = Instantiate(_cellPrefab);
             newCell.name = CELL + x + BOTTOM_LINE + y;
             RectTransform rt = newCell.GetComponent<RectTransform>();
-            rt.SetParent(this.transform);
+            rt.SetParent(transform);
             rt.localPosition = new Vector3(_pivotFixX + x * _uiCoef, _pivotFixY + y * _uiCoef, 0);
             rt.localScale = Vector3.one;
             return newCell;
@@ -118,7 +118,7 @@ namespace M3Creator
             {
                 _currentSelected.Select(false);
             }
-            this._currentSelected = cell;
+            _currentSelected = cell;
             _currentSelected.Select(true);
         }
 
@@ -252,7 +252,7 @@ namespace M3Creator
             ClearSelection();
             // The press time is reset, so holding the button fires again only after another
             // _longPressTime has passed, rather than on every frame.
-            this._pressedTime = Time.time;
+            _pressedTime = Time.time;
 
             Vector2 localpoint;
             RectTransformUtility.ScreenPointToLocalPointInRectangle(
