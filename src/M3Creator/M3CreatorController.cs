@@ -148,7 +148,7 @@ namespace M3Creator
         {
             if (bTile is BaseAbility)
             {
-                _bTileOrigin = bTile as BaseAbility;
+                _bTileOrigin = bTile;
                 if (_currentSelected != null)
                 {
                     _currentSelected.AddNewAbilityToCell(_bTileOrigin as BaseAbility);
@@ -156,7 +156,7 @@ namespace M3Creator
             }
             else if (bTile is BaseChip)
             {
-                _bTileOrigin = bTile as BaseChip;
+                _bTileOrigin = bTile;
                 if (_currentSelected != null)
                 {
                     _currentSelected.AddNewChipToCell(_bTileOrigin as BaseChip);
@@ -164,7 +164,7 @@ namespace M3Creator
             }
             else if (bTile is BaseSubstrate)
             {
-                _bTileOrigin = bTile as BaseSubstrate;
+                _bTileOrigin = bTile;
                 if (_currentSelected != null)
                 {
                     _currentSelected.AddNewSubstrateToCell(_bTileOrigin as BaseSubstrate);
@@ -258,10 +258,10 @@ namespace M3Creator
             RectTransformUtility.ScreenPointToLocalPointInRectangle(
                 _canvasRect, Input.mousePosition, _canvasRect.GetComponent<Canvas>().worldCamera, out localpoint);
 
-            Cell hitInfo = TryGetCellByPos(localpoint);
-            if (hitInfo != null)
+            Cell hitCell = TryGetCellByPos(localpoint);
+            if (hitCell != null)
             {
-                _infoPanel.SetData(hitInfo);
+                _infoPanel.SetData(hitCell);
                 OpenInfoPanel();
             }
         }
