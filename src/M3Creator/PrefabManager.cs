@@ -19,10 +19,10 @@ namespace M3Creator
         /// </summary>
         public T GetPrefabByType<T>() where T : BaseTile
         {
-            var tmp = prefs.Find(x => x.GetType() == typeof(T));
-            if (tmp != null)
+            var prefab = prefs.Find(x => x.GetType() == typeof(T));
+            if (prefab != null)
             {
-                return tmp as T;
+                return prefab as T;
             }
             else
             {
