@@ -157,7 +157,7 @@ namespace Core.InputModule.GameHandlers
 
         private IEnumerator ApplyHammerRoutine(Vector3 position, System.Func<bool> itemAction)
         {
-            EffectBase ham = PoolManager.Instance.HammerBoosterEffect_Pool.GetObject().Spawn(null, position);
+            EffectBase hammerEffect = PoolManager.Instance.HammerBoosterEffect_Pool.GetObject().Spawn(null, position);
             // The same 0.5 s wait is used twice: once before the item action, and once more before
             // the effect is despawned and the flag cleared, so a full use takes about 1 s.
             WaitForSeconds wait = new WaitForSeconds(0.5f);
@@ -192,7 +192,7 @@ namespace Core.InputModule.GameHandlers
                 // are still ignored.
                 _hammerBoosterInProgress = false;
 
-                ham.Despawn();
+                hammerEffect.Despawn();
 
                 SessionAssistant.logic.MovementIDChanged();
             }, wait);
@@ -206,19 +206,19 @@ namespace Core.InputModule.GameHandlers
         /// </summary>
         private bool RainbowAttack(Rainbow rainbow)
         {
-            int[] array = new int[7];
+            int[] chipCounts = new int[7];
             foreach (Chip chip in FieldAssistant.Instance.allChips)
             {
                 if (chip.id > -1 && chip.id < 7)
-                    array[chip.id]++;
+                    chipCounts[chip.id]++;
             }
             int id = 0;
             int max = 0;
-            for (int i = 0; i < array.Length; i++)
+            for (int i = 0; i < chipCounts.Length; i++)
             {
-                if (array[i] > max)
+                if (chipCounts[i] > max)
                 {
-                    max = array[i];
+                    max = chipCounts[i];
                     id = i;
                 }
             }
