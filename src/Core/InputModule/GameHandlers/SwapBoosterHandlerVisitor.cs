@@ -520,8 +520,8 @@ namespace Core.InputModule.GameHandlers
 
         private float GetScale()
         {
-            var offsetScreenPos = Match3Engine.FieldCamera.WorldToScreenPoint(Vector3.one * FieldAssistant.Instance.slotOffset);
-            var nullScreenPos = Match3Engine.FieldCamera.WorldToScreenPoint(Vector3.zero);
+            var offsetScreenPos = FieldCamera.WorldToScreenPoint(Vector3.one * FieldAssistant.Instance.slotOffset);
+            var nullScreenPos = FieldCamera.WorldToScreenPoint(Vector3.zero);
             var screenOffset = Vector3.Distance(offsetScreenPos, nullScreenPos);
             // Divides the on-screen distance of one slot offset by 202.5 to get the mask scale;
             // for example an 81 px offset gives 0.4.
