@@ -324,21 +324,21 @@ namespace M3Creator
 
             foreach (var el in fruitEl)
             {
-                foreach (var el2 in el.Elements())
+                foreach (var fruit in el.Elements())
                 {
                     int color;
-                    if (int.TryParse(el2.Attribute("color").Value, out color))
+                    if (int.TryParse(fruit.Attribute("color").Value, out color))
                     {
                         if (color < _fruitsChanceInp.Length)
                         {
-                            _fruitsChanceInp[color].text = el2.Attribute("chance").Value;
+                            _fruitsChanceInp[color].text = fruit.Attribute("chance").Value;
                         }
                     }
                     // Colour 10 is written to the last chance field, reversing the remapping done
                     // in CreateLevel.
                     if (color == 10)
                     {
-                        _fruitsChanceInp[_fruitsChanceInp.Length - 1].text = el2.Attribute("chance").Value;
+                        _fruitsChanceInp[_fruitsChanceInp.Length - 1].text = fruit.Attribute("chance").Value;
                     }
                 }
             }
