@@ -76,10 +76,10 @@ namespace M3Creator
                     // ProcessFruitChance maps colour 10 back to the last field. For example, with
                     // 6 fields, the fields at indexes 0 to 4 write colours 0 to 4 and the field at
                     // index 5 writes colour 10.
-                    int fChance = i != _fruitsChanceInp.Length - 1 ? i : 10;
+                    int color = i != _fruitsChanceInp.Length - 1 ? i : 10;
                     fruitChances.Add(
                         new XElement("fruit",
-                            new XAttribute("color", fChance),
+                            new XAttribute("color", color),
                             new XAttribute("chance", _fruitsChanceInp[i].text)
                         )
                     );
@@ -106,10 +106,10 @@ namespace M3Creator
 
                         for (int j = 0; j < tmpCell.substrates.Count; j++)
                         {
-                            BaseSubstrate tmpT = tmpCell.substrates[j];
-                            for (int i = 0; i < tmpT.attributes.Length; i++)
+                            BaseSubstrate tmpSubstrate = tmpCell.substrates[j];
+                            for (int i = 0; i < tmpSubstrate.attributes.Length; i++)
                             {
-                                tmpT.AddAttributeToXML(MainCeil, tmpT.attributes[i]);
+                                tmpSubstrate.AddAttributeToXML(MainCeil, tmpSubstrate.attributes[i]);
                             }
                         }
 
@@ -162,7 +162,7 @@ namespace M3Creator
             root.Add(MainLvl);
             xDoc.Add(root);
 
-            string path = UnityEngine.Application.persistentDataPath + "/Levels";
+            string path = Application.persistentDataPath + "/Levels";
 
             if (!System.IO.Directory.Exists(path))
             {
@@ -171,7 +171,7 @@ namespace M3Creator
 
             xDoc.Save(path + "/" + fName);
             DebugConsole.LogFormat("Уровень " + _levelNumInp.text + " успешно создан! Путь к файлу: " + path + "/" + fName,
-                UnityEngine.Color.green);
+                Color.green);
         }
 
         /// <summary>
@@ -180,7 +180,7 @@ namespace M3Creator
         /// </summary>
         public void LoadLevel()
         {
-            string path = UnityEngine.Application.persistentDataPath + "/Levels";
+            string path = Application.persistentDataPath + "/Levels";
             string fName = "st" + _levelNumInp.text + ".xml";
 
             if (!System.IO.File.Exists(path + "/" + fName))
@@ -307,7 +307,7 @@ namespace M3Creator
             }
 
             DebugConsole.LogFormat("Уровень " + _levelNumInp.text + " успешно загружен!",
-                UnityEngine.Color.green);
+                Color.green);
         }
 
         /// <summary>
@@ -324,21 +324,21 @@ namespace M3Creator
 
             foreach (var el in fruitEl)
             {
-                foreach (var el2 in el.Elements())
+                foreach (var fruit in el.Elements())
                 {
                     int color;
-                    if (int.TryParse(el2.Attribute("color").Value, out color))
+                    if (int.TryParse(fruit.Attribute("color").Value, out color))
                     {
                         if (color < _fruitsChanceInp.Length)
                         {
-                            _fruitsChanceInp[color].text = el2.Attribute("chance").Value;
+                            _fruitsChanceInp[color].text = fruit.Attribute("chance").Value;
                         }
                     }
                     // Colour 10 is written to the last chance field, reversing the remapping done
                     // in CreateLevel.
                     if (color == 10)
                     {
-                        _fruitsChanceInp[_fruitsChanceInp.Length - 1].text = el2.Attribute("chance").Value;
+                        _fruitsChanceInp[_fruitsChanceInp.Length - 1].text = fruit.Attribute("chance").Value;
                     }
                 }
             }
@@ -419,7 +419,7 @@ namespace M3Creator
         private void ProcessXMLAbilitiesAttributes(XAttribute xAtt, Cell cell)
         {
             string attName = xAtt.Name.LocalName;
-            var chipId = GetAbilityId(attName);
+            var abilityId = GetAbilityId(attName);
 
             BaseAbility ability = null;
 
@@ -431,19 +431,19 @@ namespace M3Creator
                 {
                     return;
                 }
-                ability = cell.GetChip().GetAbilityById(chipId);
+                ability = cell.GetChip().GetAbilityById(abilityId);
             }
 
             // Chip abilities are searched first, then cell abilities, and only then is a new
             // ability created on the cell.
             if (ability == null)
             {
-                ability = cell.GetAbilityById(chipId);
+                ability = cell.GetAbilityById(abilityId);
             }
 
             if (ability == null)
             {
-                ability = AddAbilityOnField(chipId, cell);
+                ability = AddAbilityOnField(abilityId, cell);
                 if (ability)
                 {
                     ability.OnAttributeValueChanged(ability.GetAttributeIndexByName(attName), xAtt.Value);
@@ -461,13 +461,13 @@ namespace M3Creator
         private void ProcessXMLSubstratesAttributes(XAttribute xAtt, Cell cell)
         {
             string attName = xAtt.Name.LocalName;
-            var chipId = GetSubstrateId(attName);
+            var substrateId = GetSubstrateId(attName);
 
-            BaseSubstrate substrate = cell.GetSubstrateById(chipId);
+            BaseSubstrate substrate = cell.GetSubstrateById(substrateId);
 
             if (substrate == null)
             {
-                substrate = AddSubstrateOnField(chipId, cell);
+                substrate = AddSubstrateOnField(substrateId, cell);
                 if (substrate)
                 {
                     substrate.OnAttributeValueChanged(substrate.GetAttributeIndexByName(attName), xAtt.Value);

@@ -101,7 +101,7 @@ namespace M3Creator
             Cell newCell = Instantiate(_cellPrefab);
             newCell.name = CELL + x + BOTTOM_LINE + y;
             RectTransform rt = newCell.GetComponent<RectTransform>();
-            rt.SetParent(this.transform);
+            rt.SetParent(transform);
             rt.localPosition = new Vector3(_pivotFixX + x * _uiCoef, _pivotFixY + y * _uiCoef, 0);
             rt.localScale = Vector3.one;
             return newCell;
@@ -118,7 +118,7 @@ namespace M3Creator
             {
                 _currentSelected.Select(false);
             }
-            this._currentSelected = cell;
+            _currentSelected = cell;
             _currentSelected.Select(true);
         }
 
@@ -148,7 +148,7 @@ namespace M3Creator
         {
             if (bTile is BaseAbility)
             {
-                _bTileOrigin = bTile as BaseAbility;
+                _bTileOrigin = bTile;
                 if (_currentSelected != null)
                 {
                     _currentSelected.AddNewAbilityToCell(_bTileOrigin as BaseAbility);
@@ -156,7 +156,7 @@ namespace M3Creator
             }
             else if (bTile is BaseChip)
             {
-                _bTileOrigin = bTile as BaseChip;
+                _bTileOrigin = bTile;
                 if (_currentSelected != null)
                 {
                     _currentSelected.AddNewChipToCell(_bTileOrigin as BaseChip);
@@ -164,7 +164,7 @@ namespace M3Creator
             }
             else if (bTile is BaseSubstrate)
             {
-                _bTileOrigin = bTile as BaseSubstrate;
+                _bTileOrigin = bTile;
                 if (_currentSelected != null)
                 {
                     _currentSelected.AddNewSubstrateToCell(_bTileOrigin as BaseSubstrate);
@@ -252,16 +252,16 @@ namespace M3Creator
             ClearSelection();
             // The press time is reset, so holding the button fires again only after another
             // _longPressTime has passed, rather than on every frame.
-            this._pressedTime = Time.time;
+            _pressedTime = Time.time;
 
             Vector2 localpoint;
             RectTransformUtility.ScreenPointToLocalPointInRectangle(
                 _canvasRect, Input.mousePosition, _canvasRect.GetComponent<Canvas>().worldCamera, out localpoint);
 
-            Cell hitInfo = TryGetCellByPos(localpoint);
-            if (hitInfo != null)
+            Cell hitCell = TryGetCellByPos(localpoint);
+            if (hitCell != null)
             {
-                _infoPanel.SetData(hitInfo);
+                _infoPanel.SetData(hitCell);
                 OpenInfoPanel();
             }
         }
