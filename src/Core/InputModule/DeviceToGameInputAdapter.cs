@@ -291,7 +291,7 @@ namespace Core.InputModule
 
             public void OnClick(Rainbow rainbow)
             {
-                // A Rainbow never pairs with a selected Juice by tap. Line 285 and the two OnSwap
+                // A Rainbow never pairs with a selected Juice by tap. OnClick(Juice) and the two OnSwap
                 // overloads below block the reverse pairing and the swipe version.
                 if (_selectedSlot != null && _selectedSlot.GetChip<Juice>())
                         return;
