@@ -9,55 +9,55 @@ using UnityEngine;
 /// </summary>
 public class SwapBoosterButton : BoosterButton
 {
-  private void Start() => this.Refresh();
+  private void Start() => Refresh();
 
   public void OnButtonClickAction()
   {
-    if (MonoSingleton<GameController>.Instance.IsBoosterLocked(BoosterType.Swap))
+    if (GameController.Instance.IsBoosterLocked(BoosterType.Swap))
     {
-      MonoSingleton<HUDController>.Instance.availPopUp.SetData(ResourceManager.GetGameSettings().GetBoosterMinMatch3Level(BoosterType.Swap), "AvailableFrom");
-      MonoSingleton<HUDController>.Instance.availPopUp.OpenWindow();
+      HUDController.Instance.availPopUp.SetData(ResourceManager.GetGameSettings().GetBoosterMinMatch3Level(BoosterType.Swap), "AvailableFrom");
+      HUDController.Instance.availPopUp.OpenWindow();
     }
     else
     {
       // Checked after the level-lock branch, so a locked booster still shows its unlock level even
       // when the button itself is blocked.
-      if (this._locked)
+      if (_locked)
         return;
-      MonoSingleton<AudioManager>.Instance.PlayDefaultUISound(AudioClipType.DefaultClick);
-      if (!MonoSingleton<GameController>.HasInstance)
+      AudioManager.Instance.PlayDefaultUISound(AudioClipType.DefaultClick);
+      if (!GameController.HasInstance)
         return;
       // With no boosters left, a click opens the purchase flow instead of selecting.
-      if (MonoSingleton<GameController>.Instance.GetBoosterCount(BoosterType.Swap) <= 0)
+      if (GameController.Instance.GetBoosterCount(BoosterType.Swap) <= 0)
       {
         UIBuyBoosterWindow window = UIMainController.Instance.GetWindow<UIBuyBoosterWindow>("BuyBooster");
         window.SetData(BoosterType.Swap, ResourceManager.GetGameSettings().GetBoosterPrice(BoosterType.Swap));
-        window.OpenPopup((Action<PopupCallbackParameters>) (par =>
+        window.OpenPopup(par =>
         {
           // CustomData carries the chosen quantity from the buy dialog; a failed purchase sends
           // the player to the bank with that same quantity.
-          if (par.CallbackType == PopupCallbackType.Accepted && !MonoSingleton<GameController>.Instance.TryBuyBoosters(BoosterType.Swap, (int) par.CustomData, true))
-            this.ShowBankPopup((int) par.CustomData);
+          if (par.CallbackType == PopupCallbackType.Accepted && !GameController.Instance.TryBuyBoosters(BoosterType.Swap, (int) par.CustomData, true))
+            ShowBankPopup((int) par.CustomData);
           // Runs on both accept and deny, so the counter always matches the stored count after the
           // dialog closes.
-          this.Refresh();
-        }));
+          Refresh();
+        });
       }
-      else if (MonoSingleton<GameController>.Instance.IsBoosterSelected(BoosterType.Swap))
+      else if (GameController.Instance.IsBoosterSelected(BoosterType.Swap))
       {
-        MonoSingleton<GameController>.Instance.DeselectBooster(BoosterType.Swap);
-        MonoSingleton<ControlAssistant>.Instance.SetVisitor(DefaultHandlerVisitor.GetInstance());
+        GameController.Instance.DeselectBooster(BoosterType.Swap);
+        ControlAssistant.Instance.SetVisitor(DefaultHandlerVisitor.GetInstance());
       }
       else
       {
         // Swap and broom are mutually exclusive: selecting swap clears a selected broom so only
         // one input handler stays active.
-        MonoSingleton<GameController>.Instance.SelectBooster(BoosterType.Swap);
-        MonoSingleton<ControlAssistant>.Instance.SetVisitor(SwapBoosterHandlerVisitor.GetInstance());
-        if (MonoSingleton<GameController>.Instance.IsBoosterSelected(BoosterType.Broom))
-          MonoSingleton<GameController>.Instance.DeselectBooster(BoosterType.Broom);
+        GameController.Instance.SelectBooster(BoosterType.Swap);
+        ControlAssistant.Instance.SetVisitor(SwapBoosterHandlerVisitor.GetInstance());
+        if (GameController.Instance.IsBoosterSelected(BoosterType.Broom))
+          GameController.Instance.DeselectBooster(BoosterType.Broom);
       }
-      MonoSingleton<HUDController>.Instance.RefreshBoosterButtons();
+      HUDController.Instance.RefreshBoosterButtons();
     }
   }
 
@@ -68,14 +68,14 @@ public class SwapBoosterButton : BoosterButton
   private void ShowBankPopup(int amount)
   {
     UIBankPopup window = UIMainController.Instance.GetWindow<UIBankPopup>("BankPopup");
-    window.OpenPopup((Action<PopupCallbackParameters>) (x =>
+    window.OpenPopup(x =>
     {
-      if ((bool) (UnityEngine.Object) MonoSingleton<GameController>.Instance)
+      if (GameController.Instance)
       {
-        if (MonoSingleton<GameController>.Instance.TryBuyBoosters(BoosterType.Swap, amount, true))
-          this.Refresh();
+        if (GameController.Instance.TryBuyBoosters(BoosterType.Swap, amount, true))
+          Refresh();
       }
-    }));
+    });
     window.BringToTheForeground();
     window.SetSource(AnalyticsUtils.GetLevelSourceTypeId(), "booster_swap", AnalyticsUtils.GetChallengeId());
     window.HideHUDAndShowOnClose();
@@ -87,31 +87,31 @@ public class SwapBoosterButton : BoosterButton
   /// </summary>
   public void Refresh()
   {
-    if (!MonoSingleton<GameController>.HasInstance || MonoSingleton<GameController>.Instance.IsBoosterLocked(BoosterType.Swap))
+    if (!GameController.HasInstance || GameController.Instance.IsBoosterLocked(BoosterType.Swap))
       return;
-    int boosterCount = MonoSingleton<GameController>.Instance.GetBoosterCount(BoosterType.Swap);
-    bool active = MonoSingleton<GameController>.Instance.IsBoosterSelected(BoosterType.Swap);
-    this.uiButton.SetState(boosterCount, active);
+    int boosterCount = GameController.Instance.GetBoosterCount(BoosterType.Swap);
+    bool active = GameController.Instance.IsBoosterSelected(BoosterType.Swap);
+    uiButton.SetState(boosterCount, active);
     if (active)
     {
-      BoosterSwap component1 = ((Component) MonoSingleton<SessionAssistant>.Instance).GetComponent<BoosterSwap>();
-      if ((bool) (UnityEngine.Object) component1)
-        component1.enabled = true;
-      MonoSingleton<HUDController>.Instance.DisablePauseButton();
-      MonoSingleton<HUDController>.Instance.BlurSlots();
+      BoosterSwap boosterSwap = SessionAssistant.Instance.GetComponent<BoosterSwap>();
+      if (boosterSwap)
+        boosterSwap.enabled = true;
+      HUDController.Instance.DisablePauseButton();
+      HUDController.Instance.BlurSlots();
     }
     else
     {
-      BoosterSwap component2 = ((Component) MonoSingleton<SessionAssistant>.Instance).GetComponent<BoosterSwap>();
-      if ((bool) (UnityEngine.Object) component2)
-        component2.enabled = false;
+      BoosterSwap boosterSwap = SessionAssistant.Instance.GetComponent<BoosterSwap>();
+      if (boosterSwap)
+        boosterSwap.enabled = false;
       // A selected broom still owns the pause lock and blur, so they are left untouched here.
-      if (MonoSingleton<GameController>.Instance.IsBoosterSelected(BoosterType.Broom))
+      if (GameController.Instance.IsBoosterSelected(BoosterType.Broom))
         return;
       // The pause button stays disabled while a tutorial is running.
-      if ((UnityEngine.Object) FUEController.fueInProgress == (UnityEngine.Object) null)
-        MonoSingleton<HUDController>.Instance.EnablePauseButton();
-      MonoSingleton<HUDController>.Instance.UnblurSlots();
+      if (FUEController.fueInProgress == null)
+        HUDController.Instance.EnablePauseButton();
+      HUDController.Instance.UnblurSlots();
     }
   }
 }
