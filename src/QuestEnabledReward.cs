@@ -15,7 +15,7 @@ public class QuestEnabledReward : BaseReward
     public override void ReceiveReward(RecieveRewardData recieveData = default(RecieveRewardData))
     {
         Debug.LogError("Enqueue run zero quest from quest enabled reward " + QuestId);
-        MonoSingleton<GameController>.Instance.GardenSceneGameEventsQueue.Enqueue(new RunZeroQuestsGameEvent());
+        GameController.Instance.GardenSceneGameEventsQueue.Enqueue(new RunZeroQuestsGameEvent());
     }
 
     public override string GetAnalyticsName()

@@ -58,9 +58,9 @@ public class RewardEventPart : EventPart
 
         rewardsList.ReceiveAllRewards();
 
-        if (MonoSingleton<AnalyticsController>.HasInstance)
+        if (AnalyticsController.HasInstance)
         {
-            MonoSingleton<AnalyticsController>.Instance.TrackReward(rewardsList, _sourceId, "events");
+            AnalyticsController.Instance.TrackReward(rewardsList, _sourceId, "events");
         }
 
         return rewardsList;

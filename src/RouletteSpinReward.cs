@@ -18,7 +18,7 @@ public class RouletteSpinReward : BaseReward
     public override void ReceiveReward(RecieveRewardData recieveData = default)
     {
         // The source type is passed on with the spin.
-        MonoSingleton<GameController>.Instance.Roulette.AddFreeSpin(RouletteId, recieveData.type);
+        GameController.Instance.Roulette.AddFreeSpin(RouletteId, recieveData.type);
     }
 
     public override string GetAnalyticsName()

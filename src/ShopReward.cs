@@ -14,7 +14,7 @@ public class ShopReward : BaseReward
 
     public Sprite GetUISprite()
     {
-        var el = MonoSingleton<GameController>.Instance.MagicBox.GetShopElementById(_lotId);
+        var el = GameController.Instance.MagicBox.GetShopElementById(_lotId);
         if (el == null)
         {
             // A missing element gives no sprite rather than an error.
@@ -35,7 +35,7 @@ public class ShopReward : BaseReward
 
     public override bool IsReceivableFromRoulette()
     {
-        var el = MonoSingleton<GameController>.Instance.MagicBox.GetShopElementById(_lotId);
+        var el = GameController.Instance.MagicBox.GetShopElementById(_lotId);
         if (el == null)
         {
             // A missing lot is logged and never offered.
@@ -47,13 +47,13 @@ public class ShopReward : BaseReward
 
     public override void ReceiveReward(RecieveRewardData recieveData = default)
     {
-        MonoSingleton<GameController>.Instance.MyShop.UnlockLotSilent(_lotId);
+        GameController.Instance.MyShop.UnlockLotSilent(_lotId);
 
 
-        ShopElement el = MonoSingleton<GameController>.Instance.MagicBox.GetShopElementById(_lotId);
+        ShopElement el = GameController.Instance.MagicBox.GetShopElementById(_lotId);
 
         // Tracking is skipped when the element is missing or analytics is absent.
-        if (el != null && MonoSingleton<AnalyticsController>.HasInstance)
+        if (el != null && AnalyticsController.HasInstance)
         {
             var sourceParams = new SourceParameters()
             {
@@ -61,13 +61,13 @@ public class ShopReward : BaseReward
                 sourceTypeId = recieveData.sourceTypeId ?? "none",
             };
 
-            MonoSingleton<AnalyticsController>.Instance.TrackCustomizeLocation(el, sourceParams, 0);
+            AnalyticsController.Instance.TrackCustomizeLocation(el, sourceParams, 0);
         }
     }
 
     public override void DoPostAction()
     {
         // Must follow ReceiveReward, which did the silent unlock.
-        MonoSingleton<GameController>.Instance.MyShop.UnlockLotComplete(_lotId);
+        GameController.Instance.MyShop.UnlockLotComplete(_lotId);
     }
 }

@@ -12,27 +12,27 @@ public class SimpleAnimalReward : BaseReward
 
     public override void ReceiveReward(RecieveRewardData recieveData = default(RecieveRewardData))
     {
-        var animalById = MonoSingleton<GameController>.Instance.MagicBox.GetPetAnimalByName(AnimalId);
+        var animalById = GameController.Instance.MagicBox.GetPetAnimalByName(AnimalId);
         if (animalById != null)
         {
             animalById.Locked = false;
             // Analytics must exist here; it is not checked as ShopReward checks it.
-            MonoSingleton<AnalyticsController>.Instance.TrackChallangePetUnlocked(AnimalId);
+            AnalyticsController.Instance.TrackChallangePetUnlocked(AnimalId);
             // The pet is unlocked and its character created before its default skin is unlocked.
-            MonoSingleton<GameController>.Instance.MyPets.UnlockPetAndCreateCharacter(animalById, false);
-            MonoSingleton<GameController>.Instance.MyPets.UnlockDefaultSkin(animalById);
+            GameController.Instance.MyPets.UnlockPetAndCreateCharacter(animalById, false);
+            GameController.Instance.MyPets.UnlockDefaultSkin(animalById);
         }
     }
 
     public override bool IsReceivableFromDCh()
     {
         // Winnable only while no character with this id exists yet.
-        return MonoSingleton<GameController>.Instance.Characters.GetCharacterByName(AnimalId) == null;
+        return GameController.Instance.Characters.GetCharacterByName(AnimalId) == null;
     }
 
     public override bool IsReceivableFromRoulette()
     {
-        return MonoSingleton<GameController>.Instance.Characters.GetCharacterByName(AnimalId) == null;
+        return GameController.Instance.Characters.GetCharacterByName(AnimalId) == null;
     }
 
     public override string GetAnalyticsName()

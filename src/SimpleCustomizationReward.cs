@@ -17,7 +17,7 @@ public class SimpleCustomizationReward : BaseReward
     /// </summary>
     public override bool IsReceivableFromDCh()
     {
-        var building = MonoSingleton<GameController>.Instance.Locations.GetBuildingByName(ObjectId);
+        var building = GameController.Instance.Locations.GetBuildingByName(ObjectId);
         if (building == null || building.IsDefaultState())
         {
             return false;
@@ -31,7 +31,7 @@ public class SimpleCustomizationReward : BaseReward
 
     public override bool IsReceivableFromRoulette()
     {
-        var building = MonoSingleton<GameController>.Instance.Locations.GetBuildingByName(ObjectId);
+        var building = GameController.Instance.Locations.GetBuildingByName(ObjectId);
         if (building == null || !building.IsCustomizable())
         {
             return false;
@@ -45,7 +45,7 @@ public class SimpleCustomizationReward : BaseReward
 
     public override void ReceiveReward(RecieveRewardData recieveData = default)
     {
-        var building = MonoSingleton<GameController>.Instance.Locations.GetBuildingByName(ObjectId);
+        var building = GameController.Instance.Locations.GetBuildingByName(ObjectId);
         // An empty skin id grants nothing.
         if (building != null && !string.IsNullOrEmpty(SkinId))
         {
@@ -71,7 +71,7 @@ public class SimpleCustomizationReward : BaseReward
 
     public override void DoPostAction()
     {
-        var building = MonoSingleton<GameController>.Instance.Locations.GetBuildingByName(ObjectId);
+        var building = GameController.Instance.Locations.GetBuildingByName(ObjectId);
         if (building != null)
         {
             // The skin is looked up as ReceiveReward does: SkinOptions first, then SkinProgress.

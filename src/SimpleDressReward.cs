@@ -15,11 +15,11 @@ public class SimpleDressReward : BaseReward
 
     public override void ReceiveReward(RecieveRewardData recieveData = default(RecieveRewardData))
     {
-        var skin = MonoSingleton<GameController>.Instance.MagicBox.GetCharacterSkinById(DressId);
+        var skin = GameController.Instance.MagicBox.GetCharacterSkinById(DressId);
         if (skin != null)
         {
             skin.Locked = false;
-            MonoSingleton<AnalyticsController>.Instance.TrackChallangeSkinUnlocked(DressId);
+            AnalyticsController.Instance.TrackChallangeSkinUnlocked(DressId);
         }
         else if (ResourceManager.GetGeneralSettings().DebugMode)
         {
@@ -32,7 +32,7 @@ public class SimpleDressReward : BaseReward
     /// </summary>
     public override bool IsReceivableFromDCh()
     {
-        var animalSkinCollectionElement = MonoSingleton<GameController>.Instance.MagicBox.GetCharacterSkinById(DressId);
+        var animalSkinCollectionElement = GameController.Instance.MagicBox.GetCharacterSkinById(DressId);
         if (animalSkinCollectionElement == null)
         {
             return false;
@@ -42,7 +42,7 @@ public class SimpleDressReward : BaseReward
 
     public override bool IsReceivableFromRoulette()
     {
-        var animalSkinCollectionElement = MonoSingleton<GameController>.Instance.MagicBox.GetCharacterSkinById(DressId);
+        var animalSkinCollectionElement = GameController.Instance.MagicBox.GetCharacterSkinById(DressId);
         return animalSkinCollectionElement != null && animalSkinCollectionElement.Locked;
     }
 
