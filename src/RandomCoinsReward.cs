@@ -22,11 +22,11 @@ public class RandomCoinsReward : BaseReward
     {
         // The int form of Range excludes its upper end, so 1 is added; for example 10 and 20 can
         // return 20.
-        int num = UnityEngine.Random.Range(_minCoins, _maxCoins + 1);
-        MonoSingleton<GameController>.Instance.AddCoins(num, false, false, true);
+        int coins = UnityEngine.Random.Range(_minCoins, _maxCoins + 1);
+        GameController.Instance.AddCoins(coins, false, false, true);
         // Stored so GetReceivedCoinsValue reports the amount actually rolled; before any grant it
         // is 0.
-        _lastCoinsReceived = num;
+        _lastCoinsReceived = coins;
     }
 
     public override bool ReadAdditionalParamsFromXml(System.Xml.XmlReader subtree)
