@@ -8,7 +8,7 @@ public class RateUsReminder : ReminderEventItem
     /// </summary>
     public override bool CheckForReminder()
     {
-        var progress = MonoSingleton<StorageController>.Instance;
+        var progress = StorageController.Instance;
 
         if (progress.Progress.EverClickRateUs)
         {
@@ -24,7 +24,7 @@ public class RateUsReminder : ReminderEventItem
 
     public override void UpdateReminder()
     {
-        var progress = MonoSingleton<StorageController>.Instance;
+        var progress = StorageController.Instance;
 
         progress.Progress.RateUsAttempts += 1;
         progress.Progress.LastLevelWithRateUs = progress.Progress.Match3Level;
@@ -34,7 +34,7 @@ public class RateUsReminder : ReminderEventItem
 
     public override void OnIconClick()
     {
-        var gameController = MonoSingleton<GameController>.Instance;
+        var gameController = GameController.Instance;
 
         gameController.GardenSceneGameEventsQueue.Enqueue(new ShowPopupGameEvent<UIRateUsPopUp>(
                 "RateUs",

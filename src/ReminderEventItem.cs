@@ -25,7 +25,7 @@ public abstract class ReminderEventItem : SpecialEventItem
     /// </summary>
     protected bool CheckForReminder(ref int attempts, ref int lastLevel)
     {
-        var progress = MonoSingleton<StorageController>.Instance;
+        var progress = StorageController.Instance;
 
         int level = progress.Progress.Match3Level;
 
