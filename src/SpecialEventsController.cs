@@ -20,7 +20,7 @@ public class SpecialEventsController : IGameUnit
 
     public SpecialEventsController()
     {
-        _settings = MonoSingleton<AssetBundlesLoader>.Instance.GetBundleAssetByName<SpecialEventSettings>("settings", "SpecialEventSettings", true);
+        _settings = AssetBundlesLoader.Instance.GetBundleAssetByName<SpecialEventSettings>("settings", "SpecialEventSettings", true);
         _events = new List<EventItem>();
 
         // The events are the settings asset's own instances, shared with it rather than copied.
@@ -118,7 +118,7 @@ public class SpecialEventsController : IGameUnit
 
     private void LoadEvents()
     {
-        var specialEventsData = MonoSingleton<StorageController>.Instance.SavesData.SpecialEvents;
+        var specialEventsData = StorageController.Instance.SavesData.SpecialEvents;
         // Must run before ApplyData, since the Id lookups go through every entry.
         specialEventsData.FixNullElements();
 
@@ -132,7 +132,7 @@ public class SpecialEventsController : IGameUnit
 
     private void SaveEvents()
     {
-        var specialEventsData = MonoSingleton<StorageController>.Instance.SavesData.SpecialEvents;
+        var specialEventsData = StorageController.Instance.SavesData.SpecialEvents;
         for (int i = 0; i < _events.Count; i++)
         {
             var ev = _events[i];
@@ -154,14 +154,14 @@ public class SpecialEventsController : IGameUnit
         GameController.Instance.OnLocationAssetsLoad -= LoadSettingsFromServerByEvent;
     }
 
-    private void OnGotSpecialEvents(SpecialEventDTO[] array)
+    private void OnGotSpecialEvents(SpecialEventDTO[] specialEvents)
     {
         // A failed or empty response keeps the local settings as they are.
-        if (array == null) return;
+        if (specialEvents == null) return;
 
-        for (int i = 0; i < array.Length; i++)
+        for (int i = 0; i < specialEvents.Length; i++)
         {
-            SpecialEventDTO specialEvent = array[i];
+            SpecialEventDTO specialEvent = specialEvents[i];
             // Server entries with unknown ids are ignored. A null id in the data would throw here.
             var ev = _events.FirstOrDefault(x => specialEvent.id.Equals(x.id));
             if (ev != null)
