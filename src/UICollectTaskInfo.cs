@@ -87,7 +87,7 @@ public class UICollectTaskInfo : MonoBehaviour
             // first call that reaches Count == Need, and not on later refreshes.
             if (checkMark != null && !checkMark.activeSelf)
             {
-                MonoSingleton<AudioAssistant>.Instance.Shot("TilesCollected");
+                AudioAssistant.Instance.Shot("TilesCollected");
                 checkMark.SetActive(true);
                 var anim = checkMark.GetComponent<Animation>();
                 if (anim != null)
@@ -137,7 +137,7 @@ public class UICollectTaskInfo : MonoBehaviour
     /// </summary>
     public void SetIcon(int id)
     {
-        var sprites = MonoSingleton<PoolManager>.Instance.TaskSprites;
+        var sprites = PoolManager.Instance.TaskSprites;
         foreach (var sprite in sprites)
         {
             if (sprite.chipId == id)
