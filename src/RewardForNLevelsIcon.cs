@@ -43,10 +43,10 @@ public class RewardForNLevelsIcon : IconPart
 
         if (windowPrefabName != null)
         {
-            MonoSingleton<GameController>.Instance.GardenSceneGameEventsQueue.Enqueue(
+            GameController.Instance.GardenSceneGameEventsQueue.Enqueue(
                 new ShowPopupGameEvent<UISpecialEventWindow>(
                     windowPrefabName, (x) => {
-                        x.OpenWindow(this.EventItem);
+                        x.OpenWindow(EventItem);
                     }, GameEventsPriority.Highest));
         }
     }
@@ -95,10 +95,10 @@ public class RewardForNLevelsIcon : IconPart
 
             if (windowPrefabName != null)
             {
-                MonoSingleton<GameController>.Instance.GardenSceneGameEventsQueue.Enqueue(
+                GameController.Instance.GardenSceneGameEventsQueue.Enqueue(
                     new ShowPopupGameEvent<UISpecialEventWindow>(
                         windowPrefabName, (x) => {
-                            x.OpenWindow(this.EventItem);
+                            x.OpenWindow(EventItem);
                             _isStarted = true;
                         }, GameEventsPriority.Normal, "fue_" + EventItem.id));
             }
