@@ -22,9 +22,9 @@ public class UINotificationsController : IGameUnit
 
 	public void Init()
 	{
-		UINotificationLoader uINotificationLoader = new UINotificationLoader();
+		UINotificationLoader loader = new UINotificationLoader();
 		// ToDictionary throws ArgumentException if two notifiers share a key.
-		_notifiers = uINotificationLoader.LoadUINotifications().ToDictionary((Notifier x) => x.Key);
+		_notifiers = loader.LoadUINotifications().ToDictionary((Notifier x) => x.Key);
 		NotifyWindows();
 	}
 
@@ -32,15 +32,15 @@ public class UINotificationsController : IGameUnit
 	{
 		// A key with its own notifier never falls back to its children. If that notifier is
 		// unavailable, the badge hides.
-		if (_notifiers.TryGetValue(uiNotification.Key, out var value))
+		if (_notifiers.TryGetValue(uiNotification.Key, out var notifier))
 		{
-			if (value.IsAvailable(MonoSingleton<StorageController>.Instance.SavesData))
+			if (notifier.IsAvailable(StorageController.Instance.SavesData))
 			{
-				uiNotification.Activate(activate: true, value.Value);
+				uiNotification.Activate(activate: true, notifier.Value);
 				return;
 			}
 		}
-		else if (_notifiers.Values.Where((Notifier x) => x.ParentKey == uiNotification.Key).Any((Notifier x) => x.IsAvailable(MonoSingleton<StorageController>.Instance.SavesData)))
+		else if (_notifiers.Values.Where((Notifier x) => x.ParentKey == uiNotification.Key).Any((Notifier x) => x.IsAvailable(StorageController.Instance.SavesData)))
 		{
 			// Parent badges pass 0, which Activate shows as "!".
 			uiNotification.Activate(activate: true, 0);
@@ -52,9 +52,9 @@ public class UINotificationsController : IGameUnit
 	public void ViewNotifier(UINotification uiNotification)
 	{
 		// A parent key has no entry, so viewing it changes nothing and only refreshes windows.
-		if (_notifiers.TryGetValue(uiNotification.Key, out var value))
+		if (_notifiers.TryGetValue(uiNotification.Key, out var notifier))
 		{
-			value.SetViewed(value: true, MonoSingleton<StorageController>.Instance.SavesData);
+			notifier.SetViewed(value: true, StorageController.Instance.SavesData);
 			uiNotification.Activate(activate: false);
 		}
 		NotifyWindows();
@@ -62,9 +62,9 @@ public class UINotificationsController : IGameUnit
 
 	public void SetViewedNotifier(string key, bool value)
 	{
-		if (_notifiers.TryGetValue(key, out var value2))
+		if (_notifiers.TryGetValue(key, out var notifier))
 		{
-			value2.SetViewed(value, MonoSingleton<StorageController>.Instance.SavesData);
+			notifier.SetViewed(value, StorageController.Instance.SavesData);
 		}
 		NotifyWindows();
 	}
@@ -92,11 +92,11 @@ public class UINotificationsController : IGameUnit
 		{
 			return;
 		}
-		foreach (Notifier value in _notifiers.Values)
+		foreach (Notifier notifier in _notifiers.Values)
 		{
-			if (value.ShoudlClearViewedOnSceneLoad())
+			if (notifier.ShoudlClearViewedOnSceneLoad())
 			{
-				value.SetViewed(value: false, MonoSingleton<StorageController>.Instance.SavesData);
+				notifier.SetViewed(value: false, StorageController.Instance.SavesData);
 			}
 		}
 	}
