@@ -25,11 +25,11 @@ public class UINotification : MonoBehaviour
 	/// </summary>
 	public void UpdateGameObject()
 	{
-		UINotificationsController uINotifications = MonoSingleton<GameController>.Instance.UINotifications;
+		UINotificationsController notifications = GameController.Instance.UINotifications;
 		// Unity's overloaded null check. A destroyed controller also counts as missing.
-		if (!(uINotifications == null))
+		if (notifications != null)
 		{
-			uINotifications.UpdateNotifier(this);
+			notifications.UpdateNotifier(this);
 		}
 	}
 
@@ -40,23 +40,23 @@ public class UINotification : MonoBehaviour
 
 	public void Activate(bool activate, int value = 1)
 	{
-		if ((bool)_notifierGameObject)
+		if (_notifierGameObject)
 		{
 			_notifierGameObject.SetActive(activate);
 		}
-		if (activate && (bool)_number)
+		if (activate && _number)
 		{
 			// A value above 1 shows the count, so 3 gives "3". A value of 0 or 1 shows "!".
-			_number.text = ((value > 1) ? value.ToString() : "!");
+			_number.text = value > 1 ? value.ToString() : "!";
 		}
 	}
 
 	public void ViewNotifier()
 	{
-		UINotificationsController uINotifications = MonoSingleton<GameController>.Instance.UINotifications;
-		if (!(uINotifications == null))
+		UINotificationsController notifications = GameController.Instance.UINotifications;
+		if (notifications != null)
 		{
-			uINotifications.ViewNotifier(this);
+			notifications.ViewNotifier(this);
 		}
 	}
 }
