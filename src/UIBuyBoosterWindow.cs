@@ -19,43 +19,43 @@ public class UIBuyBoosterWindow : UIPopupWindow
   private int _currentAmount;
   private int _coinsPerBooster;
 
-  private int TotalPrice => this._currentAmount * this._coinsPerBooster;
+  private int TotalPrice => _currentAmount * _coinsPerBooster;
 
   public override void OpenWindow()
   {
     base.OpenWindow();
-    this.BringToTheForeground();
+    BringToTheForeground();
     // Game input stays locked while the dialog is open; CloseWindow unlocks it again.
-    MonoSingleton<ControlAssistant>.Instance.LockInput();
+    ControlAssistant.Instance.LockInput();
   }
 
   public UIPopupWindow SetData(BoosterType boosterType, int coins)
   {
-    this._currBooster = boosterType;
-    this._currentAmount = 1;
-    this._coinsPerBooster = coins;
-    foreach (Transform transform in this.BoosterContainer)
-      Object.Destroy((Object) transform.gameObject);
-    RectTransform boosterIcon = Object.Instantiate<RectTransform>(ResourceManager.GetResource<RectTransform>("UI/Match3/Boosters/" + this._currBooster.ToString(), string.Empty));
-    boosterIcon.SetParent((Transform) this.BoosterContainer, false);
-    this.UpdateTexts();
+    _currBooster = boosterType;
+    _currentAmount = 1;
+    _coinsPerBooster = coins;
+    foreach (Transform child in BoosterContainer)
+      Destroy(child.gameObject);
+    RectTransform boosterIcon = Instantiate(ResourceManager.GetResource<RectTransform>("UI/Match3/Boosters/" + _currBooster.ToString(), string.Empty));
+    boosterIcon.SetParent(BoosterContainer, false);
+    UpdateTexts();
     // Listeners are added on every SetData and removed on close or refresh, so without that
     // removal one click would step the quantity several times.
-    this.addB.onClick.AddListener(new UnityEngine.Events.UnityAction(this.AddBooster));
-    this.substractB.onClick.AddListener(new UnityEngine.Events.UnityAction(this.SubstractBooster));
-    return (UIPopupWindow) this;
+    addB.onClick.AddListener(AddBooster);
+    substractB.onClick.AddListener(SubstractBooster);
+    return this;
   }
 
   public void AddBooster()
   {
-    this._currentAmount = Mathf.Clamp(this._currentAmount + 1, 1, 99);
-    this.UpdateTexts();
+    _currentAmount = Mathf.Clamp(_currentAmount + 1, 1, 99);
+    UpdateTexts();
   }
 
   public void SubstractBooster()
   {
-    this._currentAmount = Mathf.Clamp(this._currentAmount - 1, 1, 99);
-    this.UpdateTexts();
+    _currentAmount = Mathf.Clamp(_currentAmount - 1, 1, 99);
+    UpdateTexts();
   }
 
   /// <summary>
@@ -63,16 +63,16 @@ public class UIBuyBoosterWindow : UIPopupWindow
   /// </summary>
   public void ButtonBuyAction()
   {
-    this.CloseWindow(new PopupCallbackParameters()
+    CloseWindow(new PopupCallbackParameters()
     {
       CallbackType = PopupCallbackType.Accepted,
-      CustomData = (object) this._currentAmount
+      CustomData = _currentAmount
     });
   }
 
   public void ButtonCloseAction()
   {
-    this.CloseWindow(new PopupCallbackParameters()
+    CloseWindow(new PopupCallbackParameters()
     {
       CallbackType = PopupCallbackType.Denied
     });
@@ -81,14 +81,14 @@ public class UIBuyBoosterWindow : UIPopupWindow
   public override void CloseWindow()
   {
     base.CloseWindow();
-    MonoSingleton<ControlAssistant>.Instance.UnlockInput();
-    this.RemoveButsListener();
+    ControlAssistant.Instance.UnlockInput();
+    RemoveButsListener();
   }
 
   private void UpdateTexts()
   {
-    this.CoinsCount.text = this.TotalPrice.ToString();
-    this._counterTextElement.text = this._currentAmount.ToString();
+    CoinsCount.text = TotalPrice.ToString();
+    _counterTextElement.text = _currentAmount.ToString();
   }
 
   /// <summary>
@@ -96,14 +96,14 @@ public class UIBuyBoosterWindow : UIPopupWindow
   /// </summary>
   public void RefreshCount()
   {
-    this._currentAmount = 1;
-    this.UpdateTexts();
-    this.RemoveButsListener();
+    _currentAmount = 1;
+    UpdateTexts();
+    RemoveButsListener();
   }
 
   private void RemoveButsListener()
   {
-    this.addB.onClick.RemoveAllListeners();
-    this.substractB.onClick.RemoveAllListeners();
+    addB.onClick.RemoveAllListeners();
+    substractB.onClick.RemoveAllListeners();
   }
 }
