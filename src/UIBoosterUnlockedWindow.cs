@@ -12,20 +12,20 @@ public class UIBoosterUnlockedWindow : UIPopupWindow
 
   public UIPopupWindow SetData(BoosterType boosterType)
   {
-    this._boosterType = boosterType;
+    _boosterType = boosterType;
     // Any icon left from an earlier call is destroyed so only one is ever shown.
-    if ((Object) this._boosterIcon != (Object) null)
-      Object.Destroy((Object) this._boosterIcon.gameObject);
-    this._boosterIcon = Object.Instantiate<RectTransform>(ResourceManager.GetResource<RectTransform>("UI/Match3/Boosters/" + (object) boosterType, string.Empty));
-    this._boosterIcon.SetParent((Transform) this.BoosterContainer, false);
-    if (MonoSingleton<AnalyticsController>.HasInstance)
-      MonoSingleton<AnalyticsController>.Instance.TutorialSteps.OnCustomEvent(this._boosterType.ToString().ToLower(), 0);
-    return (UIPopupWindow) this;
+    if (_boosterIcon != null)
+      Destroy(_boosterIcon.gameObject);
+    _boosterIcon = Instantiate(ResourceManager.GetResource<RectTransform>("UI/Match3/Boosters/" + boosterType, string.Empty));
+    _boosterIcon.SetParent(BoosterContainer, false);
+    if (AnalyticsController.HasInstance)
+      AnalyticsController.Instance.TutorialSteps.OnCustomEvent(_boosterType.ToString().ToLower(), 0);
+    return this;
   }
 
   public void OnContinueButtonClick()
   {
-    this.CloseWindow(new PopupCallbackParameters()
+    CloseWindow(new PopupCallbackParameters()
     {
       CallbackType = PopupCallbackType.Accepted
     });
@@ -34,8 +34,8 @@ public class UIBoosterUnlockedWindow : UIPopupWindow
   public override void CloseWindow()
   {
     base.CloseWindow();
-    if (!MonoSingleton<AnalyticsController>.HasInstance)
+    if (!AnalyticsController.HasInstance)
       return;
-    MonoSingleton<AnalyticsController>.Instance.TutorialSteps.OnCustomEvent(this._boosterType.ToString().ToLower(), 1);
+    AnalyticsController.Instance.TutorialSteps.OnCustomEvent(_boosterType.ToString().ToLower(), 1);
   }
 }
