@@ -13,12 +13,12 @@ public class UIGameInfoWindow : UIPopupWindow
 
   public void SetData(string localizationTextKey, bool activateM3B)
   {
-    this.match3B.SetActive(activateM3B);
-    this.textPanel.gameObject.SetActive(true);
-    this.textElement.text = Language.Get(localizationTextKey, "Match3");
+    match3B.SetActive(activateM3B);
+    textPanel.gameObject.SetActive(true);
+    textElement.text = Language.Get(localizationTextKey, "Match3");
   }
 
-  public void HideTextBox() => this.textPanel.gameObject.SetActive(false);
+  public void HideTextBox() => textPanel.gameObject.SetActive(false);
 
   /// <summary>
   /// Queues an infinity-mode sequence with no fixed level ids, closes the window, then starts
@@ -26,8 +26,8 @@ public class UIGameInfoWindow : UIPopupWindow
   /// </summary>
   public void PlaySpecialLevels()
   {
-    MonoSingleton<LevelLoadController>.Instance.SetLevelSequence(LevelSequenceMod.InfinityMode, new int[0], 0, null);
-    this.CloseWindow();
-    MonoSingleton<SceneLoader>.Instance.TryStartMatch3();
+    LevelLoadController.Instance.SetLevelSequence(LevelSequenceMod.InfinityMode, new int[0], 0, null);
+    CloseWindow();
+    SceneLoader.Instance.TryStartMatch3();
   }
 }
