@@ -24,22 +24,22 @@ public class UIMatch3AliceWindow : UIBaseWindow
   /// </summary>
   public void ShowAlice(bool happy, bool eventVisible = false)
   {
-    this.transform.GetChild(0).localPosition = (Vector3) (!eventVisible ? Vector2.zero : this._eventOffset);
-    this.OpenWindow();
-    this.BringToTheForeground();
+    transform.GetChild(0).localPosition = !eventVisible ? Vector2.zero : _eventOffset;
+    OpenWindow();
+    BringToTheForeground();
     if (happy)
-      this.PlayAnimation(this._happyAnimName, this._happyIdleAnimName);
+      PlayAnimation(_happyAnimName, _happyIdleAnimName);
     else
-      this.PlayAnimation(this._sadAnimName, this._sadIdleAnimName);
+      PlayAnimation(_sadAnimName, _sadIdleAnimName);
   }
 
-  public void HideAlice(bool happy) => this.CloseWindow();
+  public void HideAlice(bool happy) => CloseWindow();
 
   private void PlayAnimation(string animName, string idleAnimName)
   {
-    if (this._animation != null)
-      this.StopCoroutine(this._animation);
-    this._animation = this.StartCoroutine(this.PlayAnimationCoroutine(animName, idleAnimName));
+    if (_animation != null)
+      StopCoroutine(_animation);
+    _animation = StartCoroutine(PlayAnimationCoroutine(animName, idleAnimName));
   }
 
   /// <summary>
@@ -49,9 +49,9 @@ public class UIMatch3AliceWindow : UIBaseWindow
   {
     // FindAnimation returns null for an unknown name, so each serialized animation name must exist
     // in the skeleton data.
-    float duration = this._characterSpine.SkeletonData.FindAnimation(animName).Duration;
-    this._characterSpine.AnimationState.SetAnimation(0, animName, false);
-    yield return (object) new WaitForSeconds(duration);
-    this._characterSpine.AnimationState.SetAnimation(0, idleAnimName, true);
+    float duration = _characterSpine.SkeletonData.FindAnimation(animName).Duration;
+    _characterSpine.AnimationState.SetAnimation(0, animName, false);
+    yield return new WaitForSeconds(duration);
+    _characterSpine.AnimationState.SetAnimation(0, idleAnimName, true);
   }
 }
