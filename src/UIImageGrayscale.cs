@@ -9,7 +9,7 @@ public class UIImageGrayscale : MonoBehaviour
 	/// </summary>
 	public void EnableGrayscale(bool enable)
 	{
-		Image component = GetComponent<Image>();
-		component.material = (enable ? ResourceManager.GetResource<Material>("UIGrayscale") : null);
+		Image image = GetComponent<Image>();
+		image.material = enable ? ResourceManager.GetResource<Material>("UIGrayscale") : null;
 	}
 }
