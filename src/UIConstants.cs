@@ -5,8 +5,7 @@
 public class UIConstants
 {
 	/// <summary>
-	/// Same figure as the literal 100 in UIImageWithAnchor.SetSprite; changing only one makes the
-	/// two disagree.
+	/// UIImageWithAnchor.SetSprite divides it by a sprite's pixels per unit to scale the pivot.
 	/// </summary>
 	public const int REFERENCE_PIXELS_PER_UNIT = 100;
 	

@@ -14,16 +14,16 @@ public class UIImageWithAnchor : MonoBehaviour
 	/// </summary>
 	public void SetSprite(Sprite sprite)
 	{
-		Image component = GetComponent<Image>();
-		component.sprite = sprite;
-		component.SetNativeSize();
-		RectTransform rectTransform = base.transform as RectTransform;
+		Image image = GetComponent<Image>();
+		image.sprite = sprite;
+		image.SetNativeSize();
+		RectTransform rectTransform = transform as RectTransform;
 		// Converts pivot pixels to UI units. At 100 ppu a pivot x of 50 with positive x scale
 		// gives an x of -50. At 200 ppu it gives -25.
-		float num = 100f / sprite.pixelsPerUnit;
+		float unitsPerPixel = UIConstants.REFERENCE_PIXELS_PER_UNIT / sprite.pixelsPerUnit;
 		// A negative scale mirrors the image, so the sign flips to keep the pivot on the anchor.
-		float x = ((!ignoreX) ? ((0f - Mathf.Sign(rectTransform.localScale.x)) * sprite.pivot.x * num) : rectTransform.anchoredPosition.x);
-		float y = ((!ignoreY) ? ((0f - Mathf.Sign(rectTransform.localScale.y)) * sprite.pivot.y * num) : rectTransform.anchoredPosition.y);
+		float x = !ignoreX ? -Mathf.Sign(rectTransform.localScale.x) * sprite.pivot.x * unitsPerPixel : rectTransform.anchoredPosition.x;
+		float y = !ignoreY ? -Mathf.Sign(rectTransform.localScale.y) * sprite.pivot.y * unitsPerPixel : rectTransform.anchoredPosition.y;
 		rectTransform.anchoredPosition = new Vector2(x, y);
 	}
 }
