@@ -22,7 +22,7 @@ namespace UnityEngine.UI
 
         public override bool IsRaycastLocationValid(Vector2 screenPoint, Camera eventCamera)
         {
-            RectTransformUtility.ScreenPointToLocalPointInRectangle(base.rectTransform, screenPoint, eventCamera, out var localPoint);
+            RectTransformUtility.ScreenPointToLocalPointInRectangle(rectTransform, screenPoint, eventCamera, out var localPoint);
             // Until SetTargetRect is called the rect is zero-sized and contains nothing, so every
             // point hits.
             isRaycasting = !borderRect.Contains(localPoint);
