@@ -34,14 +34,14 @@ public class UISpriteLoader : MonoBehaviour
 
 		if (!string.IsNullOrEmpty(_spriteName))
 		{
-			string text = (string.IsNullOrEmpty(_bundleName) ? "uibundle" : _bundleName);
-			Image component = GetComponent<Image>();
+			string bundleName = string.IsNullOrEmpty(_bundleName) ? "uibundle" : _bundleName;
+			Image image = GetComponent<Image>();
 			// If the bundle is not loaded yet, _loaded stays false and a later LoadSprite call can
 			// retry. Awake makes only the first attempt.
-			if (MonoSingleton<AssetBundlesLoader>.Instance.IsAssetBundleLoaded(text))
+			if (AssetBundlesLoader.Instance.IsAssetBundleLoaded(bundleName))
 			{
 				_loaded = true;
-				component.sprite = MonoSingleton<AssetBundlesLoader>.Instance.GetBundleAssetByName<Sprite>(text, _spriteName, _useCache);
+				image.sprite = AssetBundlesLoader.Instance.GetBundleAssetByName<Sprite>(bundleName, _spriteName, _useCache);
 			}
 		}
 	}
