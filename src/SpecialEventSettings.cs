@@ -10,8 +10,7 @@ public class SpecialEventSettings : ScriptableObject
     public EventItem GetItem(string id)
     {
         // Returns null when no item has the id.
-        var eventItem = items.Find(x => x.id == id);
-        return eventItem;
+        return items.Find(x => x.id == id);
     }
 
     public bool TryGetItem(string id, out EventItem item)
