@@ -914,9 +914,9 @@ public class UIGameWindow : UIBaseWindow, ILocalize
 		plantationIconsContainer.iconsRoot.gameObject.SetActive(show);
 	}
 
-    public void TurnOffSystems(bool show)
+    public void TurnOffSystems(bool pause)
     {
-        PassersController.Instance.PauseSystem(show);
+        PassersController.Instance.PauseSystem(pause);
     }
 
 	//on progress loaded, show HUD, update stats
