@@ -28,28 +28,28 @@ public class UIPetProgressElement : MonoBehaviour
 	/// </summary>
 	public void SetColor()
 	{
-		Image[] componentsInChildren = BottomElement.GetComponentsInChildren<Image>(true);
-		if (componentsInChildren.Length > 0)
+		Image[] bottomImages = BottomElement.GetComponentsInChildren<Image>(true);
+		if (bottomImages.Length > 0)
 		{
-			for (int i = 0; i < componentsInChildren.Length; i++)
+			for (int i = 0; i < bottomImages.Length; i++)
 			{
-				componentsInChildren[i].color = new Color32(90, 253, 84, 150);
+				bottomImages[i].color = new Color32(90, 253, 84, 150);
 			}
 		}
-		Image[] componentsInChildren2 = TopElement.GetComponentsInChildren<Image>(true);
-		if (componentsInChildren2.Length > 0)
+		Image[] topImages = TopElement.GetComponentsInChildren<Image>(true);
+		if (topImages.Length > 0)
 		{
-			for (int j = 0; j < componentsInChildren2.Length; j++)
+			for (int j = 0; j < topImages.Length; j++)
 			{
-				componentsInChildren2[j].color = new Color32(90, 253, 84, 150);
+				topImages[j].color = new Color32(90, 253, 84, 150);
 			}
 		}
-		Image[] componentsInChildren3 = CenterElement.GetComponentsInChildren<Image>(true);
-		if (componentsInChildren3.Length > 0)
+		Image[] centerImages = CenterElement.GetComponentsInChildren<Image>(true);
+		if (centerImages.Length > 0)
 		{
-			for (int k = 0; k < componentsInChildren3.Length; k++)
+			for (int k = 0; k < centerImages.Length; k++)
 			{
-				componentsInChildren3[k].color = new Color32(90, 253, 84, 150);
+				centerImages[k].color = new Color32(90, 253, 84, 150);
 			}
 		}
 	}
@@ -64,29 +64,29 @@ public class UIPetProgressElement : MonoBehaviour
 	/// </summary>
 	public void SetTextValue(string text)
 	{
-		TMPro.TMP_Text[] componentsInChildren = BottomElement.GetComponentsInChildren<TMPro.TMP_Text>(true);
+		TMPro.TMP_Text[] bottomTexts = BottomElement.GetComponentsInChildren<TMPro.TMP_Text>(true);
 
-		if (componentsInChildren.Length > 0)
+		if (bottomTexts.Length > 0)
 		{
-			for (int i = 0; i < componentsInChildren.Length; i++)
+			for (int i = 0; i < bottomTexts.Length; i++)
 			{
-				componentsInChildren[i].text = text;
+				bottomTexts[i].text = text;
 			}
 		}
-		TMPro.TMP_Text[] componentsInChildren2 = TopElement.GetComponentsInChildren<TMPro.TMP_Text>(true);
-		if (componentsInChildren2.Length > 0)
+		TMPro.TMP_Text[] topTexts = TopElement.GetComponentsInChildren<TMPro.TMP_Text>(true);
+		if (topTexts.Length > 0)
 		{
-			for (int j = 0; j < componentsInChildren2.Length; j++)
+			for (int j = 0; j < topTexts.Length; j++)
 			{
-				componentsInChildren2[j].text = text;
+				topTexts[j].text = text;
 			}
 		}
-		TMPro.TMP_Text[] componentsInChildren3 = CenterElement.GetComponentsInChildren<TMPro.TMP_Text>(true);
-		if (componentsInChildren3.Length > 0)
+		TMPro.TMP_Text[] centerTexts = CenterElement.GetComponentsInChildren<TMPro.TMP_Text>(true);
+		if (centerTexts.Length > 0)
 		{
-			for (int k = 0; k < componentsInChildren3.Length; k++)
+			for (int k = 0; k < centerTexts.Length; k++)
 			{
-				componentsInChildren3[k].text = text;
+				centerTexts[k].text = text;
 			}
 		}
 	}
