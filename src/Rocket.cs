@@ -38,9 +38,9 @@ public class Rocket : Bomb
         // The slot is not cleared until the tween completes, so Animate and Matching are raised
         // here and lowered in OnMoveComplete to hold the session busy for the whole flight.
         PlayAnimation("Fly_Bomb_Rocket");
-        MonoSingleton<AudioAssistant>.Instance.Shot(AudioFXData.MoveClipName);
-        MonoSingleton<SessionAssistant>.Instance.Animate();
-        MonoSingleton<SessionAssistant>.Instance.Matching();
+        AudioAssistant.Instance.Shot(AudioFXData.MoveClipName);
+        SessionAssistant.Instance.Animate();
+        SessionAssistant.Instance.Matching();
         // The flight waits for the fly-up clip to finish before the shadow is spawned and the
         // tween starts.
         InvokeHelper.Invoke(delegate {
@@ -55,7 +55,7 @@ public class Rocket : Bomb
             float moveDuration = 1f + Mathf.Sqrt(Vector3.Distance(_tr.position, slotTr.position) / _moveSpeed);
             Coroutine lookAt = StartCoroutine(LookRocketHeadAtTarget(_tr, slotTr));
             // The spiral turns toward whichever side the target lies on.
-            bool isMoveToLeft = this._tr.position.x > slotTr.position.x;
+            bool isMoveToLeft = _tr.position.x > slotTr.position.x;
             // The destroy animation is timed from the same flight length so it begins just before
             // arrival.
             StartCoroutine(PlayDestroyAnim(moveDuration + TweenerUtils.GetDuration(_tr.position, slotTr.position)));
@@ -76,7 +76,7 @@ public class Rocket : Bomb
 
     private void OnMoveComplete(Slot slot)
     {
-        MonoSingleton<SessionAssistant>.Instance.EventCount++;
+        SessionAssistant.Instance.EventCount++;
         PlayAnimation("Destroy");
         // A turtle or rainbow on the target takes the hit in its own way; any other slot is
         // exploded.
@@ -99,8 +99,8 @@ public class Rocket : Bomb
         slot.locked = false;
         DestroyChip(0.1f);
         // Balances the Animate and Matching raised in MoveToSlot.
-        MonoSingleton<SessionAssistant>.Instance.Animate(-1);
-        MonoSingleton<SessionAssistant>.Instance.Matching(-1);
+        SessionAssistant.Instance.Animate(-1);
+        SessionAssistant.Instance.Matching(-1);
     }
 
     /// <summary>
@@ -142,6 +142,6 @@ public class Rocket : Bomb
 
     public override void ShowCrushEffect()
     {
-        MonoSingleton<PoolManager>.Instance.RocketCrushEffect_Pool.GetObject().Spawn(null, _tr.position);
+        PoolManager.Instance.RocketCrushEffect_Pool.GetObject().Spawn(null, _tr.position);
     }
 }
