@@ -19,7 +19,7 @@ public class RouletteItem
 
 	public bool CheckConditions()
 	{
-		return MonoSingleton<GameController>.Instance.GetMatch3Level() >= minMatch3Level;
+		return GameController.Instance.GetMatch3Level() >= minMatch3Level;
 	}
 
 	public void DoPostAction()

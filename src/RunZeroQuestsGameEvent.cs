@@ -13,9 +13,9 @@ public class RunZeroQuestsGameEvent : GameEvent
 
 	public override void Execute()
 	{
-		if (MonoSingleton<QuestSystem>.HasInstance)
+		if (QuestSystem.HasInstance)
 		{
-			MonoSingleton<QuestSystem>.Instance.RunZeroQuests();
+			QuestSystem.Instance.RunZeroQuests();
 		}
 	}
 

@@ -28,6 +28,6 @@ public class SceneLoader : MonoSingleton<SceneLoader>
 		{
 			return;
 		}
-		MonoSingleton<LevelLoadController>.Instance.StartMatch3Game();
+		LevelLoadController.Instance.StartMatch3Game();
 	}
 }//EndOfclass

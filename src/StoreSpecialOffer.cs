@@ -46,7 +46,7 @@ public class StoreSpecialOffer : SpecialOffer
 			if (sold)
 			{
 				RewardsList.ReceiveAllRewards(RewardSourceType.Purchase);
-				MonoSingleton<StorageController>.Instance.SaveAll(false);
+				StorageController.Instance.SaveAll(false);
 			}
 		});
 	}

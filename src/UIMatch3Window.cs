@@ -41,7 +41,7 @@ public class UIMatch3Window : UIBaseWindow
 	/// </summary>
 	public void PlayTournamentPointsAnim(int points, Vector3 startPos, FlyingElementAnimType animType)
 	{
-		var hud = MonoSingleton<HUDController>.Instance;
+		var hud = HUDController.Instance;
 		AnimController.PlayAnimation(new UIFlyingAnimParams
 		{
 			startPoint = startPos,

@@ -22,8 +22,8 @@ public class UIRateUsPopUp : UIBaseWindow
 
 	public void OnRateButtonClick()
 	{
-		MonoSingleton<StorageController>.Instance.Progress.EverClickRateUs = true;
-		MonoSingleton<StorageController>.Instance.SaveAll();
+		StorageController.Instance.Progress.EverClickRateUs = true;
+		StorageController.Instance.SaveAll();
 		CloseWindow();
 	}
 }//EndOfclass
