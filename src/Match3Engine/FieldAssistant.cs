@@ -247,7 +247,7 @@ namespace Match3Engine
 							z = 0
 						};
 					    
-					    slot = MonoSingleton<ContentAssistant>.Instance.GetItem<Slot>("SlotEmpty", pos);
+					    slot = ContentAssistant.Instance.GetItem<Slot>("SlotEmpty", pos);
 						slot.name = "Slot_" + i + "x" + j;
 						slot.transform.SetParent(parent);
 						slot.x = i;
@@ -282,7 +282,7 @@ namespace Match3Engine
 					}
 				}
 				if (emptySlot) {
-					FieldBorder border = MonoSingleton<ContentAssistant>.Instance.GetItem<FieldBorder>("FieldBorder");
+					FieldBorder border = ContentAssistant.Instance.GetItem<FieldBorder>("FieldBorder");
 					border.transform.position = slot.transform.position;
 
 					border.name = "FieldBorder";
@@ -363,7 +363,7 @@ namespace Match3Engine
 		}
 
 		Sprite GetPhotoMask(string photoId) {
-			return MonoSingleton<AssetBundlesLoader>.Instance.GetResourceAsset<Sprite>(
+			return AssetBundlesLoader.Instance.GetResourceAsset<Sprite>(
 			"commonresources", "Photos", photoId, "png", true);
 		}
 
@@ -440,7 +440,7 @@ namespace Match3Engine
 					if (field.slots[i, j]) {
 						if (cell.lizardBirth) {
 							Slot srt = GetSlot(i, j);
-							LizardHole trck = MonoSingleton<ContentAssistant>.Instance.GetItem<LizardHole>("LizardHole");
+							LizardHole trck = ContentAssistant.Instance.GetItem<LizardHole>("LizardHole");
 							trck.transform.position = srt.transform.position;
 							trck.name = "LizardHole_" + i + "x" + j;
 							trck.transform.parent = srt.transform;
@@ -917,9 +917,9 @@ namespace Match3Engine
 			Berry berry = null;
 			// Berry ids below 10 use the pool with the same index, and id 10 uses pool 6.
 			if (id < 10) {
-				berry = Match3Engine.MonoSingleton<PoolManager>.Instance.Berry_Pools[id].GetObject();
+				berry = PoolManager.Instance.Berry_Pools[id].GetObject();
 			} else if(id == 10) {
-				berry = Match3Engine.MonoSingleton<PoolManager>.Instance.Berry_Pools[6].GetObject();
+				berry = PoolManager.Instance.Berry_Pools[6].GetObject();
 			}
 
 			// With dontSet the berry is neither parented to the slot nor set as its chip; it is
@@ -930,7 +930,7 @@ namespace Match3Engine
 		}
 
 		public T GetNewAbility<T>(string itemName, Slot s) where T : Ability {
-			T ability = MonoSingleton<ContentAssistant>.Instance.GetItem<T>(itemName);
+			T ability = ContentAssistant.Instance.GetItem<T>(itemName);
 			ability.name = itemName;
 			s.AddAbility(ability, true);
 			return ability;
@@ -940,7 +940,7 @@ namespace Match3Engine
 		/// Unlike the slot overload, this one plays the ability's appear sound.
 		/// </summary>
 		public T GetNewAbility<T>(string itemName, Chip chip) where T : Ability {
-			T ability = MonoSingleton<ContentAssistant>.Instance.GetItem<T>(itemName);
+			T ability = ContentAssistant.Instance.GetItem<T>(itemName);
 			ability.name = itemName;
 			chip.AddAbility(ability, true);
 			AudioAssistant.Instance.Shot(ability.AudioFXData.AppearClipName, 0f);
@@ -948,7 +948,7 @@ namespace Match3Engine
 		}
 
 		public T GetNewChip<T>(string itemName, Slot parent, bool setParent = true) where T : Chip {
-			T chip = MonoSingleton<ContentAssistant>.Instance.GetItem<T>(itemName);
+			T chip = ContentAssistant.Instance.GetItem<T>(itemName);
 			chip.name = itemName;
 			// With setParent false the chip only takes the slot's position and is not registered
 			// as the slot's chip.
@@ -960,7 +960,7 @@ namespace Match3Engine
 		}
 
 		public T GetNewSubstrate<T>(string itemName, Slot parent) where T : Substrate {
-			T substrate = MonoSingleton<ContentAssistant>.Instance.GetItem<T>(itemName);
+			T substrate = ContentAssistant.Instance.GetItem<T>(itemName);
 			substrate.name = itemName + "_" + parent.x + "x" + parent.y;
 			substrate.slot = parent;
 			substrate.transform.SetParent(parent.transform);
@@ -970,7 +970,7 @@ namespace Match3Engine
 		}
 
 		public Wall GetNewWall(string itemName, Slot parent) {
-			Wall wall = MonoSingleton<ContentAssistant>.Instance.GetItem<Wall>(itemName);
+			Wall wall = ContentAssistant.Instance.GetItem<Wall>(itemName);
 			wall.name = itemName + "_" + parent.x + "x" + parent.y;
 			wall.slot = parent;
 			wall.transform.SetParent(parent.transform);

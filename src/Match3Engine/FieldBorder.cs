@@ -36,7 +36,7 @@ namespace Match3Engine
             foreach (var entry in Utils.DirMap)
             {
                 var offset = entry.Value;
-                _tile.Env[entry.Key] = !MonoSingleton<FieldAssistant>.Instance.GetSlot(slot.x + offset[0], slot.y + offset[1]);
+                _tile.Env[entry.Key] = !FieldAssistant.Instance.GetSlot(slot.x + offset[0], slot.y + offset[1]);
             }
 
             _tile.UpdateState(true);

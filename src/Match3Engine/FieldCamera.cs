@@ -40,7 +40,7 @@ namespace Match3Engine
 		/// </summary>
 		public void SetSize()
 		{
-			var fa = MonoSingleton<FieldAssistant>.Instance;
+			var fa = FieldAssistant.Instance;
 			float halfWidth = fa.FieldWidth * fa.slotOffset * 0.5f + border;
 			float halfHeight = fa.FieldHeight * fa.slotOffset * 0.5f + border;
 			camera.orthographicSize = Mathf.Max(halfHeight, halfWidth / camera.aspect);
@@ -72,7 +72,7 @@ namespace Match3Engine
 		private void MoveField(float y, FieldState moving, FieldState done)
 		{
 			_tween?.Kill();
-			var folder = MonoSingleton<FieldAssistant>.Instance.slotFolder;
+			var folder = FieldAssistant.Instance.slotFolder;
 			if (!folder)
 			{
 				_state = done;
@@ -84,7 +84,7 @@ namespace Match3Engine
 
 		private void SetFieldY(float y)
 		{
-			var folder = MonoSingleton<FieldAssistant>.Instance.slotFolder;
+			var folder = FieldAssistant.Instance.slotFolder;
 			if (folder)
 				folder.transform.position = new Vector3(folder.transform.position.x, y, folder.transform.position.z);
 		}

@@ -34,7 +34,7 @@ namespace Match3Engine
             // id leaves the renderers unset, and TryCrush and Restore would then hit null entries.
             collectId = id;
             _level = 3;
-            _birth = MonoSingleton<SessionAssistant>.Instance.EventCount;
+            _birth = SessionAssistant.Instance.EventCount;
 
             _chipRenderers = new SpriteRenderer[chipSlots.Length];
             if (collectId < sprites.Length)
@@ -61,18 +61,18 @@ namespace Match3Engine
         public void TryCrush(bool force = false)
         {
             if (
-                _birth == MonoSingleton<SessionAssistant>.Instance.EventCount
+                _birth == SessionAssistant.Instance.EventCount
                 || _level <= 0
             )
                 return;
-            _birth = MonoSingleton<SessionAssistant>.Instance.EventCount;
+            _birth = SessionAssistant.Instance.EventCount;
 
             // waiting is raised for every accepted hit. It is lowered right away if the box
             // survives, and otherwise at the end of ChipConvertRoutine.
-            MonoSingleton<SessionAssistant>.Instance.waiting++;
+            SessionAssistant.Instance.waiting++;
 
-            MonoSingleton<PoolManager>.Instance.FruitBoxCrushEffect_Pool.GetObject().Spawn(null, _tr.position);
-            MonoSingleton<AudioAssistant>.Instance.Shot(AudioFXData.MatchClipName);
+            PoolManager.Instance.FruitBoxCrushEffect_Pool.GetObject().Spawn(null, _tr.position);
+            AudioAssistant.Instance.Shot(AudioFXData.MatchClipName);
 
             _level--;
             // Hides the sprite for the level just lost; levelSprites needs one entry for each of
@@ -86,7 +86,7 @@ namespace Match3Engine
 
                 var slot = parentSlot;
                 {
-                    MonoSingleton<AudioAssistant>.Instance.Shot(AudioFXData.CrushClipName);
+                    AudioAssistant.Instance.Shot(AudioFXData.CrushClipName);
                     StartCoroutine(ChipConvertRoutine(chipSlots, slot.x, slot.y, collectId, 5));
                     // Restore resets the box to level 3 after 0.8 s, so the box is never destroyed
                     // by hits.
@@ -95,7 +95,7 @@ namespace Match3Engine
             }
             else
             {
-                MonoSingleton<SessionAssistant>.Instance.waiting--;
+                SessionAssistant.Instance.waiting--;
             }
         }
 
@@ -118,8 +118,8 @@ namespace Match3Engine
         /// </summary>
         protected IEnumerator ChipConvertRoutine(Transform[] pos, int centerX, int centerY, int chipId, int pointsCount)
         {
-            var globalSelectedSlots = MonoSingleton<SessionAssistant>.Instance.GetSelectedSlots(typeof(Fruitbox));
-            var center = MonoSingleton<FieldAssistant>.Instance.GetSlot(centerX, centerY);
+            var globalSelectedSlots = SessionAssistant.Instance.GetSelectedSlots(typeof(Fruitbox));
+            var center = FieldAssistant.Instance.GetSlot(centerX, centerY);
 
             if (center == null)
                 yield break;
@@ -133,8 +133,8 @@ namespace Match3Engine
             ids.Remove(chipId);
 
 
-            var slotsList = MonoSingleton<FieldAssistant>.Instance.GetRandomSlots(
-                s => MonoSingleton<FieldAssistant>.Instance.CanSetChip(s, true, true)
+            var slotsList = FieldAssistant.Instance.GetRandomSlots(
+                s => FieldAssistant.Instance.CanSetChip(s, true, true)
                      && !globalSelectedSlots.Contains(s)
                      && s.GetSubstrate<Portal>() == null
                      && s.LockReplace == false
@@ -154,17 +154,17 @@ namespace Match3Engine
             // Number of pieces with no free slot. For example, if 3 of 5 slots are found, 2 extra
             // pieces are matched at the center.
             int lockedChipsCount = pointsCount - usedSlots.Count;
-            MonoSingleton<SessionAssistant>.Instance.Animate(1);
+            SessionAssistant.Instance.Animate(1);
 
 
             var counter = 0;
             var keys = new List<Slot>(usedSlots.Keys);
-            Slot slot = MonoSingleton<FieldAssistant>.Instance.GetSlot(centerX, centerY);
+            Slot slot = FieldAssistant.Instance.GetSlot(centerX, centerY);
             foreach (var key in keys)
             {
                 if (collectId == 6)
                 {
-                    usedSlots[key] = MonoSingleton<FieldAssistant>.Instance.GetNewChip<Nut>("Nut", slot, false);
+                    usedSlots[key] = FieldAssistant.Instance.GetNewChip<Nut>("Nut", slot, false);
                 }
                 else
                 {
@@ -172,7 +172,7 @@ namespace Match3Engine
                     // because counter wraps when counter + 1 reaches pos.Length.
                     if (counter + 1 >= pos.Length)
                         counter = 0;
-                    usedSlots[key] = MonoSingleton<FieldAssistant>.Instance.GetNewBerry(chipId, key, pos[counter++].position, true);
+                    usedSlots[key] = FieldAssistant.Instance.GetNewBerry(chipId, key, pos[counter++].position, true);
                 }
 
                 foreach (var rend in usedSlots[key].artRootComponent.GetRenders())
@@ -180,7 +180,7 @@ namespace Match3Engine
 
                 usedSlots[key].transform.SetParent(null);
 
-                var particle = MonoSingleton<PoolManager>.Instance.FlyParticle_Pool.GetObject().Spawn(usedSlots[key].transform, Vector3.zero).gameObject;
+                var particle = PoolManager.Instance.FlyParticle_Pool.GetObject().Spawn(usedSlots[key].transform, Vector3.zero).gameObject;
                 particles.Add(particle);
             }
 
@@ -189,9 +189,9 @@ namespace Match3Engine
             {
                 Chip chip = null;
                 if (chipId == 6)
-                    chip = MonoSingleton<FieldAssistant>.Instance.GetNewChip<Nut>("Nut", slot, false);
+                    chip = FieldAssistant.Instance.GetNewChip<Nut>("Nut", slot, false);
                 else
-                    chip = MonoSingleton<FieldAssistant>.Instance.GetNewBerry(chipId, slot, pos[0].position, true);
+                    chip = FieldAssistant.Instance.GetNewBerry(chipId, slot, pos[0].position, true);
 
                 chip.OnMatch();
             }
@@ -200,7 +200,7 @@ namespace Match3Engine
             var maxDuration = 0f;
             foreach (var item in usedSlots)
             {
-                var duration = MonoSingleton<AnimationAssistant>.Instance.CollectElemFlyTo(item.Value.transform,
+                var duration = AnimationAssistant.Instance.CollectElemFlyTo(item.Value.transform,
                                   item.Key.transform.position, Utils.Rotate2DVec(Vector3.up * 0.5f, Random.Range(0, 360)));
                 if (duration > maxDuration)
                     maxDuration = duration;
@@ -250,8 +250,8 @@ namespace Match3Engine
                 globalSelectedSlots.Remove(item.Key);
                 item.Key.waitChip = false;
             }
-            MonoSingleton<SessionAssistant>.Instance.waiting--;
-            MonoSingleton<SessionAssistant>.Instance.Animate(-1);
+            SessionAssistant.Instance.waiting--;
+            SessionAssistant.Instance.Animate(-1);
         }
 
         #endregion Protected

@@ -30,14 +30,14 @@ namespace Match3Engine
         protected override void Awake()
         {
             base.Awake();
-            if (MonoSingleton<FieldAssistant>.HasInstance)
-                MonoSingleton<FieldAssistant>.Instance.CacheItem(this);
+            if (FieldAssistant.HasInstance)
+                FieldAssistant.Instance.CacheItem(this);
         }
 
         protected override void DestroyChip()
         {
-            if (MonoSingleton<FieldAssistant>.HasInstance)
-                MonoSingleton<FieldAssistant>.Instance.RemoveCachedItem(this);
+            if (FieldAssistant.HasInstance)
+                FieldAssistant.Instance.RemoveCachedItem(this);
             base.DestroyChip();
         }
 
@@ -49,20 +49,20 @@ namespace Match3Engine
         {
             _level = level;
 
-            _birth = MonoSingleton<SessionAssistant>.Instance.EventCount;
+            _birth = SessionAssistant.Instance.EventCount;
         }
 
         public void TryCrush(bool force = false)
         {
-            if (_birth == MonoSingleton<SessionAssistant>.Instance.EventCount)
+            if (_birth == SessionAssistant.Instance.EventCount)
                 return;
-            _birth = MonoSingleton<SessionAssistant>.Instance.EventCount;
+            _birth = SessionAssistant.Instance.EventCount;
             // The event stamp is updated before the level check, so a box already at level 0 still
             // consumes the current event.
             if (_level <= 0) return;
 
-            MonoSingleton<PoolManager>.Instance.LockCrushEffect_Pool.GetObject().Spawn(null, _tr.position);
-            MonoSingleton<AudioAssistant>.Instance.Shot(AudioFXData.CrushClipName);
+            PoolManager.Instance.LockCrushEffect_Pool.GetObject().Spawn(null, _tr.position);
+            AudioAssistant.Instance.Shot(AudioFXData.CrushClipName);
 
             _level--;
 
@@ -97,10 +97,10 @@ namespace Match3Engine
             // found; duplicate picks count toward the limit.
             while (i < pointsCount && ++loop <= loopPrevent)
             {
-                var slot = MonoSingleton<FieldAssistant>.Instance.GetRandomSlot(
+                var slot = FieldAssistant.Instance.GetRandomSlot(
                     s => s.waitChip == false
                          && s.GetChip<Berry>(),
-                    s => MonoSingleton<FieldAssistant>.Instance.CanSetChip(s, true, true) && s.GetSubstrate<Portal>() == null && s.LockReplace == false);
+                    s => FieldAssistant.Instance.CanSetChip(s, true, true) && s.GetSubstrate<Portal>() == null && s.LockReplace == false);
 
                 if (slot != null && !usedSlots.ContainsKey(slot))
                 {
@@ -126,13 +126,13 @@ namespace Match3Engine
                         }, 0.5f);
                     }
 
-                    usedSlots[slot] = MonoSingleton<FieldAssistant>.Instance.GetNewChip<Shovel>("Shovel", slot, true);
+                    usedSlots[slot] = FieldAssistant.Instance.GetNewChip<Shovel>("Shovel", slot, true);
                     usedSlots[slot].transform.position = _tr.position;
 
                     foreach (var rend in usedSlots[slot].artRootComponent.GetRenders())
                         rend.sortingOrder += 50;
 
-                    var particle = MonoSingleton<PoolManager>.Instance.FlyParticle_Pool.GetObject().Spawn(usedSlots[slot].transform, Vector3.zero).gameObject;
+                    var particle = PoolManager.Instance.FlyParticle_Pool.GetObject().Spawn(usedSlots[slot].transform, Vector3.zero).gameObject;
                     particles.Add(particle);
 
                     ++i;
@@ -146,19 +146,19 @@ namespace Match3Engine
             {
                 // Shovels that found no slot are created on the box's own slot and cleared
                 // immediately.
-                Chip chip = MonoSingleton<FieldAssistant>.Instance.GetNewChip<Shovel>("Shovel", parentSlot, false);
+                Chip chip = FieldAssistant.Instance.GetNewChip<Shovel>("Shovel", parentSlot, false);
                 chip.OnClear();
                 Debug.LogError("LockedChipsCount " + chip);
             }
             // waiting, Animate and Matching are each raised here and lowered by one at the end of
             // the routine, keeping the session busy for the whole flight.
-            MonoSingleton<SessionAssistant>.Instance.waiting++;
-            MonoSingleton<SessionAssistant>.Instance.Animate(1);
-            MonoSingleton<SessionAssistant>.Instance.Matching(1);
+            SessionAssistant.Instance.waiting++;
+            SessionAssistant.Instance.Animate(1);
+            SessionAssistant.Instance.Matching(1);
             var maxDuration = 0f;
             foreach (var item in usedSlots)
             {
-                var duration = MonoSingleton<AnimationAssistant>.Instance.CollectElemFlyTo(item.Value.transform,
+                var duration = AnimationAssistant.Instance.CollectElemFlyTo(item.Value.transform,
                                    item.Key.transform.position, Utils.Rotate2DVec(Vector3.down, Random.Range(0, 360)));
 
                 if (duration > maxDuration)
@@ -177,14 +177,14 @@ namespace Match3Engine
 
             if (destroy)
             {
-                MonoSingleton<PoolManager>.Instance.LockCrushEffect_Pool.GetObject().Spawn(null, _tr.position);
-                MonoSingleton<AudioAssistant>.Instance.Shot(AudioFXData.CrushClipName);
+                PoolManager.Instance.LockCrushEffect_Pool.GetObject().Spawn(null, _tr.position);
+                AudioAssistant.Instance.Shot(AudioFXData.CrushClipName);
                 DestroyChip();
             }
 
-            MonoSingleton<SessionAssistant>.Instance.waiting--;
-            MonoSingleton<SessionAssistant>.Instance.Animate(-1);
-            MonoSingleton<SessionAssistant>.Instance.Matching(-1);
+            SessionAssistant.Instance.waiting--;
+            SessionAssistant.Instance.Animate(-1);
+            SessionAssistant.Instance.Matching(-1);
         }
 
         #endregion

@@ -16,13 +16,13 @@ namespace Match3Engine
 
 
 
-            MonoSingleton<FieldAssistant>.Instance.CacheItem(this);
+            FieldAssistant.Instance.CacheItem(this);
         }
 
         private void OnDestroy()
         {
-            if (MonoSingleton<FieldAssistant>.HasInstance)
-                MonoSingleton<FieldAssistant>.Instance.RemoveCachedItem(this);
+            if (FieldAssistant.HasInstance)
+                FieldAssistant.Instance.RemoveCachedItem(this);
         }
 
         /// <summary>
@@ -47,8 +47,8 @@ namespace Match3Engine
                 return;
 
             level--;
-            MonoSingleton<PoolManager>.Instance.GrassCrushEffect_Pools[level].GetObject().Spawn(null, transform.position);
-            MonoSingleton<AudioAssistant>.Instance.Shot(AudioFXData.CrushClipName);
+            PoolManager.Instance.GrassCrushEffect_Pools[level].GetObject().Spawn(null, transform.position);
+            AudioAssistant.Instance.Shot(AudioFXData.CrushClipName);
             if (level < 1)
             {
                 Animation anim = GetComponent<Animation>();
@@ -74,7 +74,7 @@ namespace Match3Engine
 
         public bool OnMatch()
         {
-            MonoSingleton<AudioAssistant>.Instance.Shot(AudioFXData.MatchClipName);
+            AudioAssistant.Instance.Shot(AudioFXData.MatchClipName);
             TryCrush();
             // Always false, so grass never triggers neighbour effects.
             return false;

@@ -25,16 +25,16 @@ namespace Match3Engine
         {
             base.Awake();
 
-            if (MonoSingleton<FieldAssistant>.HasInstance)
-                MonoSingleton<FieldAssistant>.Instance.CacheItem(this);
+            if (FieldAssistant.HasInstance)
+                FieldAssistant.Instance.CacheItem(this);
         }
 
         protected override void DestroyChip()
         {
             matching = false;
 
-            if (MonoSingleton<FieldAssistant>.HasInstance)
-                MonoSingleton<FieldAssistant>.Instance.RemoveCachedItem(this);
+            if (FieldAssistant.HasInstance)
+                FieldAssistant.Instance.RemoveCachedItem(this);
 
             base.DestroyChip();
         }
@@ -45,9 +45,9 @@ namespace Match3Engine
 
             // Borders are recomputed only when the session change counter moves, not every frame,
             // since neighbours only change when the board does.
-            if (_prevChangesId != MonoSingleton<SessionAssistant>.Instance.changes)
+            if (_prevChangesId != SessionAssistant.Instance.changes)
             {
-                _prevChangesId = MonoSingleton<SessionAssistant>.Instance.changes;
+                _prevChangesId = SessionAssistant.Instance.changes;
                 UpdateBorders();
             }
         }
@@ -56,7 +56,7 @@ namespace Match3Engine
         {
             // Recording the current event count makes the ground ignore hits from the same event
             // that created it.
-            _birth = MonoSingleton<SessionAssistant>.Instance.EventCount;
+            _birth = SessionAssistant.Instance.EventCount;
 
             // Negative power is clamped to zero, which leaves the ground already uncrushable.
             lockPower = Mathf.Max(0, power);
@@ -83,12 +83,12 @@ namespace Match3Engine
         /// </summary>
         public bool TryCrush()
         {
-            if (_birth == MonoSingleton<SessionAssistant>.Instance.EventCount ||
+            if (_birth == SessionAssistant.Instance.EventCount ||
                 lockPower <= 0)
                 return false;
 
             // Stamping the event count here is what blocks a second hit from the same cascade.
-            _birth = MonoSingleton<SessionAssistant>.Instance.EventCount;
+            _birth = SessionAssistant.Instance.EventCount;
             lockPower--;
 
             if (lockPower <= 0)
@@ -103,7 +103,7 @@ namespace Match3Engine
                     id = 12,
                     item = _tr,
                     bornPos = _tr.position,
-                    objGenerator = () => MonoSingleton<PoolManager>.Instance.GroundCoin_Pool.GetObject().Spawn(null, Vector3.down * 100f).gameObject
+                    objGenerator = () => PoolManager.Instance.GroundCoin_Pool.GetObject().Spawn(null, Vector3.down * 100f).gameObject
                 };
                 colLogic.Collect(colItem);
 
@@ -113,7 +113,7 @@ namespace Match3Engine
             {
                 SetLockPower(lockPower);
 
-                MonoSingleton<PoolManager>.Instance.SoilCrushEffect_Pool.GetObject().Spawn(null, _tr.position);
+                PoolManager.Instance.SoilCrushEffect_Pool.GetObject().Spawn(null, _tr.position);
             }
 
             return true;
@@ -121,10 +121,10 @@ namespace Match3Engine
 
         private IEnumerator DestroyChipNowRoutine()
         {
-            MonoSingleton<PoolManager>.Instance.SoilCrushEffect_Pool.GetObject().Spawn(null, _tr.position);
+            PoolManager.Instance.SoilCrushEffect_Pool.GetObject().Spawn(null, _tr.position);
             var anim = GetComponent<Animation>();
-            MonoSingleton<AudioAssistant>.Instance.Shot(AudioFXData.MatchClipName);
-            MonoSingleton<AudioAssistant>.Instance.Shot(AudioFXData.CrushClipName);
+            AudioAssistant.Instance.Shot(AudioFXData.MatchClipName);
+            AudioAssistant.Instance.Shot(AudioFXData.CrushClipName);
             matching = false;
 
             // Destruction waits for the chip's own animation so the crush is seen before the chip
@@ -148,7 +148,7 @@ namespace Match3Engine
             foreach (var dp in Utils.DirMap)
             {
                 var dir = dp.Value;
-                var dirSlot = MonoSingleton<FieldAssistant>.Instance.GetSlot(parentSlot.x + dir[0], parentSlot.y + dir[1]);
+                var dirSlot = FieldAssistant.Instance.GetSlot(parentSlot.x + dir[0], parentSlot.y + dir[1]);
                 _tile.Env[dp.Key] = !(dirSlot &&
                     (dirSlot.GetChip<Ground>() || (dirSlot.GetChip() && dirSlot.GetChip().GetAbility<Soil>())));
             }
@@ -189,7 +189,7 @@ namespace Match3Engine
         /// </summary>
         protected override bool DoMatchNear(int nearId)
         {
-            MonoSingleton<AudioAssistant>.Instance.Shot(AudioFXData.MatchClipName);
+            AudioAssistant.Instance.Shot(AudioFXData.MatchClipName);
             TryCrush();
             return false;
         }

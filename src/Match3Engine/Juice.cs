@@ -19,8 +19,8 @@ namespace Match3Engine
             // The collect id defaults to the chip id; skin 1 overrides it with 9.
             _collectId = id;
 
-            if (MonoSingleton<FieldAssistant>.HasInstance)
-                MonoSingleton<FieldAssistant>.Instance.CacheItem(this);
+            if (FieldAssistant.HasInstance)
+                FieldAssistant.Instance.CacheItem(this);
         }
 
         public void Initialize(int skinId)
@@ -62,13 +62,13 @@ namespace Match3Engine
         protected override void DestroyChip()
         {
             matching = false;
-            MonoSingleton<AudioAssistant>.Instance.Shot(AudioFXData.MoveClipName);
+            AudioAssistant.Instance.Shot(AudioFXData.MoveClipName);
 
-            if (MonoSingleton<FieldAssistant>.HasInstance)
-                MonoSingleton<FieldAssistant>.Instance.RemoveCachedItem(this);
+            if (FieldAssistant.HasInstance)
+                FieldAssistant.Instance.RemoveCachedItem(this);
 
             // Signals a board movement change so falling and refill logic picks up the freed slot.
-            if (MonoSingleton<SessionAssistant>.HasInstance)
+            if (SessionAssistant.HasInstance)
                 SessionAssistant.logic.MovementIDChanged();
 
             base.DestroyChip();

@@ -22,7 +22,7 @@ namespace Match3Engine
             _complete = true;
             _bornChance = fd.jam.chance;
             _maxOnField = fd.jam.maxOnField;
-            _fieldJams = MonoSingleton<FieldAssistant>.Instance.ForceCachedItemsList(typeof(Juice));
+            _fieldJams = FieldAssistant.Instance.ForceCachedItemsList(typeof(Juice));
 
             // Hooked to OnInitialized because the juice goal exists only after
             // CollectLevelLogic.Initialize ends.

@@ -36,66 +36,66 @@ namespace Match3Engine
 
         public virtual void OnLevelWasFinished(LevelFinishData levelFinishData)
         {
-            MonoSingleton<AudioAssistant>.Instance.Shot("YouWin", 0);
-            MonoSingleton<AudioAssistant>.Instance.PlayMusic("Menu");
+            AudioAssistant.Instance.Shot("YouWin", 0);
+            AudioAssistant.Instance.PlayMusic("Menu");
 
-            MonoSingleton<Achievements>.Instance.LevelComleted(levelFinishData.levelNum);
+            Achievements.Instance.LevelComleted(levelFinishData.levelNum);
             
             SocialServices.PostLevelToLeaderBoard(levelFinishData.levelNum);
 
-            if (MonoSingleton<FieldAssistant>.Instance.fieldData.photoFragment != null)
+            if (FieldAssistant.Instance.fieldData.photoFragment != null)
             {
-                PhotoFragment fragment = MonoSingleton<GameController>.Instance.Journal.GetRandomPhotoFragment();
+                PhotoFragment fragment = GameController.Instance.Journal.GetRandomPhotoFragment();
                 if (fragment != null)
                 {
-                    MonoSingleton<GameController>.Instance.Journal.UnlockPhotoFragment(fragment);
+                    GameController.Instance.Journal.UnlockPhotoFragment(fragment);
                 }
             }
             
             // Old values are read before CompleteMatch3Level, which changes coins and stars.
-            int oldCoins = MonoSingleton<GameController>.Instance.GetCoins();
-            int oldStars = MonoSingleton<GameController>.Instance.GetStars();
+            int oldCoins = GameController.Instance.GetCoins();
+            int oldStars = GameController.Instance.GetStars();
 
             levelFinishData.oldCoins = oldCoins;
             levelFinishData.oldStars = oldStars;
 
             //чтобы когда окно только показывается - в HUDe было пока старое значение
-            MonoSingleton<HUDController>.Instance.coinsCountTextElement.text = oldCoins.ToString();
-            MonoSingleton<HUDController>.Instance.starsCounterTextElement.text = oldStars.ToString();
+            HUDController.Instance.coinsCountTextElement.text = oldCoins.ToString();
+            HUDController.Instance.starsCounterTextElement.text = oldStars.ToString();
             // HUD progress updates stay locked so the window can show the rise from the old
             // values.
-            MonoSingleton<HUDController>.Instance.LockUpdateProgress(true);
+            HUDController.Instance.LockUpdateProgress(true);
             
             // Read before the level is marked complete and saved, so the tournament and window
             // data use the level that was just played.
-            _finishedLevel = MonoSingleton<GameController>.Instance.GetMatch3Level();
+            _finishedLevel = GameController.Instance.GetMatch3Level();
 
-            LevelSequenceMod mod = MonoSingleton<LevelLoadController>.Instance.SequenceMode;
+            LevelSequenceMod mod = LevelLoadController.Instance.SequenceMode;
             switch (mod)
             {
                 case LevelSequenceMod.InfinityMode:
-                    MonoSingleton<GameController>.Instance.CompleteMatch3Level(0, levelFinishData.coins, true);
-                    MonoSingleton<StorageController>.Instance.Progress.InfM3LevelCompleted = true;
+                    GameController.Instance.CompleteMatch3Level(0, levelFinishData.coins, true);
+                    StorageController.Instance.Progress.InfM3LevelCompleted = true;
                     break;
                 case LevelSequenceMod.FUEMode:
-                    MonoSingleton<LevelLoadController>.Instance.OnFUELevelCompeted(true);
-                    MonoSingleton<GameController>.Instance.CompleteMatch3Level(0, levelFinishData.coins, true);
+                    LevelLoadController.Instance.OnFUELevelCompeted(true);
+                    GameController.Instance.CompleteMatch3Level(0, levelFinishData.coins, true);
                     break;
                 default:
-                    MonoSingleton<GameController>.Instance.CompleteMatch3Level(1, levelFinishData.coins, false);
+                    GameController.Instance.CompleteMatch3Level(1, levelFinishData.coins, false);
                     levelFinishData.addKeys = 1;
                     break;
             }
 
-            MonoSingleton<GameController>.Instance.Match3LevelStarted(false);
+            GameController.Instance.Match3LevelStarted(false);
 
             // Progress is saved before any popup opens, so closing the app from a popup keeps the
             // win.
-            MonoSingleton<StorageController>.Instance.SaveAll(true);
-		    MonoSingleton<LevelLoadController>.Instance.OnLevelEnd(true);
+            StorageController.Instance.SaveAll(true);
+		    LevelLoadController.Instance.OnLevelEnd(true);
 
-            var complexity = MonoSingleton<LevelLoadController>.Instance.GetLevelСomplexity(levelFinishData.levelNum);
-            if (complexity > 0 && MonoSingleton<SocialController>.Instance.IsShareAvailable(SocialShareType.LevelCompleted))
+            var complexity = LevelLoadController.Instance.GetLevelСomplexity(levelFinishData.levelNum);
+            if (complexity > 0 && SocialController.Instance.IsShareAvailable(SocialShareType.LevelCompleted))
             {
                 var shareMotPopup = UIMainController.Instance.GetWindow<UIPopupWindow>("ShareMotivationPopup");
                 // The completion window opens only after the share popup closes.
@@ -133,7 +133,7 @@ namespace Match3Engine
                 UIGameWindow window = UIMainController.Instance.GetWindow<UIGameWindow>("GameUI");
                 window.SetAddedTPointsCount(tpoints);
 
-                MonoSingleton<GameController>.Instance.M3Tournaments.PostScore (
+                GameController.Instance.M3Tournaments.PostScore (
                     tpoints,
                     () => {
                         Debug.Log ("GameController.Instance.M3Tournaments.PostScore result");

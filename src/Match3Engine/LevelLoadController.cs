@@ -26,40 +26,40 @@ namespace Match3Engine
 		public void StartMatch3Game()
 		{
 			AppUtils.OnMatch3Started();
-			MonoSingleton<GameController>.Instance.isMatch3Mode = true;
-			MonoSingleton<ActionManager>.Instance.Pause(true);
-			MonoSingleton<GameController>.Instance.Characters.DisableCharacters();
-			MonoSingleton<GameController>.Instance.GetMainCamera().gameObject.SetActive(false);
-			MonoSingleton<GameController>.Instance.Locations.UnloadAllLocationBundles();
+			GameController.Instance.isMatch3Mode = true;
+			ActionManager.Instance.Pause(true);
+			GameController.Instance.Characters.DisableCharacters();
+			GameController.Instance.GetMainCamera().gameObject.SetActive(false);
+			GameController.Instance.Locations.UnloadAllLocationBundles();
 			LocationAssetsHolder.Instance.gameObject.SetActive(false);
 			var gameUI = UIMainController.Instance.GetWindow<UIGameWindow>("GameUI");
 			gameUI.HideHUD(UIAnimationMode.Default);
 			gameUI.ShowHideIcons(false);
 			gameUI.dialogueBubble.Hide();
-			MonoSingleton<ActionManager>.Instance.IsCutSceneOpen = true;
-			MonoSingleton<GameController>.Instance.GardenSceneGameEventsQueue.IsActive = false;
+			ActionManager.Instance.IsCutSceneOpen = true;
+			GameController.Instance.GardenSceneGameEventsQueue.IsActive = false;
 
 			match3GameObject.SetActive(true);
 			UIMainController.Instance.GetWindow<UIMatch3Window>("Match3Window").OpenWindow();
 			UIMainController.Instance.GetWindow<Match3PopupsRootWindow>("Match3PopupsRoot").OpenWindow();
-			MonoSingleton<SceneLoader>.Instance.SceneManagerOnActiveSceneChanged("GardenScene", "Match3Scene");
-			MonoSingleton<AudioAssistant>.Instance.PlayMusic("Menu");
-			MonoSingleton<SessionAssistant>.Instance.CanMatchingBombs(true);
+			SceneLoader.Instance.SceneManagerOnActiveSceneChanged("GardenScene", "Match3Scene");
+			AudioAssistant.Instance.PlayMusic("Menu");
+			SessionAssistant.Instance.CanMatchingBombs(true);
 
 			// Pools are created and precached before the level is built, since StartMatch3 creates
 			// the field straight away.
-			MonoSingleton<PoolManager>.Instance.InitPools();
-			MonoSingleton<PoolManager>.Instance.Precache();
+			PoolManager.Instance.InitPools();
+			PoolManager.Instance.Precache();
 			StartMatch3();
 		}
 
 		public void EndMatch3Game()
 		{
 			AppUtils.OnLocationStarted();
-			MonoSingleton<GameController>.Instance.isMatch3Mode = false;
-			MonoSingleton<SessionAssistant>.Instance.DeInitialize();
+			GameController.Instance.isMatch3Mode = false;
+			SessionAssistant.Instance.DeInitialize();
 			match3GameObject.SetActive(false);
-			MonoSingleton<FieldAssistant>.Instance.RemoveFieldImmediately();
+			FieldAssistant.Instance.RemoveFieldImmediately();
 			// Sequence counters are reset on exit so IsSequenceComplete does not carry over into
 			// the next match-3 session.
 			CurrSequenceNum = 0;
@@ -73,20 +73,20 @@ namespace Match3Engine
 			var gameUI = UIMainController.Instance.GetWindow<UIGameWindow>("GameUI");
 			gameUI.ShowHUD();
 			gameUI.ShowHideIcons(true);
-			MonoSingleton<ActionManager>.Instance.IsCutSceneOpen = false;
+			ActionManager.Instance.IsCutSceneOpen = false;
 			gameUI.UpdateElements();
 
-			MonoSingleton<GameController>.Instance.GardenSceneGameEventsQueue.IsActive = true;
+			GameController.Instance.GardenSceneGameEventsQueue.IsActive = true;
 			LocationAssetsHolder.Instance.gameObject.SetActive(true);
-			MonoSingleton<GameController>.Instance.GetMainCamera().gameObject.SetActive(true);
-			MonoSingleton<GameController>.Instance.Characters.EnableCharacters();
-			MonoSingleton<ActionManager>.Instance.Pause(false);
-			MonoSingleton<AudioAssistant>.Instance.StopMusic();
-			MonoSingleton<SceneLoader>.Instance.SceneManagerOnActiveSceneChanged("Match3Scene", "GardenScene");
+			GameController.Instance.GetMainCamera().gameObject.SetActive(true);
+			GameController.Instance.Characters.EnableCharacters();
+			ActionManager.Instance.Pause(false);
+			AudioAssistant.Instance.StopMusic();
+			SceneLoader.Instance.SceneManagerOnActiveSceneChanged("Match3Scene", "GardenScene");
 			// The mode returns to None last, so a following StartMatch3 loads the player's regular
 			// level unless a mode is set again.
 			SequenceMode = LevelSequenceMod.None;
-			MonoSingleton<PoolManager>.Instance.ClearPools();
+			PoolManager.Instance.ClearPools();
 		}
 
 		private void StartMatch3()
@@ -97,17 +97,17 @@ namespace Match3Engine
 			switch (SequenceMode)
 			{
 				case LevelSequenceMod.None:
-					levelNum = MonoSingleton<GameController>.Instance.GetMatch3Level();
+					levelNum = GameController.Instance.GetMatch3Level();
 					LoadLevel(levelNum);
-					MonoSingleton<HUDController>.Instance.HideHUD();
+					HUDController.Instance.HideHUD();
 					// The task panel is shown after a 0.5 second delay, with the HUD hidden first.
-					InvokeHelper.Invoke(() => MonoSingleton<HUDController>.Instance.ShowTaskPanel(levelNum, GetLevelTasks(levelNum)), 0.5f);
+					InvokeHelper.Invoke(() => HUDController.Instance.ShowTaskPanel(levelNum, GetLevelTasks(levelNum)), 0.5f);
 					break;
 				case LevelSequenceMod.FUEMode:
 					levelNum = LoadedLevelNum;
 					LoadLevel(levelNum);
-					MonoSingleton<HUDController>.Instance.HideHUD();
-					InvokeHelper.Invoke(() => MonoSingleton<HUDController>.Instance.ShowTaskPanel(levelNum, GetLevelTasks(levelNum)), 0.5f);
+					HUDController.Instance.HideHUD();
+					InvokeHelper.Invoke(() => HUDController.Instance.ShowTaskPanel(levelNum, GetLevelTasks(levelNum)), 0.5f);
 					break;
 				case LevelSequenceMod.DailyChallangeMode:
 					// A daily challenge with no stored sequence loads nothing.
@@ -121,9 +121,9 @@ namespace Match3Engine
 			// The force-finish button is always hidden in production and otherwise shown only when
 			// debug mode and the setting are both on.
 			if (ResourceManager.GetGeneralSettings().environment == GeneralSettings.Environment.Production)
-				MonoSingleton<HUDController>.Instance.RefreshFinishButtonStatus(false);
+				HUDController.Instance.RefreshFinishButtonStatus(false);
 			else
-				MonoSingleton<HUDController>.Instance.RefreshFinishButtonStatus(ResourceManager.GetGeneralSettings().DebugMode && ResourceManager.GetGeneralSettings().enableM3ForceFinishButton);
+				HUDController.Instance.RefreshFinishButtonStatus(ResourceManager.GetGeneralSettings().DebugMode && ResourceManager.GetGeneralSettings().enableM3ForceFinishButton);
 		}
 
 		/// <summary>
@@ -183,7 +183,7 @@ namespace Match3Engine
 
 		private int GetRandomLevel()
 		{
-			int level = MonoSingleton<GameController>.Instance.GetRandomM3Level();
+			int level = GameController.Instance.GetRandomM3Level();
 			return level;
 		}
 
@@ -224,7 +224,7 @@ namespace Match3Engine
 				// Only daily challenges carry a key; other modes report a null key.
 				var id = (string)null;
 				if (SequenceMode == LevelSequenceMod.DailyChallangeMode)
-					id = MonoSingleton<GameController>.Instance.DailyChallenges.GetCurrentPlayingChallenge().Id;
+					id = GameController.Instance.DailyChallenges.GetCurrentPlayingChallenge().Id;
 				return new Match3LevelType()
 				{
 					sequenceMode = SequenceMode,
@@ -247,7 +247,7 @@ namespace Match3Engine
 
 		public void OnLevelEnd(bool result)
 		{
-			MonoSingleton<GameController>.Instance.RaiseEvent(new LevelCompletedEventArgs()
+			GameController.Instance.RaiseEvent(new LevelCompletedEventArgs()
 			{
 				eventType = GameEventType.LevelCompleted,
 				type = Match3LevelType,
@@ -283,10 +283,10 @@ namespace Match3Engine
 
 		public void LoadLevel(int levelNum)
 		{
-			MonoSingleton<AnalyticsController>.Instance.TutorialSteps.OnLevelStart(levelNum);
+			AnalyticsController.Instance.TutorialSteps.OnLevelStart(levelNum);
 			LoadedLevelNum = levelNum;
 			CreateLevel(GetFieldData(levelNum));
-			MonoSingleton<SessionAssistant>.Instance.StartSession(levelNum);
+			SessionAssistant.Instance.StartSession(levelNum);
 		}
 
 		public void CreateLevel(Match3Level.FieldData fieldData)
@@ -300,7 +300,7 @@ namespace Match3Engine
 			{
 				ChipSet.AddChip(f.num, f.probability);
 			}
-			MonoSingleton<FieldAssistant>.Instance.CreateField(logicField, fieldData);
+			FieldAssistant.Instance.CreateField(logicField, fieldData);
 		}
 
 		public Dictionary<string, KeyValuePair<int, int>> GetCurrLevelTasks()
@@ -395,7 +395,7 @@ namespace Match3Engine
 			// the lookups below would fail.
 			if (_levelsBalance == null)
 			{
-				var asset = MonoSingleton<AssetBundlesLoader>.Instance.GetSettingsXMLAsset("match3_levels", null, "Levels/Match3Levels");
+				var asset = AssetBundlesLoader.Instance.GetSettingsXMLAsset("match3_levels", null, "Levels/Match3Levels");
 				if (asset)
 				{
 					var levelsLoader = new LevelLoaderXML(new MemoryStream(asset.bytes));
@@ -411,17 +411,17 @@ namespace Match3Engine
 				return currFieldData;
 			string resourcePath = "Levels/" + levelId;
 
-			this.ABLevelData = MonoSingleton<GameController>.Instance.AB.GetABLevelData(levelNum);
+			this.ABLevelData = GameController.Instance.AB.GetABLevelData(levelNum);
 			TextAsset asset2;
 
 			// Asset priority is the debug level name, then the AB level data asset, then the
 			// bundled default path.
 			if(!string.IsNullOrEmpty(DebugLevelName))
-				asset2 = MonoSingleton<AssetBundlesLoader>.Instance.GetBundleAssetByName<UnityEngine.TextAsset>("match3_levels", DebugLevelName, true);
+				asset2 = AssetBundlesLoader.Instance.GetBundleAssetByName<UnityEngine.TextAsset>("match3_levels", DebugLevelName, true);
 			else if(ABLevelData != null)
 				asset2 = ABLevelData.asset.asset;
 			else
-				asset2 = MonoSingleton<AssetBundlesLoader>.Instance.GetSettingsXMLAsset("match3_levels", null, resourcePath);
+				asset2 = AssetBundlesLoader.Instance.GetSettingsXMLAsset("match3_levels", null, resourcePath);
 
 			if (!asset2)
 			{

@@ -1256,7 +1256,7 @@ namespace Match3Engine
 					animWindowRef.CloseWindow();
 				}
 
-				UISimpleInfoPopUp availPopup = MonoSingleton<HUDController>.Instance.availPopUp;
+				UISimpleInfoPopUp availPopup = HUDController.Instance.availPopUp;
 				if (availPopup != null && availPopup.CurrentState == UIBaseWindow.WindowState.Opened) {
 					availPopup.CloseWindow();
 				}

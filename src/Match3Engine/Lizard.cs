@@ -12,8 +12,8 @@ namespace Match3Engine
             base.Awake();
             onHide = OnHideChip;
 
-            if (MonoSingleton<FieldAssistant>.HasInstance)
-                MonoSingleton<FieldAssistant>.Instance.CacheItem(this);
+            if (FieldAssistant.HasInstance)
+                FieldAssistant.Instance.CacheItem(this);
         }
 
         protected override void DestroyChip()
@@ -21,8 +21,8 @@ namespace Match3Engine
             matching = false;
             collapseToPowerup = false;
 
-            if (MonoSingleton<FieldAssistant>.HasInstance)
-                MonoSingleton<FieldAssistant>.Instance.RemoveCachedItem(this);
+            if (FieldAssistant.HasInstance)
+                FieldAssistant.Instance.RemoveCachedItem(this);
 
             base.DestroyChip();
         }
@@ -60,7 +60,7 @@ namespace Match3Engine
             // Id 10 uses the last collect pool; other ids index the pool list directly, so they
             // must stay within its count.
             if (id == 10)
-                id = MonoSingleton<PoolManager>.Instance.CollectLizard_Pools.Count - 1;
+                id = PoolManager.Instance.CollectLizard_Pools.Count - 1;
 
             var colLogic = SessionAssistant.logic;
             var colItem = new CollectItemData()
@@ -68,12 +68,12 @@ namespace Match3Engine
                 id = 15,
                 item = _tr,
                 bornPos = _tr.position,
-                objGenerator = () => MonoSingleton<PoolManager>.Instance.CollectLizard_Pools[id].GetObject().Spawn(null, Vector3.down * 100f).gameObject
+                objGenerator = () => PoolManager.Instance.CollectLizard_Pools[id].GetObject().Spawn(null, Vector3.down * 100f).gameObject
             };
             // On a failed collect the lizard keeps destroing set but is left on the board.
             if (colLogic.Collect(colItem))
             {
-                MonoSingleton<AudioAssistant>.Instance.Shot(AudioFXData.MoveClipName);
+                AudioAssistant.Instance.Shot(AudioFXData.MoveClipName);
                 DestroyChip();
             }
             else

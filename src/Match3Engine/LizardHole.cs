@@ -17,15 +17,15 @@ namespace Match3Engine
 
         private void Awake()
         {
-            MonoSingleton<FieldAssistant>.Instance.CacheItem<LizardHole>(this);
+            FieldAssistant.Instance.CacheItem<LizardHole>(this);
         }
 
         private void OnDestroy()
         {
             // During shutdown the field may already be gone, so removal is skipped then.
-            if (MonoSingleton<FieldAssistant>.HasInstance)
+            if (FieldAssistant.HasInstance)
             {
-                MonoSingleton<FieldAssistant>.Instance.RemoveCachedItem<LizardHole>(this);
+                FieldAssistant.Instance.RemoveCachedItem<LizardHole>(this);
             }
         }
 

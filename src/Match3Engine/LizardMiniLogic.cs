@@ -20,8 +20,8 @@ namespace Match3Engine
 			base.Initialize(fd);
 			_complete = true;
 			IsFailed = false;
-			_lizards = MonoSingleton<FieldAssistant>.Instance.ForceCachedItemsList(typeof(Lizard));
-			_holes = MonoSingleton<FieldAssistant>.Instance.ForceCachedItemsList(typeof(LizardHole));
+			_lizards = FieldAssistant.Instance.ForceCachedItemsList(typeof(Lizard));
+			_holes = FieldAssistant.Instance.ForceCachedItemsList(typeof(LizardHole));
 		}
 
 		public void TryMoveLizards()
@@ -41,7 +41,7 @@ namespace Match3Engine
 			if (IsFailed)
 			{
 				_complete = false;
-				MonoSingleton<SessionAssistant>.Instance.PauseSession();
+				SessionAssistant.Instance.PauseSession();
 				GetComponent<LevelFinishHandler>().OnLevelWasFailed();
 			}
 		}
@@ -95,13 +95,13 @@ namespace Match3Engine
 				if (!hole || (!hole.plus && _usedHoles.Contains(hole)))
 					continue;
 				var chip = hole.GetChip();
-				if (chip is Lizard || !MonoSingleton<FieldAssistant>.Instance.CanSetChip(hole.slot))
+				if (chip is Lizard || !FieldAssistant.Instance.CanSetChip(hole.slot))
 					continue;
 				int color = !_usedHoles.Contains(hole) && hole.firstColor >= 0 ? hole.firstColor
 					: hole.color >= 0 ? hole.color : ChipSet.GetRandomLizardId();
 				if (chip)
 					chip.HideChip();
-				MonoSingleton<FieldAssistant>.Instance.GetNewChip<Lizard>(Constants.LIZARD + color, hole.slot);
+				FieldAssistant.Instance.GetNewChip<Lizard>(Constants.LIZARD + color, hole.slot);
 				_usedHoles.Add(hole);
 				have++;
 			}
