@@ -170,7 +170,7 @@ namespace Match3Engine
 			GenerateAnimalRoad();
 
 
-			slotFolder.transform.position = new Vector3(0, 10, 0);
+			slotFolder.transform.position = new Vector3(0, FieldCamera.HIDDEN_Y, 0);
 
 			// The session is enabled only once every field element exists.
 			SessionAssistant.Instance.enabled = true;
@@ -215,11 +215,11 @@ namespace Match3Engine
 
 		void ClearAllCacheditems() {
 			
-			this.allChips.Clear();
-			this.allSlots.Clear();
-			this.allSlotGravities.Clear();
+			allChips.Clear();
+			allSlots.Clear();
+			allSlotGravities.Clear();
 			allOther.Clear();
-			this.allBerries.Clear();
+			allBerries.Clear();
 		}
 
 		public void RemoveFieldImmediately() {
@@ -439,15 +439,15 @@ namespace Match3Engine
 					Match3Level.CellData cell = fieldData.GetCell(i, field.height - j - 1);
 					if (field.slots[i, j]) {
 						if (cell.lizardBirth) {
-							Slot srt = GetSlot(i, j);
-							LizardHole trck = ContentAssistant.Instance.GetItem<LizardHole>("LizardHole");
-							trck.transform.position = srt.transform.position;
-							trck.name = "LizardHole_" + i + "x" + j;
-							trck.transform.parent = srt.transform;
-							trck.slot = srt;
-							trck.color = cell.lizardColor;
-							trck.plus = cell.lizardExtBirth;
-							trck.firstColor = cell.lizardStartColor;
+							Slot slot = GetSlot(i, j);
+							LizardHole hole = ContentAssistant.Instance.GetItem<LizardHole>("LizardHole");
+							hole.transform.position = slot.transform.position;
+							hole.name = "LizardHole_" + i + "x" + j;
+							hole.transform.parent = slot.transform;
+							hole.slot = slot;
+							hole.color = cell.lizardColor;
+							hole.plus = cell.lizardExtBirth;
+							hole.firstColor = cell.lizardStartColor;
 						}
 					}
 				}
@@ -561,10 +561,10 @@ namespace Match3Engine
 			if (!sl.GetWall(side)) {
 				Wall wallSl = GetNewWall("Wall", sl);
 				wallSl.Initialize(side);
-				Slot slot2 = sl[side];
-				if (slot2 && !slot2.GetWall(Utils.MirrorSide(side))) {
+				Slot neighbour = sl[side];
+				if (neighbour && !neighbour.GetWall(Utils.MirrorSide(side))) {
 					//create and hide mirror
-					wallSl = GetNewWall("Wall", slot2);
+					wallSl = GetNewWall("Wall", neighbour);
 					wallSl.Initialize(Utils.MirrorSide(side));
 					wallSl.art.gameObject.SetActive(false);
 				}
@@ -1342,10 +1342,10 @@ namespace Match3Engine
 		public List<Slot > GetSlotsForMap(int x, int y, int[,] map) {
 			int i;
 			int width = field.width, height = field.height;
-			int height2 = map.GetLength(0);
+			int offsetCount = map.GetLength(0);
 			List<Slot> slotList = new List<Slot>();
 			Slot sl;
-			for (i = 0; i < height2; i++) {
+			for (i = 0; i < offsetCount; i++) {
 				if ((0 <= x + map[i, 0] && x + map[i, 0] < width) && (0 <= y + map[i, 1] && y + map[i, 1] < height)) {
 					sl = slots[x + map[i, 0], y + map[i, 1]];
 					if(sl) slotList.Add(sl);
