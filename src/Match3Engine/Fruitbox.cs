@@ -33,7 +33,7 @@ namespace Match3Engine
             // Ids below sprites.Length use their own sprite and id 10 borrows sprite 7. Any other
             // id leaves the renderers unset, and TryCrush and Restore would then hit null entries.
             collectId = id;
-            _level = 3;
+            _level = Constants.FRUITBOX_MAX_LEVEL;
             _birth = SessionAssistant.Instance.EventCount;
 
             _chipRenderers = new SpriteRenderer[chipSlots.Length];
@@ -87,7 +87,7 @@ namespace Match3Engine
                 var slot = parentSlot;
                 {
                     AudioAssistant.Instance.Shot(AudioFXData.CrushClipName);
-                    StartCoroutine(ChipConvertRoutine(chipSlots, slot.x, slot.y, collectId, 5));
+                    StartCoroutine(ChipConvertRoutine(chipSlots, slot.x, slot.y, collectId, Constants.FRUITBOX_CHIP_CHANGE_COUNT));
                     // Restore resets the box to level 3 after 0.8 s, so the box is never destroyed
                     // by hits.
                     Invoke("Restore", 0.8f);
@@ -101,7 +101,7 @@ namespace Match3Engine
 
         protected virtual void Restore()
         {
-            _level = 3;
+            _level = Constants.FRUITBOX_MAX_LEVEL;
             for (int i = 0; i < levelSprites.Length; ++i)
                 levelSprites[i].SetActive(true);
             foreach (var item in _chipRenderers)

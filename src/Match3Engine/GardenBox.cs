@@ -76,7 +76,7 @@ namespace Match3Engine
             }
             else
             {
-                StartCoroutine(ChipConvertRoutine(5));
+                StartCoroutine(ChipConvertRoutine(Constants.GARDENBOX_CHIP_CHANGE_COUNT));
             }
 
         }
