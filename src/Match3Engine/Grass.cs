@@ -60,10 +60,10 @@ namespace Match3Engine
                 // collect data.
                 CollectLevelLogic coll = SessionAssistant.logic;
                 CollectItemData data = new CollectItemData();
-                data.id = this.Id;
+                data.id = Id;
                 data.item = transform;
                 data.bornPos = transform.position;
-                data.idSign = "CollectChip_" + this.Id;
+                data.idSign = "CollectChip_" + Id;
                 coll.Collect(data);
                 return;
             }
