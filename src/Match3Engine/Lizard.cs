@@ -56,11 +56,11 @@ namespace Match3Engine
             destroing = true;
             matching = true;
 
-            var id = this.id;
+            var poolIndex = id;
             // Id 10 uses the last collect pool; other ids index the pool list directly, so they
             // must stay within its count.
-            if (id == 10)
-                id = PoolManager.Instance.CollectLizard_Pools.Count - 1;
+            if (poolIndex == 10)
+                poolIndex = PoolManager.Instance.CollectLizard_Pools.Count - 1;
 
             var colLogic = SessionAssistant.logic;
             var colItem = new CollectItemData()
@@ -68,7 +68,7 @@ namespace Match3Engine
                 id = 15,
                 item = _tr,
                 bornPos = _tr.position,
-                objGenerator = () => PoolManager.Instance.CollectLizard_Pools[id].GetObject().Spawn(null, Vector3.down * 100f).gameObject
+                objGenerator = () => PoolManager.Instance.CollectLizard_Pools[poolIndex].GetObject().Spawn(null, Vector3.down * 100f).gameObject
             };
             // On a failed collect the lizard keeps destroing set but is left on the board.
             if (colLogic.Collect(colItem))
