@@ -64,12 +64,12 @@ namespace Match3Engine
 			// the next match-3 session.
 			CurrSequenceNum = 0;
 			CurrSequenceLength = 0;
-			var window1 = UIMainController.Instance.GetWindow<UIMatch3Window>("Match3Window");
-			if (window1 != null)
-				window1.CloseWindow();
-			var window2 = UIMainController.Instance.GetWindow<Match3PopupsRootWindow>("Match3PopupsRoot");
-			if (window2 != null)
-				window2.CloseWindow();
+			var match3Window = UIMainController.Instance.GetWindow<UIMatch3Window>("Match3Window");
+			if (match3Window != null)
+				match3Window.CloseWindow();
+			var popupsRootWindow = UIMainController.Instance.GetWindow<Match3PopupsRootWindow>("Match3PopupsRoot");
+			if (popupsRootWindow != null)
+				popupsRootWindow.CloseWindow();
 			var gameUI = UIMainController.Instance.GetWindow<UIGameWindow>("GameUI");
 			gameUI.ShowHUD();
 			gameUI.ShowHideIcons(true);
@@ -183,8 +183,7 @@ namespace Match3Engine
 
 		private int GetRandomLevel()
 		{
-			int level = GameController.Instance.GetRandomM3Level();
-			return level;
+			return GameController.Instance.GetRandomM3Level();
 		}
 
 		public bool RestartLevelSequence() => LoadLevelFromSequence(GetSeqFirstLevelNum());
@@ -222,7 +221,7 @@ namespace Match3Engine
 			get
 			{
 				// Only daily challenges carry a key; other modes report a null key.
-				var id = (string)null;
+				string id = null;
 				if (SequenceMode == LevelSequenceMod.DailyChallangeMode)
 					id = GameController.Instance.DailyChallenges.GetCurrentPlayingChallenge().Id;
 				return new Match3LevelType()
@@ -411,25 +410,25 @@ namespace Match3Engine
 				return currFieldData;
 			string resourcePath = "Levels/" + levelId;
 
-			this.ABLevelData = GameController.Instance.AB.GetABLevelData(levelNum);
-			TextAsset asset2;
+			ABLevelData = GameController.Instance.AB.GetABLevelData(levelNum);
+			TextAsset levelAsset;
 
 			// Asset priority is the debug level name, then the AB level data asset, then the
 			// bundled default path.
 			if(!string.IsNullOrEmpty(DebugLevelName))
-				asset2 = AssetBundlesLoader.Instance.GetBundleAssetByName<UnityEngine.TextAsset>("match3_levels", DebugLevelName, true);
+				levelAsset = AssetBundlesLoader.Instance.GetBundleAssetByName<UnityEngine.TextAsset>("match3_levels", DebugLevelName, true);
 			else if(ABLevelData != null)
-				asset2 = ABLevelData.asset.asset;
+				levelAsset = ABLevelData.asset.asset;
 			else
-				asset2 = AssetBundlesLoader.Instance.GetSettingsXMLAsset("match3_levels", null, resourcePath);
+				levelAsset = AssetBundlesLoader.Instance.GetSettingsXMLAsset("match3_levels", null, resourcePath);
 
-			if (!asset2)
+			if (!levelAsset)
 			{
 				Debug.Log("No such resource: " + resourcePath);
 				return null;
 			}
 
-			var loader = new LevelLoaderXML(new MemoryStream(asset2.bytes));
+			var loader = new LevelLoaderXML(new MemoryStream(levelAsset.bytes));
 			var levelData = loader.Load<Match3Level.LevelData>();
 			currFieldData = levelData.levelData;
 			currFieldData.LevelId = levelId;
