@@ -606,7 +606,7 @@ namespace Match3Engine
 					// Radius + 1 sets how many bubbles fly to the bar. The energy gain is raised
 					// by half while an explosion chain is active; for example, 4 energy becomes
 					// RoundToInt(6.0) = 6 and 3 becomes RoundToInt(4.5) = 4.
-					StartCoroutine(CollectEnergyFromBombs(chip.transform, (chip as Bomb).Radius + 1, !_hasExplosionChain ? energy : Mathf.RoundToInt(energy*1.5f)));
+					StartCoroutine(CollectEnergyFromBombs(chip.transform, (chip as Bomb).Radius + 1, !_hasExplosionChain ? energy : Mathf.RoundToInt(energy*Constants.BOMBS_CHAIN_ENERGY_BOOST)));
 				}
 			}
 		}
@@ -680,7 +680,7 @@ namespace Match3Engine
 
 			// The summed position divided by the count gives the average explosion point. The
 			// popup length is capped at 5, so a chain of 7 bombs shows as 5.
-			OnExplosionChainEnd(explosionPos / chainPrevLength, Mathf.Clamp(chainPrevLength, 0,5));
+			OnExplosionChainEnd(explosionPos / chainPrevLength, Mathf.Clamp(chainPrevLength, 0,Constants.BOMBS_MAX_CHAIN));
 		}
 
 		public void OnExplosionChainEnd(Vector3 pos, int length)
