@@ -1100,8 +1100,8 @@ namespace Match3Engine
 				yield break;
 			}
 
-			var rainbow = HUDController.Instance.GetEnergyBar().bubblesPS;
-			Vector3 slotPos = rainbow.transform.position;
+			var bubbles = HUDController.Instance.GetEnergyBar().bubblesPS;
+			Vector3 slotPos = bubbles.transform.position;
 			float maxDuration = 0.5f;
 
 			for (int i = 0; i < count; ++i)
@@ -1547,10 +1547,10 @@ namespace Match3Engine
 
                     if(powerups[i] is Rainbow){
                         
-                        var go = powerups[i].GetComponent<Rainbow>();
+                        var rainbow = powerups[i].GetComponent<Rainbow>();
 
-                        if (go != null){
-                            go.DestroyLikeBomb();
+                        if (rainbow != null){
+                            rainbow.DestroyLikeBomb();
                         }
                     }
                     else if(powerups[i] is Bomb){
@@ -1579,14 +1579,14 @@ namespace Match3Engine
 
 		public List<Chip> FindRainbows()
 		{
-			var foundBombs = new List<Chip>();
-			foreach (var bomb in FieldAssistant.Instance.GetChips<Rainbow>())
+			var foundRainbows = new List<Chip>();
+			foreach (var rainbow in FieldAssistant.Instance.GetChips<Rainbow>())
 			{
-				if (bomb)
-					foundBombs.Add(bomb);
+				if (rainbow)
+					foundRainbows.Add(rainbow);
 			}
 
-			return foundBombs;
+			return foundRainbows;
 		}
 		
 		public bool HasMiniLogic<T>() where T : LevelMiniLogic
@@ -1692,10 +1692,10 @@ namespace Match3Engine
 				
 				var mechanic = fue.GetMechanic(LevelLoadController.Instance.Match3Type, index: index);
 				
-				var startIndex = fue.key;
-				if (mechanic && !string.IsNullOrEmpty(startIndex))
+				var key = fue.key;
+				if (mechanic && !string.IsNullOrEmpty(key))
 				{
-					fueController.StartTutor(startIndex, mechanic);
+					fueController.StartTutor(key, mechanic);
 					
 					Assets.Scripts.Core.StorageController.Instance.SavesData.AddScheduledFUE("Steps");
 				}
