@@ -9,9 +9,9 @@ public static class AnalyticsUtils
 	/// </summary>
 	public static string GetLevelSourceTypeId()
 	{
-		if (MonoSingleton<SceneLoader>.Instance.CurrentSceneName == "Match3Scene")
+		if (SceneLoader.Instance.CurrentSceneName == "Match3Scene")
 		{
-			LevelSequenceMod sequenceMode = MonoSingleton<LevelLoadController>.Instance.SequenceMode;
+			LevelSequenceMod sequenceMode = LevelLoadController.Instance.SequenceMode;
 			switch (sequenceMode)
 			{
 			case LevelSequenceMod.DailyChallangeMode:
@@ -36,11 +36,11 @@ public static class AnalyticsUtils
 	/// </summary>
 	public static string GetChallengeId()
 	{
-		if (MonoSingleton<LevelLoadController>.Instance.SequenceMode != LevelSequenceMod.DailyChallangeMode)
+		if (LevelLoadController.Instance.SequenceMode != LevelSequenceMod.DailyChallangeMode)
 		{
 			return null;
 		}
-		return MonoSingleton<GameController>.Instance.DailyChallenges.GetCurrentPlayingChallenge().Id;
+		return GameController.Instance.DailyChallenges.GetCurrentPlayingChallenge().Id;
 	}
 
 	public static string GetCategoryString(ShopElementType elementType)

@@ -59,7 +59,7 @@ public class AnimalReward : BaseReward
         GameController.Instance.MyPets.UnlockDefaultSkin(pet);
 
         // The magic box step runs only when the daily challenge FUE flags check fails.
-        if (!FueUtils.CheckFUEFlags(MonoSingleton<StorageController>.Instance.DCHistory.FUEStep, DailyChallengeSystem.FUEsStep.None, DailyChallengeSystem.FUEsStep.WonDc))
+        if (!FueUtils.CheckFUEFlags(StorageController.Instance.DCHistory.FUEStep, DailyChallengeSystem.FUEsStep.None, DailyChallengeSystem.FUEsStep.WonDc))
         {
             OpenMagicBox();
         }

@@ -15,6 +15,6 @@ public class AssetBundleGameObject
 	/// </summary>
 	public GameObject GetSource()
 	{
-		return MonoSingleton<AssetBundlesLoader>.Instance.GetResourceAsset<GameObject>(bundleName, null, assetPath, null, true);
+		return AssetBundlesLoader.Instance.GetResourceAsset<GameObject>(bundleName, null, assetPath, null, true);
 	}
 }//EndOfclass

@@ -45,7 +45,7 @@ public class Building
 	/// </summary>
 	public bool IsDefaultState()
 	{
-		return !MonoSingleton<StorageController>.Instance.SavesData.BuildingSkins.ContainsKey(saveId);
+		return !StorageController.Instance.SavesData.BuildingSkins.ContainsKey(saveId);
 	}
 
 	public bool IsCustomizable()
@@ -62,7 +62,7 @@ public class Building
 		{
 			return false;
 		}
-		MonoSingleton<StorageController>.Instance.SavesData.BuildingSkins[saveId] = option.SkinId;
+		StorageController.Instance.SavesData.BuildingSkins[saveId] = option.SkinId;
 		return true;
 	}
 
@@ -81,7 +81,7 @@ public class Building
 		{
 			return;
 		}
-		var saved = MonoSingleton<StorageController>.Instance.SavesData.Buildings;
+		var saved = StorageController.Instance.SavesData.Buildings;
 		Dictionary<string, int> progress;
 		if (!saved.TryGetValue(saveId, out progress))
 		{

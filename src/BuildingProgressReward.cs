@@ -15,13 +15,13 @@ public class BuildingProgressReward : BaseReward
     public override bool IsReceivableFromRoulette()
     {
         // Only offered by the roulette while the named building exists in the current locations.
-        var building = MonoSingleton<GameController>.Instance.Locations.GetBuildingByName(ObjectId);
+        var building = GameController.Instance.Locations.GetBuildingByName(ObjectId);
         return building != null;
     }
 
     public override void ReceiveReward(RecieveRewardData recieveData = default(RecieveRewardData))
     {
-        MonoSingleton<GameController>.Instance.Locations.ProgressBuilding(ObjectId, SkinId);
+        GameController.Instance.Locations.ProgressBuilding(ObjectId, SkinId);
     }
 
     public override string GetAnalyticsName()

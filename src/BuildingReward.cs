@@ -15,7 +15,7 @@ public class BuildingReward : BaseReward
     /// </summary>
     public override bool IsReceivableFromDCh()
     {
-        var plantElement = MonoSingleton<GameController>.Instance.MagicBox.GetPlantElementByName(BuildingId);
+        var plantElement = GameController.Instance.MagicBox.GetPlantElementByName(BuildingId);
         if (plantElement == null)
         {
             return false;
@@ -27,9 +27,9 @@ public class BuildingReward : BaseReward
     {
         // The element is not null-checked here, so a missing id is passed on to UnlockPlantation
         // as null.
-        var plantElement = MonoSingleton<GameController>.Instance.MagicBox.GetPlantElementByName(BuildingId);
+        var plantElement = GameController.Instance.MagicBox.GetPlantElementByName(BuildingId);
 
-        MonoSingleton<GameController>.Instance.Plantation.UnlockPlantation(plantElement);
+        GameController.Instance.Plantation.UnlockPlantation(plantElement);
 
 
         // Open windows are told the magic box changed so they can redraw the unlocked element.
@@ -39,7 +39,7 @@ public class BuildingReward : BaseReward
         });
 
         // Queued so zero quests run when the garden scene processes its events.
-        MonoSingleton<GameController>.Instance.GardenSceneGameEventsQueue.Enqueue(new RunZeroQuestsGameEvent());
+        GameController.Instance.GardenSceneGameEventsQueue.Enqueue(new RunZeroQuestsGameEvent());
     }
 
     public override string GetAnalyticsName()

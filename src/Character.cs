@@ -14,6 +14,6 @@ public class Character
 
 	public void SetCharacterSkin(string skinId)
 	{
-		MonoSingleton<StorageController>.Instance.SavesData.Characters[Name] = skinId;
+		StorageController.Instance.SavesData.Characters[Name] = skinId;
 	}
 }//EndOfclass

@@ -16,7 +16,7 @@ public class CoinsReward : BaseReward
     {
         // Purchases pass false for the second flag, all other sources pass true; UI refresh is
         // skipped when dontRefreshUI is set.
-        MonoSingleton<GameController>.Instance.AddCoins(_amount, recieveData.type != RewardSourceType.Purchase, recieveData.ignoreSave, !recieveData.dontRefreshUI);
+        GameController.Instance.AddCoins(_amount, recieveData.type != RewardSourceType.Purchase, recieveData.ignoreSave, !recieveData.dontRefreshUI);
     }
 
     public override string GetUIPrefabName()

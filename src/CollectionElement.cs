@@ -12,10 +12,10 @@ public abstract class CollectionElement
 
 	public bool Locked
 	{
-		get { return !MonoSingleton<StorageController>.Instance.SavesData.Unlocked.Contains(SaveKey); }
+		get { return !StorageController.Instance.SavesData.Unlocked.Contains(SaveKey); }
 		set
 		{
-			var unlocked = MonoSingleton<StorageController>.Instance.SavesData.Unlocked;
+			var unlocked = StorageController.Instance.SavesData.Unlocked;
 			if (value)
 				unlocked.Remove(SaveKey);
 			else if (!unlocked.Contains(SaveKey))

@@ -18,7 +18,7 @@ public class CustomizationReward : BaseReward
     /// </summary>
     public override bool IsReceivableFromDCh()
     {
-        var building = MonoSingleton<GameController>.Instance.Locations.GetBuildingByName(ObjectId);
+        var building = GameController.Instance.Locations.GetBuildingByName(ObjectId);
         if (building == null || building.IsDefaultState())
         {
             return false;
@@ -32,16 +32,16 @@ public class CustomizationReward : BaseReward
 
     public override void ReceiveReward(RecieveRewardData recieveData = default(RecieveRewardData))
     {
-        var building = MonoSingleton<GameController>.Instance.Locations.GetBuildingByName(ObjectId);
+        var building = GameController.Instance.Locations.GetBuildingByName(ObjectId);
         // An unknown building or skin makes the call do nothing.
         if (building != null && building.SkinOptions.ContainsKey(SkinId))
         {
             building.SkinOptions[SkinId].Purchased = true;
             // In match-3 mode the visual change waits until the garden loads, but the purchase
             // flag is set at once.
-            if (MonoSingleton<GameController>.Instance.isMatch3Mode)
+            if (GameController.Instance.isMatch3Mode)
             {
-                MonoSingleton<GameController>.Instance.AddActionOnGardenLoad(() =>
+                GameController.Instance.AddActionOnGardenLoad(() =>
                 {
                     ApplyReward(building);
                 });

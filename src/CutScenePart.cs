@@ -18,7 +18,7 @@ public class CutScenePart : EventPart
     {
         if (!string.IsNullOrEmpty(_questIdToStart))
         {
-            Quest quest = MonoSingleton<QuestSystem>.Instance.GetQuestByName(_questIdToStart);
+            Quest quest = QuestSystem.Instance.GetQuestByName(_questIdToStart);
 
             if (quest != null)
                 quest.Start(false, true, false);

@@ -15,21 +15,21 @@ public class DressReward : BaseReward
 
     public override void ReceiveReward(RecieveRewardData recieveData = default(RecieveRewardData))
     {
-        var skin = MonoSingleton<GameController>.Instance.MagicBox.GetCharacterSkinById(DressId);
+        var skin = GameController.Instance.MagicBox.GetCharacterSkinById(DressId);
         // A missing skin is only logged, and only in debug mode; otherwise it is ignored.
         if (skin != null)
         {
             skin.Locked = false;
-            MonoSingleton<AnalyticsController>.Instance.TrackChallangeSkinUnlocked(DressId);
+            AnalyticsController.Instance.TrackChallangeSkinUnlocked(DressId);
         }
         else if (ResourceManager.GetGeneralSettings().DebugMode)
         {
             Debug.LogErrorFormat("Reward is received but Skin id: {0} not found in character", DressId);
         }
         // This runs even when the skin was not found.
-        if (MonoSingleton<GameController>.Instance.isMatch3Mode)
+        if (GameController.Instance.isMatch3Mode)
         {
-            MonoSingleton<GameController>.Instance.AddActionOnGardenLoad(OpenMagicBox);
+            GameController.Instance.AddActionOnGardenLoad(OpenMagicBox);
         }
     }
 
@@ -38,7 +38,7 @@ public class DressReward : BaseReward
     /// </summary>
     public override bool IsReceivableFromDCh()
     {
-        var animalSkinCollectionElement = MonoSingleton<GameController>.Instance.MagicBox.GetCharacterSkinById(DressId);
+        var animalSkinCollectionElement = GameController.Instance.MagicBox.GetCharacterSkinById(DressId);
         if (animalSkinCollectionElement == null)
         {
             return false;
@@ -48,7 +48,7 @@ public class DressReward : BaseReward
 
     public override bool IsReceivableFromRoulette()
     {
-        var animalSkinCollectionElement = MonoSingleton<GameController>.Instance.MagicBox.GetCharacterSkinById(DressId);
+        var animalSkinCollectionElement = GameController.Instance.MagicBox.GetCharacterSkinById(DressId);
         return animalSkinCollectionElement != null && animalSkinCollectionElement.Locked;
     }
 

@@ -23,13 +23,13 @@ public class EventController
     {
         // Settings must be loaded before Load and the server callback, since AddEventByJson looks
         // each id up in them.
-        m_Settings = MonoSingleton<AssetBundlesLoader>.Instance.GetBundleAssetByName<SpecialEventSettings>("settings", "SpecialEventSettings");
+        m_Settings = AssetBundlesLoader.Instance.GetBundleAssetByName<SpecialEventSettings>("settings", "SpecialEventSettings");
 
         Load();
 
         // The reply comes back through OnGotSpecialEvents; events already in m_Events are kept as
         // they are.
-        MonoSingleton<Assets.Scripts.Server.Server>.Instance.GetEvents(OnGotSpecialEvents);
+        Server.Instance.GetEvents(OnGotSpecialEvents);
     }
 
     /// <summary>

@@ -10,7 +10,7 @@ public class FacebookSignInReminder : ReminderEventItem
     /// </summary>
     public override bool CheckForReminder()
     {
-        var social = MonoSingleton<SocialController>.Instance;
+        var social = SocialController.Instance;
 
         if (social.FriendsPlatform.IsLoggedIn())
         {
@@ -23,7 +23,7 @@ public class FacebookSignInReminder : ReminderEventItem
         }
         
         var gameSettings = ResourceManager.GetGameSettings();
-        var progress = MonoSingleton<StorageController>.Instance.Progress;
+        var progress = StorageController.Instance.Progress;
 
         // The counters are copied to locals, so the ref updates in the base check do not touch
         // saved progress. Saving is done only by UpdateReminder.
@@ -39,9 +39,9 @@ public class FacebookSignInReminder : ReminderEventItem
     /// </summary>
     public override void UpdateReminder()
     {
-        var progress = MonoSingleton<StorageController>.Instance;
+        var progress = StorageController.Instance;
 
-        progress.Progress.LastLevelWithFacebookReminder = MonoSingleton<StorageController>.Instance.Progress.Match3Level;
+        progress.Progress.LastLevelWithFacebookReminder = StorageController.Instance.Progress.Match3Level;
         progress.Progress.FacebookReminderAttemtsCount += 1;
 
         progress.SaveAll();
@@ -49,7 +49,7 @@ public class FacebookSignInReminder : ReminderEventItem
 
     public override void OnIconClick()
     {
-        var gameController = MonoSingleton<GameController>.Instance;
+        var gameController = GameController.Instance;
 
         // Passes true to OpenWindow. The other reminders call it with no argument.
         gameController.GardenSceneGameEventsQueue.Enqueue(new ShowPopupGameEvent<UIBaseWindow>(

@@ -8,7 +8,7 @@ public class FollowUsReminder : ReminderEventItem
     /// </summary>
     public override bool CheckForReminder()
     {
-        var progress = MonoSingleton<StorageController>.Instance;
+        var progress = StorageController.Instance;
 
         if (progress.Progress.EverClickFollowUs)
         {
@@ -27,7 +27,7 @@ public class FollowUsReminder : ReminderEventItem
     /// </summary>
     public override void UpdateReminder()
     {
-        var progress = MonoSingleton<StorageController>.Instance;
+        var progress = StorageController.Instance;
 
         progress.Progress.FollowUsAttempts += 1;
         progress.Progress.LastLevelWithFollowUs = progress.Progress.Match3Level;
@@ -37,7 +37,7 @@ public class FollowUsReminder : ReminderEventItem
 
     public override void OnIconClick()
     {
-        var gameController = MonoSingleton<GameController>.Instance;
+        var gameController = GameController.Instance;
 
         gameController.GardenSceneGameEventsQueue.Enqueue(new ShowPopupGameEvent<UIBaseWindow>(
                 "FollowUs",

@@ -14,7 +14,7 @@ public class FrendiesReward : BaseReward
 
     public override void ReceiveReward(RecieveRewardData recieveData = default(RecieveRewardData))
     {
-        MonoSingleton<GameController>.Instance.AddFrendies(GetAmount());
+        GameController.Instance.AddFrendies(GetAmount());
     }
 
     public override string GetAnalyticsName()

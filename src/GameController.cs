@@ -73,10 +73,10 @@ public class GameController : MonoSingleton<GameController>
 	public bool IsRestrictedPopUpShownOneTime
 	{
 		get { return Progress.RestrictedPopUpShown; }
-		set { Progress.RestrictedPopUpShown = value; MonoSingleton<StorageController>.Instance.SaveAll(); }
+		set { Progress.RestrictedPopUpShown = value; StorageController.Instance.SaveAll(); }
 	}
 
-	private static SavesData Saves { get { return MonoSingleton<StorageController>.Instance.SavesData; } }
+	private static SavesData Saves { get { return StorageController.Instance.SavesData; } }
 
 	private static ProgressData Progress { get { return Saves.Progress; } }
 
@@ -94,7 +94,7 @@ public class GameController : MonoSingleton<GameController>
 			{
 				SubstractHeart();
 				Match3LevelStarted(false);
-				MonoSingleton<StorageController>.Instance.SaveAll();
+				StorageController.Instance.SaveAll();
 			}
 			_isMatch3Mode = value;
 		}
@@ -116,7 +116,7 @@ public class GameController : MonoSingleton<GameController>
 		{
 			SubstractHeart();
 			Match3LevelStarted(false);
-			MonoSingleton<StorageController>.Instance.SaveAll();
+			StorageController.Instance.SaveAll();
 		}
 	}
 
@@ -278,7 +278,7 @@ public class GameController : MonoSingleton<GameController>
 		if (Progress.NotLoseHeartsUntil != 0 && Progress.NotLoseHeartsUntil <= Now)
 		{
 			Progress.NotLoseHeartsUntil = 0;
-			MonoSingleton<StorageController>.Instance.SaveAll();
+			StorageController.Instance.SaveAll();
 		}
 	}
 
@@ -347,7 +347,7 @@ public class GameController : MonoSingleton<GameController>
 	{
 		if (!ignoreSave)
 		{
-			MonoSingleton<StorageController>.Instance.SaveAll();
+			StorageController.Instance.SaveAll();
 		}
 		if (refreshUI && UIMainController.HasInstance())
 		{
@@ -364,7 +364,7 @@ public class GameController : MonoSingleton<GameController>
 		Progress.Coins -= amount;
 		if (save)
 		{
-			MonoSingleton<StorageController>.Instance.SaveAll();
+			StorageController.Instance.SaveAll();
 		}
 		return true;
 	}
@@ -484,7 +484,7 @@ public class GameController : MonoSingleton<GameController>
 	public void AddBooster(BoosterType type, int amount)
 	{
 		Saves.SetBoosterCount(type, Mathf.Max(0, GetBoosterCount(type) + amount));
-		MonoSingleton<StorageController>.Instance.SaveAll();
+		StorageController.Instance.SaveAll();
 	}
 
 	/// <summary>
@@ -498,7 +498,7 @@ public class GameController : MonoSingleton<GameController>
 			return false;
 		}
 		Saves.SetBoosterCount(type, count - 1);
-		MonoSingleton<StorageController>.Instance.SaveAll();
+		StorageController.Instance.SaveAll();
 		return true;
 	}
 
@@ -544,7 +544,7 @@ public class GameController : MonoSingleton<GameController>
 		}
 		if (save)
 		{
-			MonoSingleton<StorageController>.Instance.SaveAll();
+			StorageController.Instance.SaveAll();
 		}
 		return true;
 	}

@@ -14,7 +14,7 @@ public class GameResourceReward : BaseReward
 
     public override void ReceiveReward(RecieveRewardData recieveData = default(RecieveRewardData))
     {
-        MonoSingleton<StorageController>.Instance.SavesData.GR.AddResources(_type, GetAmount());
+        StorageController.Instance.SavesData.GR.AddResources(_type, GetAmount());
     }
 
     public override string GetAnalyticsName()

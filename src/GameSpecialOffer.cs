@@ -38,7 +38,7 @@ public class GameSpecialOffer : SpecialOffer
         {
             this.RewardsList.ReceiveAllRewards(RewardSourceType.Default);
             // Saves at once so the purchase and its rewards stay in the save.
-            MonoSingleton<StorageController>.Instance.SaveAll(false);
+            StorageController.Instance.SaveAll(false);
 
             //track analythics purchase 
             if (AnalyticsController.HasInstance)

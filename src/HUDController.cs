@@ -143,7 +143,7 @@ public class HUDController : MonoSingleton<HUDController>
     {
         if (!_lockUpdateProgress)
         {
-            coinsCountTextElement.text = MonoSingleton<GameController>.Instance.GetCoins().ToString();
+            coinsCountTextElement.text = GameController.Instance.GetCoins().ToString();
         }
     }
 
@@ -151,13 +151,13 @@ public class HUDController : MonoSingleton<HUDController>
     {
         if (!_lockUpdateProgress)
         {
-            starsCounterTextElement.text = MonoSingleton<GameController>.Instance.GetStars().ToString();
+            starsCounterTextElement.text = GameController.Instance.GetStars().ToString();
         }
     }
 
     public void UpdateHeartsCount()
     {
-        var controller = MonoSingleton<GameController>.Instance;
+        var controller = GameController.Instance;
         // When CanSubstractHeart is false, hearts are unlimited: the count is blanked, the
         // infinity image is shown, and the timer counts down the unlimited period.
         var busy = controller.CanSubstractHeart();
@@ -190,13 +190,13 @@ public class HUDController : MonoSingleton<HUDController>
     {
         // Only minutes and seconds are shown, so a wait of an hour or more wraps: 3700 s shows
         // 01:40.
-        var span = new TimeSpan(0, 0, MonoSingleton<GameController>.Instance.GetHeartRecoveryTimeLeft());
+        var span = new TimeSpan(0, 0, GameController.Instance.GetHeartRecoveryTimeLeft());
         return string.Format("{0:00}:{1:00}", span.Minutes, span.Seconds);
     }
 
     private string GetTimeLeftNotLoseHeartsString()
     {
-        var span = new TimeSpan(0, 0, MonoSingleton<GameController>.Instance.GetTimeLeftNotLoseHearts());
+        var span = new TimeSpan(0, 0, GameController.Instance.GetTimeLeftNotLoseHearts());
         // Hours are shown only when needed: 3700 s shows 1:01:40, and 125 s shows 02:05.
         if (span.Hours > 0) return String.Format("{0:0}:{1:00}:{2:00}", span.Hours, span.Minutes, span.Seconds);
         return string.Format("{0:00}:{1:00}", span.Minutes, span.Seconds);
@@ -365,7 +365,7 @@ public class HUDController : MonoSingleton<HUDController>
             if (!noPartEffect)
             {
                 slot.PlayPartEffect();
-                MonoSingleton<AudioAssistant>.Instance.Shot("TilesCollected");
+                AudioAssistant.Instance.Shot("TilesCollected");
             }
         }
     }

@@ -26,7 +26,7 @@ public class HammerBoosterButton : BoosterButton
 
         if (_locked) return;
 
-        MonoSingleton<AudioManager>.Instance.PlayDefaultUISound(AudioClipType.DefaultClick);
+        AudioManager.Instance.PlayDefaultUISound(AudioClipType.DefaultClick);
 
         if (GameController.HasInstance)
         {

@@ -66,12 +66,12 @@ public class IapController : MonoSingleton<IapController>, IStoreListener
 
 	public PurchaseProcessingResult ProcessPurchase(PurchaseEventArgs e)
 	{
-		var history = MonoSingleton<StorageController>.Instance.IAPHistory;
+		var history = StorageController.Instance.IAPHistory;
 		history.NewDepositBeforeLevel |= !history.IsDepositor();
 		history.DepositsBeforeLevel++;
 		history.TotalDeposits++;
 		history.GrossBeforeLevel += (float)e.purchasedProduct.metadata.localizedPrice;
-		MonoSingleton<StorageController>.Instance.SaveAll();
+		StorageController.Instance.SaveAll();
 		if (AnalyticsController.HasInstance)
 		{
 			AnalyticsController.Instance.TrackPurchase(e.purchasedProduct);

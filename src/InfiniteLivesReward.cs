@@ -17,7 +17,7 @@ public class InfiniteLivesReward : BaseReward
     public override void ReceiveReward(RecieveRewardData recieveData = default(RecieveRewardData))
     {
         // Passes the minutes together with 60, the number of minutes in an hour.
-        MonoSingleton<GameController>.Instance.AddHoursNotLoseHearts(GetAmount(), 60);
+        GameController.Instance.AddHoursNotLoseHearts(GetAmount(), 60);
     }
 
     public override string GetUIText()
@@ -39,7 +39,7 @@ public class InfiniteLivesReward : BaseReward
 
     public override void DoPostAction()
     {
-        MonoSingleton<GameController>.Instance.FUE.TryShowFUEConditionsByName("infinite_lives", false, new InfiniteLivesFUEParams()
+        GameController.Instance.FUE.TryShowFUEConditionsByName("infinite_lives", false, new InfiniteLivesFUEParams()
         {
             Minutes = _amount
         });

@@ -31,9 +31,9 @@ public class InvitationHistory
     {
         var oldAmount = FriendsInvited;
         FriendsInvited += amount;
-        if (MonoSingleton<AnalyticsController>.HasInstance)
+        if (AnalyticsController.HasInstance)
         {
-            MonoSingleton<AnalyticsController>.Instance.TrackNewFriendsInvited(oldAmount, FriendsInvited);
+            AnalyticsController.Instance.TrackNewFriendsInvited(oldAmount, FriendsInvited);
         }
     }
     
@@ -45,7 +45,7 @@ public class InvitationHistory
     {
         if (string.IsNullOrEmpty(InviterSocialId))
         {
-            InviterSocialId = MonoSingleton<SocialController>.Instance.FriendsPlatform.GetFBInviterId();
+            InviterSocialId = SocialController.Instance.FriendsPlatform.GetFBInviterId();
             if (!string.IsNullOrEmpty(InviterSocialId))
             {
                 Debug.Log($"Update inviter social id = {InviterSocialId}");

@@ -137,7 +137,7 @@ public class InvitationSettings
 
     private bool CheckLevel()
     {
-        return Level <= 0 || MonoSingleton<StorageController>.Instance.Progress.Match3Level >= Level;
+        return Level <= 0 || StorageController.Instance.Progress.Match3Level >= Level;
     }
 
     private bool CheckDailyLimit()
@@ -148,7 +148,7 @@ public class InvitationSettings
         }
 
         // Frequency caps rewards per rolling 24-hour window kept in InvitationHistory.
-        var history = MonoSingleton<StorageController>.Instance.InvitationHistory;
+        var history = StorageController.Instance.InvitationHistory;
         var actualRewardDayCount = history.GetActualRewardDayCount();
 
         return actualRewardDayCount < Frequency; //check max daily rewarded times            

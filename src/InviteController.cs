@@ -26,7 +26,7 @@ public class InviteController : IGameUnit
     /// </summary>
     public void TryConnectFriend(Action callbackIsAddFriend)
     {
-        if (!MonoSingleton<GameController>.Instance.GetProgress().InvitingFriendConnected)
+        if (!GameController.Instance.GetProgress().InvitingFriendConnected)
         {
             _callbackFriendConnected = callbackIsAddFriend;
             GameServer.Instance.Invite.PostConnectRequest(ConnectFriendCallback);
@@ -56,7 +56,7 @@ public class InviteController : IGameUnit
         // An empty newIds list means every requested id was accepted. Only then is the count saved
         // at request time credited; otherwise nothing is granted.
         if (connectFriendResponse.newIds.Count == 0)
-            MonoSingleton<GameController>.Instance.AddFrendies(friendiesToAccept);
+            GameController.Instance.AddFrendies(friendiesToAccept);
         else
             Debug.LogError("something went wrong, list should be empty");
     }
@@ -74,7 +74,7 @@ public class InviteController : IGameUnit
 
     public void ConnectFBFriends(ConnectFriendResponse connectFriendResponse)
     {
-        List<FBFriend> fbFriends = MonoSingleton<SocialController>.Instance.FriendsPlatform.GetFriends();
+        List<FBFriend> fbFriends = SocialController.Instance.FriendsPlatform.GetFriends();
         // Only Facebook friends not already on the server list are sent. Except also drops
         // duplicate ids.
         List<string> idsToConnect = fbFriends.Select(x => x.FriendId).Except(connectFriendResponse.friends.Select(x => x.fbid)).ToList();
@@ -115,7 +115,7 @@ public class InviteController : IGameUnit
         }
         else
         {
-            MonoSingleton<GameController>.Instance.UpdateFriendies();
+            GameController.Instance.UpdateFriendies();
         }
     }
 
@@ -156,9 +156,9 @@ public class InviteController : IGameUnit
 
     public void ShareLink()
     {
-        if (!MonoSingleton<SocialController>.Instance.IsShareAvailable(SocialShareType.InviteFriends))
+        if (!SocialController.Instance.IsShareAvailable(SocialShareType.InviteFriends))
             return;
-        MonoSingleton<SocialController>.Instance.ShareNative(SocialShareType.InviteFriends);
+        SocialController.Instance.ShareNative(SocialShareType.InviteFriends);
     }
 
     public void CopyInviteReferenceToClipboard()
@@ -178,7 +178,7 @@ public class InviteController : IGameUnit
         if (response.newIds != null && response.newIds.Count > 0)
         {
             // The flag is set before the callback so later events do not retry the connection.
-            MonoSingleton<GameController>.Instance.GetProgress().InvitingFriendConnected = true;
+            GameController.Instance.GetProgress().InvitingFriendConnected = true;
 
             _callbackFriendConnected();
         }

@@ -17,7 +17,7 @@ public class JournalController
 		{
 			if (_photos == null)
 			{
-				var progress = MonoSingleton<StorageController>.Instance.Progress;
+				var progress = StorageController.Instance.Progress;
 				_photos = new List<HistoricalPhoto>();
 				foreach (var info in ResourceManager.GetJournalSettings().historicalPhotos)
 				{
@@ -49,11 +49,11 @@ public class JournalController
 	{
 		fragment.Unlocked = true;
 		var photo = Photos.First(p => p.fragments.Contains(fragment));
-		var progress = MonoSingleton<StorageController>.Instance.Progress;
+		var progress = StorageController.Instance.Progress;
 		long frags;
 		progress.HistoricalPhotos.TryGetValue(photo.Id, out frags);
 		progress.HistoricalPhotos[photo.Id] = frags | (1L << fragment.Id);
 		progress.AddUInotificationFlags(UINotificationsFlags.NewHistoricalPhoto);
-		MonoSingleton<StorageController>.Instance.SaveAll();
+		StorageController.Instance.SaveAll();
 	}
 }

@@ -14,7 +14,7 @@ public class KeysReward : BaseReward
 
     public override void ReceiveReward(RecieveRewardData recieveData = default(RecieveRewardData))
     {
-        MonoSingleton<GameController>.Instance.AddKeys(GetAmount(), recieveData.ignoreSave, !recieveData.dontRefreshUI);
+        GameController.Instance.AddKeys(GetAmount(), recieveData.ignoreSave, !recieveData.dontRefreshUI);
     }
 
     public override string GetAnalyticsName()

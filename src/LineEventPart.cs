@@ -87,12 +87,12 @@ public class LineEventPart : EventPart
 
         _pendingReward.rewardsList.ReceiveAllRewards();
 
-        if (MonoSingleton<AnalyticsController>.HasInstance)
+        if (AnalyticsController.HasInstance)
         {
             // _sourceId is a format string; {0} receives the one-based pack index, e.g. index 2
             // gives 3.
             var sourceStr = string.Format(_sourceId, _pendingReward.index + 1);
-            MonoSingleton<AnalyticsController>.Instance.TrackReward(_pendingReward.rewardsList, sourceStr, "events");
+            AnalyticsController.Instance.TrackReward(_pendingReward.rewardsList, sourceStr, "events");
         }
 
         _pendingReward = null;

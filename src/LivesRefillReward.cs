@@ -14,7 +14,7 @@ public class LivesRefillReward : BaseReward
 
 	public override void ReceiveReward(RecieveRewardData recieveData = default(RecieveRewardData))
 	{
-		MonoSingleton<GameController>.Instance.RefillHearts();
+		GameController.Instance.RefillHearts();
 	}
 
     public override string GetUIPrefabName()

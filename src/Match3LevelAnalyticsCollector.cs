@@ -48,12 +48,12 @@ public class Match3LevelAnalyticsCollector
     public Match3LevelAnalyticsCollector(LevelLogic levelLogic)
 	{
 		_levelLogic = levelLogic;
-		_sequenceMode = MonoSingleton<LevelLoadController>.Instance.SequenceMode;
+		_sequenceMode = LevelLoadController.Instance.SequenceMode;
 		_enabled = true;
 		_challengeId = AnalyticsUtils.GetChallengeId();
 		_m3LevelId = _levelLogic.CurrLevelId;
 		// Daily challenge levels always report a losing streak of 0.
-		_losingStreak = MonoSingleton<LevelLoadController>.Instance.SequenceMode == LevelSequenceMod.DailyChallangeMode ? 0 : MonoSingleton<StorageController>.Instance.Progress.LosingStreak;
+		_losingStreak = LevelLoadController.Instance.SequenceMode == LevelSequenceMod.DailyChallangeMode ? 0 : StorageController.Instance.Progress.LosingStreak;
 	}
 
 	/// <summary>
@@ -76,7 +76,7 @@ public class Match3LevelAnalyticsCollector
 
 		// Mechanics
 		MechanicsCollector mechCollector = new MechanicsCollector();
-		mechCollector.CollectMechanics(MonoSingleton<FieldAssistant>.Instance.fieldData);
+		mechCollector.CollectMechanics(FieldAssistant.Instance.fieldData);
 		_mechString = mechCollector.MechanicsToString();
 
 		CollectLevelLogic collectLogic = _levelLogic as CollectLevelLogic;
@@ -118,9 +118,9 @@ public class Match3LevelAnalyticsCollector
 		// Counted before the analytics check so tries stay correct even when nothing is tracked.
 		_turnsRefillCount++;
 
-		if (_enabled && MonoSingleton<AnalyticsController>.HasInstance)
+		if (_enabled && AnalyticsController.HasInstance)
 		{
-			MonoSingleton<AnalyticsController>.Instance.TrackUseTurnsRefill(deal.PackageIndex, deal.price);
+			AnalyticsController.Instance.TrackUseTurnsRefill(deal.PackageIndex, deal.price);
 			_refillCount++;
 			_movesAdded += deal.moves;
 			_timeAdded += deal.time;
@@ -134,9 +134,9 @@ public class Match3LevelAnalyticsCollector
 	{
 		_returnLizardCount++;
 
-		if (_enabled && MonoSingleton<AnalyticsController>.HasInstance)
+		if (_enabled && AnalyticsController.HasInstance)
 		{
-			MonoSingleton<AnalyticsController>.Instance.TrackUseReturnLizard(price);
+			AnalyticsController.Instance.TrackUseReturnLizard(price);
 			_coinsSpent += price;
 			_coinsSpentConverted += price;
 		}
@@ -144,15 +144,15 @@ public class Match3LevelAnalyticsCollector
 
 	public void OnUseBooster(BoosterType type)
 	{
-		if (_enabled && MonoSingleton<AnalyticsController>.HasInstance)
+		if (_enabled && AnalyticsController.HasInstance)
 		{
 			_boostersUsed++;
 
-			MonoSingleton<AnalyticsController>.Instance.TrackUsePowerUp(
+			AnalyticsController.Instance.TrackUsePowerUp(
 				_m3LevelId, 
 				type, 
-				MonoSingleton<GameController>.Instance.GetBoosterCount(type) + 1,
-				MonoSingleton<LevelLoadController>.Instance.SequenceMode == LevelSequenceMod.DailyChallangeMode);
+				GameController.Instance.GetBoosterCount(type) + 1,
+				LevelLoadController.Instance.SequenceMode == LevelSequenceMod.DailyChallangeMode);
 
 			if (_boostsUsage.ContainsKey(type))
 			{
@@ -196,15 +196,15 @@ public class Match3LevelAnalyticsCollector
     public void OnTutorStepSeen(FUEMechanic mechanic, int index)
 	{
 		_isTutorial = true;
-        if (MonoSingleton<AnalyticsController>.HasInstance)
-            MonoSingleton<AnalyticsController>.Instance.SendMatch3FUE(mechanic.name, index, false);
+        if (AnalyticsController.HasInstance)
+            AnalyticsController.Instance.SendMatch3FUE(mechanic.name, index, false);
 	}
 
 	public void OnTutorStepDone(FUEMechanic mechanic, int index)
 	{
-        if (MonoSingleton<AnalyticsController>.HasInstance)
+        if (AnalyticsController.HasInstance)
         {
-            MonoSingleton<AnalyticsController>.Instance.SendMatch3FUE(mechanic.name, index, true);
+            AnalyticsController.Instance.SendMatch3FUE(mechanic.name, index, true);
 
             // tournamentSteps is indexed by the same step index, so when present it must be at
             // least as long as the steps.
@@ -212,7 +212,7 @@ public class Match3LevelAnalyticsCollector
             {
                 int sequence = mechanic.tournamentSteps[index];
                 if (sequence > 0)
-                    MonoSingleton<AnalyticsController>.Instance.TrackTournamentTutorialSequence(sequence);
+                    AnalyticsController.Instance.TrackTournamentTutorialSequence(sequence);
             }
         }
     }
@@ -229,15 +229,15 @@ public class Match3LevelAnalyticsCollector
     {
         if(!string.IsNullOrEmpty(_fueKey))
         {
-            if (MonoSingleton<AnalyticsController>.HasInstance)
-                MonoSingleton<AnalyticsController>.Instance.SendMoveAfterMatch3FUE(_fueKey);
+            if (AnalyticsController.HasInstance)
+                AnalyticsController.Instance.SendMoveAfterMatch3FUE(_fueKey);
             _fueKey = null;
         }
     }
 
     private void UpdateDepositsCount()
 	{
-		var iapHistory = MonoSingleton<StorageController>.Instance.IAPHistory;
+		var iapHistory = StorageController.Instance.IAPHistory;
 		_depositsCount = iapHistory.DepositsBeforeLevel;
 		_newDepositor = iapHistory.NewDepositBeforeLevel;
 		_gross = iapHistory.GrossBeforeLevel;
@@ -248,16 +248,16 @@ public class Match3LevelAnalyticsCollector
 
 	private void UpdateAdsViewCount()
 	{
-		var adsController = MonoSingleton<GameController>.Instance.Ads;
+		var adsController = GameController.Instance.Ads;
 		_rewardedVideoViews = adsController.AdViewForLivesBeforeLevel ? 1 : 0;
 		adsController.AdViewForLivesBeforeLevel = false;
 	}
 
 	private void TrackLevelStart()
 	{
-		if (_enabled && MonoSingleton<AnalyticsController>.HasInstance)
+		if (_enabled && AnalyticsController.HasInstance)
 		{
-            MonoSingleton<AnalyticsController>.Instance.TrackLevelStart(this._m3LevelId, GetLevelStartAnalyticsData(), _levelLogic.ABLevelData);
+            AnalyticsController.Instance.TrackLevelStart(this._m3LevelId, GetLevelStartAnalyticsData(), _levelLogic.ABLevelData);
 		}
 	}
 
@@ -326,7 +326,7 @@ public class Match3LevelAnalyticsCollector
 
 	private float GetIncompletedCoefForColorBlocks()
 	{
-		var blocks = MonoSingleton<FieldAssistant>.Instance.GetChips<ColorBlock>();
+		var blocks = FieldAssistant.Instance.GetChips<ColorBlock>();
 
 		if (blocks != null && blocks.Count > 0)
 			return blocks.Sum(x => x.GetLevel <= 0 ? 0f : AnalyticsConstants.GetStatsMissingColorBlock(x.GetLevel));
@@ -363,7 +363,7 @@ public class Match3LevelAnalyticsCollector
 	private LevelStartAnalyticsData GetLevelStartAnalyticsData()
 	{
 		var data = new LevelStartAnalyticsData();
-		data.levelVersion = MonoSingleton<LevelLoadController>.Instance.currLevelBalance == null ? 0 : MonoSingleton<LevelLoadController>.Instance.currLevelBalance.level_version;
+		data.levelVersion = LevelLoadController.Instance.currLevelBalance == null ? 0 : LevelLoadController.Instance.currLevelBalance.level_version;
 		data.boostUsage = _boostsUsage;
 		data.challengeId = _challengeId;
 		data.sequenceMode = _sequenceMode;
@@ -373,13 +373,13 @@ public class Match3LevelAnalyticsCollector
 	private LevelEndAnalyticsData GetLevelEndAnalyticsData(bool success)
 	{
 		var data = new LevelEndAnalyticsData();
-		data.levelVersion = MonoSingleton<LevelLoadController>.Instance.currLevelBalance == null ? 0 : MonoSingleton<LevelLoadController>.Instance.currLevelBalance.level_version;
-		data.levelDate = DateTimeUtils.ParseIntDate(MonoSingleton<LevelLoadController>.Instance.currLevelBalance == null ? 0 : MonoSingleton<LevelLoadController>.Instance.currLevelBalance.levelDate);
+		data.levelVersion = LevelLoadController.Instance.currLevelBalance == null ? 0 : LevelLoadController.Instance.currLevelBalance.level_version;
+		data.levelDate = DateTimeUtils.ParseIntDate(LevelLoadController.Instance.currLevelBalance == null ? 0 : LevelLoadController.Instance.currLevelBalance.levelDate);
 		data.isTutorial = _isTutorial;
 		data.challengeId = _challengeId;
 		if (data.IsChallengeLevel())
 		{
-			var challenge = MonoSingleton<GameController>.Instance.DailyChallenges.GetDailyChallengeById(data.challengeId);
+			var challenge = GameController.Instance.DailyChallenges.GetDailyChallengeById(data.challengeId);
 			data.challengeCompleted = success && challenge.IsLastLevel(_m3LevelId);
 		}
 		if (_collectData != null)
@@ -411,12 +411,12 @@ public class Match3LevelAnalyticsCollector
 		data.boostersUsed = _boostersUsed;
 		data.boostUsage = _boostsUsage;
 		data.boostBought = new Dictionary<BoosterType, int>();
-		foreach (var boughtBooster in MonoSingleton<GameController>.Instance.GameResources.GetBoughtBoosters())
+		foreach (var boughtBooster in GameController.Instance.GameResources.GetBoughtBoosters())
 		{
 			data.boostBought.Add(boughtBooster.Key, boughtBooster.Value);
 		}
 		// Bought boosters are copied and then cleared, so they are reported only once.
-		MonoSingleton<GameController>.Instance.GameResources.ClearBoughtBoosters();
+		GameController.Instance.GameResources.ClearBoughtBoosters();
 		data.refillCount = _refillCount;
 		data.coinsSpent = _coinsSpent;
 		data.coinsSpentConverted = _coinsSpentConverted;
@@ -436,13 +436,13 @@ public class Match3LevelAnalyticsCollector
 		data.isSuccess = success;
 
         data.balance = new BalanceParams();
-        data.balance.FillParams(MonoSingleton<StorageController>.Instance.SavesData);
+        data.balance.FillParams(StorageController.Instance.SavesData);
 
         data.dailyGroupId = GetTournamentIdByType(M3Tournaments.M3TournamentType.Day);
         data.weeklyGroupId = GetTournamentIdByType(M3Tournaments.M3TournamentType.Week);
         data.monthlyGroupId = GetTournamentIdByType(M3Tournaments.M3TournamentType.Month);
 
-        foreach (var fruitData in MonoSingleton<LevelLoadController>.Instance.currFieldData.fruits)
+        foreach (var fruitData in LevelLoadController.Instance.currFieldData.fruits)
         {
             if (!data.ratios.ContainsKey(fruitData.num))
                 data.ratios.Add(fruitData.num, 0);
@@ -452,7 +452,7 @@ public class Match3LevelAnalyticsCollector
 		data.isTimerSession = _levelLogic.IsTimerSession;
 		if (data.isTimerSession)
 		{
-			data.timeTotal = MonoSingleton<LevelLoadController>.Instance.currLevelBalance == null ? 0 : MonoSingleton<LevelLoadController>.Instance.currLevelBalance.time;
+			data.timeTotal = LevelLoadController.Instance.currLevelBalance == null ? 0 : LevelLoadController.Instance.currLevelBalance.time;
 			int timeLeft = (int)Mathf.Max(_levelLogic.TimeLeft, 0f);
 			// Without added time, spent is total minus left, e.g. 60 total and 15 left gives 45;
 			// with added time the base time is all spent and the rest comes from the extra, e.g.
@@ -469,7 +469,7 @@ public class Match3LevelAnalyticsCollector
 		}
 		else 
 		{
-			data.movesTotal = MonoSingleton<LevelLoadController>.Instance.currLevelBalance == null ? 0 : MonoSingleton<LevelLoadController>.Instance.currLevelBalance.steps;
+			data.movesTotal = LevelLoadController.Instance.currLevelBalance == null ? 0 : LevelLoadController.Instance.currLevelBalance.steps;
 			// Same split for moves: 30 total, 4 left gives 26 spent; with 5 added and 2 left, all
 			// 30 plus 3 extra are spent.
 			if (_movesAdded == 0) 
@@ -487,7 +487,7 @@ public class Match3LevelAnalyticsCollector
 
     private string GetTournamentIdByType(M3Tournaments.M3TournamentType type)
     {
-        var tournament = MonoSingleton<GameController>.Instance.M3Tournaments.GetTournamentByType(type);
+        var tournament = GameController.Instance.M3Tournaments.GetTournamentByType(type);
         if (tournament != null && !tournament.IsExpired)
             return tournament.Id;
         return null;
@@ -495,21 +495,21 @@ public class Match3LevelAnalyticsCollector
 
     private void TrackLevelCompleted()
 	{
-		if (_enabled && MonoSingleton<AnalyticsController>.HasInstance)
+		if (_enabled && AnalyticsController.HasInstance)
 		{
             var levelEndAnalytics = GetLevelEndAnalyticsData(true);
-			MonoSingleton<AnalyticsController>.Instance.TrackLevelCompleted(_m3LevelId, levelEndAnalytics, _levelLogic.ABLevelData);
+			AnalyticsController.Instance.TrackLevelCompleted(_m3LevelId, levelEndAnalytics, _levelLogic.ABLevelData);
 
             // The tournament score event is sent only on a win that earned points and when score
             // data exists.
             if(_levelLogic.TournamentPoints > 0)
             {
-                var tournaments = MonoSingleton<GameController>.Instance.M3Tournaments;
+                var tournaments = GameController.Instance.M3Tournaments;
                 var scoreData = tournaments.GetTournamnetScoreData();
                 if (!(scoreData is null))
                 {
                     scoreData.scoreReceived = _levelLogic.TournamentPoints;
-                    MonoSingleton<AnalyticsController>.Instance.TrackTournamentScore(_m3LevelId, levelEndAnalytics, _levelLogic.ABLevelData, scoreData);
+                    AnalyticsController.Instance.TrackTournamentScore(_m3LevelId, levelEndAnalytics, _levelLogic.ABLevelData, scoreData);
                 }
             }
         }
@@ -517,10 +517,10 @@ public class Match3LevelAnalyticsCollector
 
 	private void TrackLevelFailed()
 	{
-		if (_enabled && MonoSingleton<AnalyticsController>.HasInstance)
+		if (_enabled && AnalyticsController.HasInstance)
 		{
             var levelEndAnalytics = GetLevelEndAnalyticsData(false);
-            MonoSingleton<AnalyticsController>.Instance.TrackLevelFailed(_m3LevelId, levelEndAnalytics, _levelLogic.ABLevelData);
+            AnalyticsController.Instance.TrackLevelFailed(_m3LevelId, levelEndAnalytics, _levelLogic.ABLevelData);
         }
 	}
 }

@@ -34,9 +34,9 @@ public class MemoryWarningHandler : MonoBehaviour
         // with no users.
         GC.Collect();
         Resources.UnloadUnusedAssets();
-        if (MonoSingleton<AnalyticsController>.HasInstance)
+        if (AnalyticsController.HasInstance)
         {
-            MonoSingleton<AnalyticsController>.Instance.TrackMemoryWarningReceived();
+            AnalyticsController.Instance.TrackMemoryWarningReceived();
         }
     }
 }

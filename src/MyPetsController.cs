@@ -9,7 +9,7 @@ public class MyPetsController
 	public void UnlockPetAndCreateCharacter(AnimalCollectionElement pet, bool silent)
 	{
 		pet.Locked = false;
-		MonoSingleton<GameController>.Instance.Characters.CreateCharacter(pet.Id);
+		GameController.Instance.Characters.CreateCharacter(pet.Id);
 		if (!silent && UIMainController.HasInstance())
 		{
 			UIMainController.Instance.NotifyActiveWindows(new UIEventsArgs() { eventType = UIEventType.MagicBoxUpdated });
@@ -21,12 +21,12 @@ public class MyPetsController
 	/// </summary>
 	public void UnlockDefaultSkin(AnimalCollectionElement pet)
 	{
-		var skin = MonoSingleton<GameController>.Instance.MagicBox.GetPetSkinById(pet.DefaultSkinId);
+		var skin = GameController.Instance.MagicBox.GetPetSkinById(pet.DefaultSkinId);
 		if (skin != null)
 		{
 			skin.Locked = false;
 		}
-		var character = MonoSingleton<GameController>.Instance.Characters.GetCharacterByName(pet.Id);
+		var character = GameController.Instance.Characters.GetCharacterByName(pet.Id);
 		if (character != null && !string.IsNullOrEmpty(pet.DefaultSkinId))
 		{
 			character.SetCharacterSkin(pet.DefaultSkinId);

@@ -8,7 +8,7 @@ public class MyShopController
 {
 	public void UnlockLotSilent(string lotId)
 	{
-		var lot = MonoSingleton<GameController>.Instance.MagicBox.GetShopElementById(lotId);
+		var lot = GameController.Instance.MagicBox.GetShopElementById(lotId);
 		if (lot == null)
 		{
 			Debug.LogErrorFormat("Shop Element with id {0} has not been found", lotId);
@@ -20,7 +20,7 @@ public class MyShopController
 	public void UnlockLotComplete(string lotId)
 	{
 		UnlockLotSilent(lotId);
-		MonoSingleton<GameController>.Instance.GetProgress().AddUInotificationFlags(UINotificationsFlags.NewShopItem);
+		GameController.Instance.GetProgress().AddUInotificationFlags(UINotificationsFlags.NewShopItem);
 		if (UIMainController.HasInstance())
 		{
 			UIMainController.Instance.NotifyActiveWindows(new UIEventsArgs() { eventType = UIEventType.UINotificationsUpdated });

@@ -8,12 +8,12 @@ public class NotifyMeReminder : ReminderEventItem
 {
     public override bool CheckForReminder()
     {
-        if (!MonoSingleton<RemoteNotifications>.Instance.IsConfigurationRequired())
+        if (!RemoteNotifications.Instance.IsConfigurationRequired())
         {
             return false;
         }
 
-        int level = MonoSingleton<StorageController>.Instance.Progress.Match3Level;
+        int level = StorageController.Instance.Progress.Match3Level;
         return level >= _minLevel;
     }
 
@@ -27,7 +27,7 @@ public class NotifyMeReminder : ReminderEventItem
 
     public override void OnIconClick()
     {
-        var gameController = MonoSingleton<GameController>.Instance;
+        var gameController = GameController.Instance;
 
         gameController.GardenSceneGameEventsQueue.Enqueue(new ShowPopupGameEvent<UISimplePopupWindow>(
             "AskForPushes",
@@ -42,6 +42,6 @@ public class NotifyMeReminder : ReminderEventItem
 
     void OnPushesPopupCallback(PopupCallbackParameters obj)
     {
-        MonoSingleton<RemoteNotifications>.Instance.OnPushesPopupCallback(obj);
+        RemoteNotifications.Instance.OnPushesPopupCallback(obj);
     }
 }

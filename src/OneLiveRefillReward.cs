@@ -19,7 +19,7 @@ public class OneLiveRefillReward : BaseReward
 
 	public override void ReceiveReward(RecieveRewardData recieveData = default(RecieveRewardData))
 	{
-		MonoSingleton<GameController>.Instance.AddHearts(GetAmount());
+		GameController.Instance.AddHearts(GetAmount());
 	}
 
     public override string GetAnalyticsName()

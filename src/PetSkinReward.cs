@@ -17,23 +17,23 @@ public class PetSkinReward : BaseReward
     /// </summary>
     public override bool IsReceivableFromRoulette()
     {
-        var characterById = MonoSingleton<GameController>.Instance.Characters.GetCharacterByName(_petName);
+        var characterById = GameController.Instance.Characters.GetCharacterByName(_petName);
         if (characterById == null)
         {
             return false;
         }
-        var petSkinById = MonoSingleton<GameController>.Instance.MagicBox.GetPetSkinById(_skinId);
+        var petSkinById = GameController.Instance.MagicBox.GetPetSkinById(_skinId);
         return petSkinById != null && petSkinById.Locked;
     }
 
     public override void ReceiveReward(RecieveRewardData recieveData = default(RecieveRewardData))
     {
-        var petSkinById = MonoSingleton<GameController>.Instance.MagicBox.GetPetSkinById(_skinId);
+        var petSkinById = GameController.Instance.MagicBox.GetPetSkinById(_skinId);
         if (petSkinById != null)
         {
             petSkinById.Locked = false;
             // The skin is put on the pet only once the player has the pet.
-            var characterById = MonoSingleton<GameController>.Instance.Characters.GetCharacterByName(_petName);
+            var characterById = GameController.Instance.Characters.GetCharacterByName(_petName);
             if (characterById != null)
                 characterById.SetCharacterSkin(_skinId);
         }
