@@ -11,8 +11,8 @@ public abstract class BaseReward
     public BaseReward() : this(0, RewardType.Coins) { }
     public BaseReward(int amount, RewardType rewardType)
     {
-        this._amount = amount;
-        this._rewardType = rewardType;
+        _amount = amount;
+        _rewardType = rewardType;
     }
 
     public override string ToString()
@@ -22,12 +22,12 @@ public abstract class BaseReward
 
     public int GetAmount()
     {
-        return this._amount;
+        return _amount;
     }
 
     public RewardType GetRewardType()
     {
-        return this._rewardType;
+        return _rewardType;
     }
 
     public virtual int GetCoinsValue()

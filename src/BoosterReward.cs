@@ -12,7 +12,7 @@ public class BoosterReward : BaseReward
 
     public BoosterType GetBoosterType()
     {
-        return this._boosterType;
+        return _boosterType;
     }
 
     public override string ToString()
@@ -27,12 +27,12 @@ public class BoosterReward : BaseReward
 
     public override string GetUIPrefabName()
     {
-        return this._boosterType.ToString().ToLower();
+        return _boosterType.ToString().ToLower();
     }
 
     public override string GetUIPrefabNameSpecialOffers()
     {
-        return "booster_" + this._boosterType.ToString().ToLower();
+        return "booster_" + _boosterType.ToString().ToLower();
     }
 
     public override int GetCoinsValue()

@@ -15,14 +15,14 @@ public class CombinedSpecialOffer : SpecialOffer
         base.InitByJSON(json);
 
         JSONArray jsonArray = json["group"].AsArray;
-        this.miniPacks = new SpecialOfferMiniPack[jsonArray.Count];
+        miniPacks = new SpecialOfferMiniPack[jsonArray.Count];
 
         for (int i = 0; i < jsonArray.Count; i++)
         {
             JSONNode json2 = jsonArray[i];
             var miniPack = SpecialOfferMiniPack.CreateSpecialOfferByJSON(json2, this);
-            this.miniPacks[i] = miniPack;
-            this.miniPacks[i].Id = string.Format("{0}_{1}", this.Id, i);
+            miniPacks[i] = miniPack;
+            miniPacks[i].Id = string.Format("{0}_{1}", Id, i);
         }
     }
 

@@ -18,25 +18,25 @@ public class GameSpecialOffer : SpecialOffer
 
         // A missing price parses to 0, since Convert.ToInt32 returns 0 for a null string. Text
         // that is not a number throws.
-        this.PreviousPrice = Convert.ToInt32((string)json["previousPrice"]);
-        this.Price = Convert.ToInt32((string)json["price"]);
+        PreviousPrice = Convert.ToInt32((string)json["previousPrice"]);
+        Price = Convert.ToInt32((string)json["price"]);
     }
 
     public override string GetLocalizedOldPriceText()
     {
-        return this.PreviousPrice.ToString();
+        return PreviousPrice.ToString();
     }
 
     public override string GetLocalizedNewPriceText()
     {
-        return this.Price.ToString();
+        return Price.ToString();
     }
 
     public override void Use()
     {
-        if (GameController.Instance.TrySpendCoins(this.Price, false))
+        if (GameController.Instance.TrySpendCoins(Price, false))
         {
-            this.RewardsList.ReceiveAllRewards(RewardSourceType.Default);
+            RewardsList.ReceiveAllRewards(RewardSourceType.Default);
             // Saves at once so the purchase and its rewards stay in the save.
             StorageController.Instance.SaveAll(false);
 

@@ -257,7 +257,7 @@ public class Match3LevelAnalyticsCollector
 	{
 		if (_enabled && AnalyticsController.HasInstance)
 		{
-            AnalyticsController.Instance.TrackLevelStart(this._m3LevelId, GetLevelStartAnalyticsData(), _levelLogic.ABLevelData);
+            AnalyticsController.Instance.TrackLevelStart(_m3LevelId, GetLevelStartAnalyticsData(), _levelLogic.ABLevelData);
 		}
 	}
 

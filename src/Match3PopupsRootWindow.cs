@@ -7,6 +7,6 @@ public class Match3PopupsRootWindow : UIBaseWindow
   protected override void CreateWindow()
   {
     base.CreateWindow();
-    this.transform.SetAsFirstSibling();
+    transform.SetAsFirstSibling();
   }
 }
