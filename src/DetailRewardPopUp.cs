@@ -17,22 +17,22 @@ public class DetailRewardPopUp : UIBaseWindow
   private void Update()
   {
     // Any click while the bubble is enabled closes it.
-    if (this.CurrentState != UIElementState.Enabled || !Input.GetMouseButtonDown(0))
+    if (CurrentState != UIElementState.Enabled || !Input.GetMouseButtonDown(0))
       return;
-    this.CloseWindow();
+    CloseWindow();
   }
 
   public override void OpenWindow()
   {
     base.OpenWindow();
-    this.BringToTheForeground();
+    BringToTheForeground();
   }
 
   public override void CloseWindow()
   {
     base.CloseWindow();
-    foreach (Transform transform in this.rewardsRoot)
-      Object.Destroy((Object) transform.gameObject);
+    foreach (Transform child in rewardsRoot)
+      Object.Destroy(child.gameObject);
   }
 
   public void SetData(M3TournamentReward m3Reward, RectTransform butRect)
@@ -43,25 +43,25 @@ public class DetailRewardPopUp : UIBaseWindow
     BaseReward[] rewards = new BaseReward[m3Reward.rewards.Length];
     for (int index = 0; index < m3Reward.rewards.Length; ++index)
       rewards[index] = BaseReward.CreateRewardByRewardData(m3Reward.rewards[index]);
-    this.SetData(rewards, butRect);
+    SetData(rewards, butRect);
   }
 
   public void SetData(BaseReward[] rewards, RectTransform butRect)
   {
-    Vector3 localPosition = this.centerBg.InverseTransformPoint(butRect.position);
-    this.bg.localPosition = new Vector3(localPosition.x, localPosition.y, 0.0f);
+    Vector3 localPosition = centerBg.InverseTransformPoint(butRect.position);
+    bg.localPosition = new Vector3(localPosition.x, localPosition.y, 0.0f);
     // Width grows linearly: for example, with a base width of 40 and an element width of 100,
     // three rewards give 340.
-    this.bg.SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, this._nullWidth + this._elementWidth * (float) rewards.Length);
-    for (int index = 0; index < ((Transform) this.rewardsRoot).childCount; ++index)
-      Object.Destroy((Object) ((Component) ((Transform) this.rewardsRoot).GetChild(index)).gameObject);
+    bg.SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, _nullWidth + _elementWidth * rewards.Length);
+    for (int index = 0; index < rewardsRoot.childCount; ++index)
+      Object.Destroy(rewardsRoot.GetChild(index).gameObject);
     for (int index = 0; index < rewards.Length; ++index)
     {
       BaseReward reward = rewards[index];
       GameObject resource = ResourceManager.GetResource<GameObject>("RewardPrefabs", reward.GetUIPrefabName());
       // Rewards without a prefab are skipped, but the bubble width still counts them.
-      if ((Object) resource != (Object) null)
-        Object.Instantiate<GameObject>(resource, (Transform) this.rewardsRoot, false).GetComponent<UIRewardItem>().SetReward(reward, true);
+      if (resource != null)
+        Object.Instantiate<GameObject>(resource, rewardsRoot, false).GetComponent<UIRewardItem>().SetReward(reward, true);
     }
   }
 }
