@@ -160,8 +160,8 @@ public class HUDController : MonoSingleton<HUDController>
         var controller = GameController.Instance;
         // When CanSubstractHeart is false, hearts are unlimited: the count is blanked, the
         // infinity image is shown, and the timer counts down the unlimited period.
-        var busy = controller.CanSubstractHeart();
-        if (busy)
+        var canSubstractHeart = controller.CanSubstractHeart();
+        if (canSubstractHeart)
         {
             heartsCountTextElement.text = controller.GetHearts().ToString();
             if (!controller.IsHeartsLimitReached())
@@ -182,7 +182,7 @@ public class HUDController : MonoSingleton<HUDController>
 
         if (_infinityHeartImg != null)
         {
-            _infinityHeartImg.SetActive(!busy);
+            _infinityHeartImg.SetActive(!canSubstractHeart);
         }
     }
 
@@ -497,7 +497,7 @@ public class HUDController : MonoSingleton<HUDController>
         // The info button is shown only when the level has mechanics to explain. Disabling only
         // makes it non-interactable, so it stays visible.
         if (window &&
-            (window as UIMatch3FUEAnimationWindow).GetLevelMechanicsCountToShow() > 0)
+            window.GetLevelMechanicsCountToShow() > 0)
         {
             if (status)
             {
@@ -532,15 +532,15 @@ public class HUDController : MonoSingleton<HUDController>
 
     public void ShowExplosionChainPopup(Vector3 pos, int length)
     {
-        var obj = Instantiate(ExplosionChainPopup, UIMainController.Instance.windowsRoot, false);
-        var com = obj.GetComponent<UIExplosionChainPopupTween>();
+        var popup = Instantiate(ExplosionChainPopup, UIMainController.Instance.windowsRoot, false);
+        var tween = popup.GetComponent<UIExplosionChainPopupTween>();
         pos.z = 0f;
         // Converts a world position to screen space through the UI camera. z is zeroed first, so
         // depth does not affect the result.
         pos = UIMainController.Instance.GetUICamera().WorldToScreenPoint(pos);
-        com.pos = pos;
-        com.length = length;
-        com.ShowElement();
+        tween.pos = pos;
+        tween.length = length;
+        tween.ShowElement();
     }
 
     #region state machine methods
@@ -594,12 +594,12 @@ public class HUDController : MonoSingleton<HUDController>
 
     public void ShowAlice(bool happy, bool eventVisible = false)
     {
-        (UIMainController.Instance.GetWindow<UIMatch3AliceWindow>("Match3Alice") as UIMatch3AliceWindow).ShowAlice(happy, eventVisible);
+        UIMainController.Instance.GetWindow<UIMatch3AliceWindow>("Match3Alice").ShowAlice(happy, eventVisible);
     }
 
     public void HideAlice(bool happy)
     {
-        (UIMainController.Instance.GetWindow<UIMatch3AliceWindow>("Match3Alice") as UIMatch3AliceWindow).HideAlice(happy);
+        UIMainController.Instance.GetWindow<UIMatch3AliceWindow>("Match3Alice").HideAlice(happy);
     }
 
     public void BringAliceToTheForeground()
