@@ -50,10 +50,9 @@ public class AppsFlyerAnalytics : MonoBehaviour
 		{
 			return;
 		}
-		Dictionary<string, string> dictionary = new Dictionary<string, string>();
-		dictionary.Add("af_level", level.ToString());
-		Dictionary<string, string> dictionary2 = dictionary;
-		AppsFlyer.trackRichEvent("af_level_achieved", dictionary2);
+		Dictionary<string, string> eventValues = new Dictionary<string, string>();
+		eventValues.Add("af_level", level.ToString());
+		AppsFlyer.trackRichEvent("af_level_achieved", eventValues);
 	}
 
 	/// <summary>
@@ -66,7 +65,7 @@ public class AppsFlyerAnalytics : MonoBehaviour
 		{
 			return;
 		}
-		Dictionary<string, string> dictionary = new Dictionary<string, string>
+		Dictionary<string, string> eventValues = new Dictionary<string, string>
 		{
 			{
 				"af_revenue",
@@ -85,21 +84,20 @@ public class AppsFlyerAnalytics : MonoBehaviour
 				"1"
 			}
 		};
-		Dictionary<string, string> dictionary2 = dictionary;
 		GoogleReceipt googleReceipt = GetGoogleReceipt(product);
 		// A receipt that fails to parse, or a test purchase, sends nothing at all rather than an
 		// unvalidated event.
 		if (googleReceipt != null && !googleReceipt.IsTestPurchase())
 		{
-			dictionary2.Add("af_validated", "true");
-			dictionary2.Add("af_receipt_id", googleReceipt.TransactionId);
-			dictionary2.Add("af_order_id", googleReceipt.OrderId);
+			eventValues.Add("af_validated", "true");
+			eventValues.Add("af_receipt_id", googleReceipt.TransactionId);
+			eventValues.Add("af_order_id", googleReceipt.OrderId);
 		}
 		else
 		{
 			return;
 		}
-		AppsFlyer.trackRichEvent("af_purchase", dictionary2);
+		AppsFlyer.trackRichEvent("af_purchase", eventValues);
 	}
 
 	public void TrackCustomEvent(string eventName, string eventValue)
@@ -132,13 +130,13 @@ public class AppsFlyerAnalytics : MonoBehaviour
 
 	private string GetAndroidId()
 	{
-		AndroidJavaClass androidJavaClass = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-		AndroidJavaObject androidJavaObject = androidJavaClass.GetStatic<AndroidJavaObject>("currentActivity");
-		AndroidJavaObject androidJavaObject2 = androidJavaObject.Call<AndroidJavaObject>("getContentResolver", new object[0]);
-		AndroidJavaClass androidJavaClass2 = new AndroidJavaClass("android.provider.Settings$Secure");
-		return androidJavaClass2.CallStatic<string>("getString", new object[2]
+		AndroidJavaClass unityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
+		AndroidJavaObject currentActivity = unityPlayer.GetStatic<AndroidJavaObject>("currentActivity");
+		AndroidJavaObject contentResolver = currentActivity.Call<AndroidJavaObject>("getContentResolver", new object[0]);
+		AndroidJavaClass settingsSecure = new AndroidJavaClass("android.provider.Settings$Secure");
+		return settingsSecure.CallStatic<string>("getString", new object[2]
 		{
-			androidJavaObject2,
+			contentResolver,
 			"android_id"
 		});
 	}
