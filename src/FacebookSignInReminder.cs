@@ -39,12 +39,12 @@ public class FacebookSignInReminder : ReminderEventItem
     /// </summary>
     public override void UpdateReminder()
     {
-        var progress = StorageController.Instance;
+        var storage = StorageController.Instance;
 
-        progress.Progress.LastLevelWithFacebookReminder = StorageController.Instance.Progress.Match3Level;
-        progress.Progress.FacebookReminderAttemtsCount += 1;
+        storage.Progress.LastLevelWithFacebookReminder = StorageController.Instance.Progress.Match3Level;
+        storage.Progress.FacebookReminderAttemtsCount += 1;
 
-        progress.SaveAll();
+        storage.SaveAll();
     }
 
     public override void OnIconClick()

@@ -8,16 +8,16 @@ public class FollowUsReminder : ReminderEventItem
     /// </summary>
     public override bool CheckForReminder()
     {
-        var progress = StorageController.Instance;
+        var storage = StorageController.Instance;
 
-        if (progress.Progress.EverClickFollowUs)
+        if (storage.Progress.EverClickFollowUs)
         {
             return false;
         }
 
         // Copied to locals. Persistence happens only in UpdateReminder.
-        int currAttempts = progress.Progress.FollowUsAttempts;
-        int currLast = progress.Progress.LastLevelWithFollowUs;
+        int currAttempts = storage.Progress.FollowUsAttempts;
+        int currLast = storage.Progress.LastLevelWithFollowUs;
 
         return CheckForReminder(ref currAttempts, ref currLast);
     }
@@ -27,12 +27,12 @@ public class FollowUsReminder : ReminderEventItem
     /// </summary>
     public override void UpdateReminder()
     {
-        var progress = StorageController.Instance;
+        var storage = StorageController.Instance;
 
-        progress.Progress.FollowUsAttempts += 1;
-        progress.Progress.LastLevelWithFollowUs = progress.Progress.Match3Level;
+        storage.Progress.FollowUsAttempts += 1;
+        storage.Progress.LastLevelWithFollowUs = storage.Progress.Match3Level;
 
-        progress.SaveAll();
+        storage.SaveAll();
     }
 
     public override void OnIconClick()
