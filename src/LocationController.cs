@@ -83,8 +83,8 @@ public class LocationController
         {
             if (_buildings.ContainsKey(go.buildingName))
             {
-                var plantation = _buildings[go.buildingName];
-                plantation.SetGameObject(go);
+                var building = _buildings[go.buildingName];
+                building.SetGameObject(go);
             }
         }
     }
@@ -168,22 +168,22 @@ public class LocationController
         if (ResourceManager.GetGeneralSettings().DebugMode)
             Debug.LogWarning("Location bundles - show loading screen");
 
-        var selected = UIMainController.Instance.GetWindow<UISceneLoadingScreen>("SceneLoadingScreen");
+        var loadingScreen = UIMainController.Instance.GetWindow<UISceneLoadingScreen>("SceneLoadingScreen");
         // The bundle loading window opens only when the scene loading screen is not already
         // showing; otherwise that screen is reused in Locations mode.
-        if (!selected.IsWindowVisible())
+        if (!loadingScreen.IsWindowVisible())
         {
             UIMainController.Instance.GetWindow("BundlesLoadingScreen").OpenWindow();
         }
         
-        selected.ChangeLoadingMode(UISceneLoadingScreen.LoadingMode.Locations);
+        loadingScreen.ChangeLoadingMode(UISceneLoadingScreen.LoadingMode.Locations);
     }
 	
     private void HideLoadingScreen()
     {
-        var selected = UIMainController.Instance.GetWindow<UISceneLoadingScreen>("SceneLoadingScreen");
+        var loadingScreen = UIMainController.Instance.GetWindow<UISceneLoadingScreen>("SceneLoadingScreen");
         // Closes whichever window ShowLoadingScreen relied on, then resets the mode.
-        if (!selected.IsWindowVisible())
+        if (!loadingScreen.IsWindowVisible())
         {
             UIMainController.Instance.GetWindow("BundlesLoadingScreen").CloseWindow();
         }
@@ -192,7 +192,7 @@ public class LocationController
             UIMainController.Instance.GetWindow<UISceneLoadingScreen>("SceneLoadingScreen").CloseWindow();
         }
 
-        selected.ChangeLoadingMode(UISceneLoadingScreen.LoadingMode.Default);
+        loadingScreen.ChangeLoadingMode(UISceneLoadingScreen.LoadingMode.Default);
     }
 	
     #endregion
@@ -204,15 +204,15 @@ public class LocationController
     public bool ReadConfig(string path)
     {
         // The path argument is ignored, and CONFIG_PATH is always read.
-        var localizationXml = AssetBundlesLoader.Instance.GetSettingsXMLAsset(null, CONFIG_PATH);
+        var configXml = AssetBundlesLoader.Instance.GetSettingsXMLAsset(null, CONFIG_PATH);
 
-        if (!localizationXml)
+        if (!configXml)
         {
             Debug.Log("Problem loading Location XML");
             return false;
         }
 
-        var stream = new MemoryStream(localizationXml.bytes);
+        var stream = new MemoryStream(configXml.bytes);
         var xmlReader = XmlReader.Create(stream);
         xmlReader.MoveToContent();
 
@@ -259,12 +259,12 @@ public class LocationController
         }
     }
 
-    public void ChangeLocationShadow(string locationName, bool side)
+    public void ChangeLocationShadow(string locationName, bool inShadow)
     {
         if (_locationShadows.ContainsKey(locationName))
         {
             // true fades the sprites to the shadow colour, and false restores them to white.
-            if (side)
+            if (inShadow)
             {
                 _locationShadows[locationName].ChangeSpritesColorInTime();
             }
