@@ -27,9 +27,9 @@ public class AnimalRoad : Substrate
 
         foreach (var item in Match3Engine.Utils.DirMap)
         {
-            int[] arr = item.Value;
-            Match3Engine.Slot s = MonoSingleton<Match3Engine.FieldAssistant>.Instance.GetSlot(slot.x + arr[0], slot.y + arr[1]);
-            _tile.Env[item.Key] = !s || !s.GetSubstrate<AnimalRoad>();
+            int[] offset = item.Value;
+            Match3Engine.Slot neighbour = Match3Engine.FieldAssistant.Instance.GetSlot(slot.x + offset[0], slot.y + offset[1]);
+            _tile.Env[item.Key] = !neighbour || !neighbour.GetSubstrate<AnimalRoad>();
         }
 
         _tile.UpdateState();
