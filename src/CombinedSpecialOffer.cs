@@ -19,8 +19,8 @@ public class CombinedSpecialOffer : SpecialOffer
 
         for (int i = 0; i < jsonArray.Count; i++)
         {
-            JSONNode json2 = jsonArray[i];
-            var miniPack = SpecialOfferMiniPack.CreateSpecialOfferByJSON(json2, this);
+            JSONNode packJson = jsonArray[i];
+            var miniPack = SpecialOfferMiniPack.CreateSpecialOfferByJSON(packJson, this);
             miniPacks[i] = miniPack;
             miniPacks[i].Id = string.Format("{0}_{1}", Id, i);
         }

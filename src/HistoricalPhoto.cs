@@ -48,8 +48,8 @@ public class HistoricalPhoto
     /// </summary>
     public PhotoFragment GetRandomPhotoFragment()
     {
-        var array = fragments.Where(x => !x.Unlocked).ToArray();
-        return array[Random.Range(0, array.Length)];
+        var lockedFragments = fragments.Where(x => !x.Unlocked).ToArray();
+        return lockedFragments[Random.Range(0, lockedFragments.Length)];
     }
 
     /// <summary>

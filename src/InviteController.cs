@@ -66,10 +66,10 @@ public class InviteController : IGameUnit
         GameServer.Instance.Invite.RequestFriendsList(OnGetFriends);
     }
 
-    public void OnGetFriends(ConnectFriendResponse x)
+    public void OnGetFriends(ConnectFriendResponse response)
     {
-        Debug.Log(string.Format("<color=blue> {0}</color>", x.ToString()));
-        ConnectFBFriends(x);
+        Debug.Log(string.Format("<color=blue> {0}</color>", response.ToString()));
+        ConnectFBFriends(response);
     }
 
     public void ConnectFBFriends(ConnectFriendResponse connectFriendResponse)

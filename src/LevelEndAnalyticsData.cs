@@ -103,14 +103,14 @@ public class LevelEndAnalyticsData
 	public bool GetBackOfficeTypeId(out int value)
 	{
 		var settings = ResourceManager.GetAnalyticsSettings();
-		var isSetExpirianceValue = settings.TryGetTypeId(sequenceMode, challengeId, out value);
-        if(!isSetExpirianceValue)
+		var typeIdFound = settings.TryGetTypeId(sequenceMode, challengeId, out value);
+        if(!typeIdFound)
         {
             var msg = $"ANALYTICS TYPE ID HAS NOT BEEN FOUND {sequenceMode}, {challengeId}";
             Debug.LogError(msg);
             AppUtils.LogToUnityServer(msg);
         }
-        return isSetExpirianceValue;
+        return typeIdFound;
     }
 
 	/// <summary>

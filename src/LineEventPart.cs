@@ -38,8 +38,8 @@ public class LineEventPart : EventPart
         switch (args.eventType)
         {
             case GameEventType.LevelCompleted:
-                LevelCompletedEventArgs iargs = args as LevelCompletedEventArgs;
-                OnLevelCompleted(iargs);
+                LevelCompletedEventArgs levelCompletedArgs = args as LevelCompletedEventArgs;
+                OnLevelCompleted(levelCompletedArgs);
                 break;
         }
     }

@@ -40,8 +40,8 @@ public class NotifyMeReminder : ReminderEventItem
             GameEventsPriority.Highest));
     }
 
-    void OnPushesPopupCallback(PopupCallbackParameters obj)
+    void OnPushesPopupCallback(PopupCallbackParameters parameters)
     {
-        RemoteNotifications.Instance.OnPushesPopupCallback(obj);
+        RemoteNotifications.Instance.OnPushesPopupCallback(parameters);
     }
 }
