@@ -292,9 +292,7 @@ public class Match3LevelAnalyticsCollector
 		// Each honey left on a yogurt level adds 1 to the coefficient.
 		if (miniLogic is YogurtMiniLogic)
 		{
-			var hc = (miniLogic as YogurtMiniLogic).HoneyCount;
-			var res = hc * 1f;
-			return res;
+			return (miniLogic as YogurtMiniLogic).HoneyCount;
 		}
 		return 0f;
 	}
