@@ -23,28 +23,28 @@ public struct ChallengeRewardData : IWeightObject
 		return BaseReward.CreateRewardByType(type, 1, reqName, additionalName);
 	}
 
-	[TooltipAttribute("Тип награды")]
+	[Tooltip("Тип награды")]
 	public RewardType type;
 
-	[TooltipAttribute("Количество награды")]
+	[Tooltip("Количество награды")]
 	public int amount;
 
-	[TooltipAttribute("Идентификатор сундучков")]
+	[Tooltip("Идентификатор сундучков")]
 	public string itemId;
 
-	[TooltipAttribute("Иконка награды")]
+	[Tooltip("Иконка награды")]
 	public string iconName;
 
-	[RangeAttribute(0f, 100f)]
-	[TooltipAttribute("Шанс получения данной награды")]
+	[Range(0f, 100f)]
+	[Tooltip("Шанс получения данной награды")]
 	public int chanceToWin;
 
-	[TooltipAttribute("Имя квеста для проигрывания кат сцены")]
+	[Tooltip("Имя квеста для проигрывания кат сцены")]
 	public string questToPlay;
 
-	[TooltipAttribute("Проверка на наличие объекта (животного, здания, платья и тд.)")]
+	[Tooltip("Проверка на наличие объекта (животного, здания, платья и тд.)")]
 	public string reqName;
 
-	[TooltipAttribute("Проверка на наличие объекта (животного, здания, платья и тд.)")]
+	[Tooltip("Проверка на наличие объекта (животного, здания, платья и тд.)")]
 	public string additionalName;
 }
