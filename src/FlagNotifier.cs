@@ -33,7 +33,7 @@ public class FlagNotifier : Notifier
 		{
 			return false;
 		}
-		if (base.AvailablePredicate != null && !base.AvailablePredicate(savesData))
+		if (AvailablePredicate != null && !AvailablePredicate(savesData))
 		{
 			return false;
 		}
