@@ -38,8 +38,8 @@ public class LineEventPart : EventPart
         switch (args.eventType)
         {
             case GameEventType.LevelCompleted:
-                LevelCompletedEventArgs iargs = args as LevelCompletedEventArgs;
-                OnLevelCompleted(iargs);
+                LevelCompletedEventArgs levelCompletedArgs = args as LevelCompletedEventArgs;
+                OnLevelCompleted(levelCompletedArgs);
                 break;
         }
     }
@@ -87,12 +87,12 @@ public class LineEventPart : EventPart
 
         _pendingReward.rewardsList.ReceiveAllRewards();
 
-        if (MonoSingleton<AnalyticsController>.HasInstance)
+        if (AnalyticsController.HasInstance)
         {
             // _sourceId is a format string; {0} receives the one-based pack index, e.g. index 2
             // gives 3.
             var sourceStr = string.Format(_sourceId, _pendingReward.index + 1);
-            MonoSingleton<AnalyticsController>.Instance.TrackReward(_pendingReward.rewardsList, sourceStr, "events");
+            AnalyticsController.Instance.TrackReward(_pendingReward.rewardsList, sourceStr, "events");
         }
 
         _pendingReward = null;

@@ -8,12 +8,12 @@ public class NotifyMeReminder : ReminderEventItem
 {
     public override bool CheckForReminder()
     {
-        if (!MonoSingleton<RemoteNotifications>.Instance.IsConfigurationRequired())
+        if (!RemoteNotifications.Instance.IsConfigurationRequired())
         {
             return false;
         }
 
-        int level = MonoSingleton<StorageController>.Instance.Progress.Match3Level;
+        int level = StorageController.Instance.Progress.Match3Level;
         return level >= _minLevel;
     }
 
@@ -27,7 +27,7 @@ public class NotifyMeReminder : ReminderEventItem
 
     public override void OnIconClick()
     {
-        var gameController = MonoSingleton<GameController>.Instance;
+        var gameController = GameController.Instance;
 
         gameController.GardenSceneGameEventsQueue.Enqueue(new ShowPopupGameEvent<UISimplePopupWindow>(
             "AskForPushes",
@@ -40,8 +40,8 @@ public class NotifyMeReminder : ReminderEventItem
             GameEventsPriority.Highest));
     }
 
-    void OnPushesPopupCallback(PopupCallbackParameters obj)
+    void OnPushesPopupCallback(PopupCallbackParameters parameters)
     {
-        MonoSingleton<RemoteNotifications>.Instance.OnPushesPopupCallback(obj);
+        RemoteNotifications.Instance.OnPushesPopupCallback(parameters);
     }
 }
