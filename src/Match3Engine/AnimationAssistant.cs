@@ -29,8 +29,8 @@ namespace Match3Engine
         {
             // No swap while the session is stopped or matches are still resolving. The fail action
             // runs at once, with no animation.
-            if (!MonoSingleton<SessionAssistant>.Instance.isPlaying ||
-                MonoSingleton<SessionAssistant>.Instance.matching > 0)
+            if (!SessionAssistant.Instance.isPlaying ||
+                SessionAssistant.Instance.matching > 0)
             {
                 EventHelper.SafeCall(onFailAction);
                 return;
@@ -96,7 +96,7 @@ namespace Match3Engine
             if (swappedChip_.collapseToPowerup || targetChip_.collapseToPowerup)
                 return;
 
-            if (MonoSingleton<SessionAssistant>.Instance.matching > 0)
+            if (SessionAssistant.Instance.matching > 0)
                 return;
 
             if (SwapChecker != null)
@@ -127,7 +127,7 @@ namespace Match3Engine
             // Set before the coroutine starts, so further requests are refused until it ends.
             // Animate(1) is balanced by Animate(-1) on each exit of SwapTwoItemRoutine.
             swaping = true;
-            MonoSingleton<SessionAssistant>.Instance.Animate(1);
+            SessionAssistant.Instance.Animate(1);
 
             StartCoroutine(SwapTwoItemRoutine(swappedChip, targetChip, swapSide, callback));
         }
@@ -153,10 +153,10 @@ namespace Match3Engine
             if (swappedChip_.collapseToPowerup || targetSlot_.waitChip)
                 return;
 
-            if (MonoSingleton<SessionAssistant>.Instance.matching > 0)
+            if (SessionAssistant.Instance.matching > 0)
                 return;
 
-            if (swappedChip_.parentSlot.locked || MonoSingleton<FieldAssistant>.Instance.IsSlotLocked(targetSlot_, false))
+            if (swappedChip_.parentSlot.locked || FieldAssistant.Instance.IsSlotLocked(targetSlot_, false))
                 return;
 
             StartCoroutine(SwapOneItemRoutine(swappedChip, targetSlot, swapSide, callback));
@@ -178,8 +178,8 @@ namespace Match3Engine
             if (!a || !b || a == b)
                 return;
 
-            a.movementID = MonoSingleton<SessionAssistant>.Instance.GetMovementID();
-            b.movementID = MonoSingleton<SessionAssistant>.Instance.GetMovementID();
+            a.movementID = SessionAssistant.Instance.GetMovementID();
+            b.movementID = SessionAssistant.Instance.GetMovementID();
 
             a.shuffled = true;
             b.shuffled = true;
@@ -199,7 +199,7 @@ namespace Match3Engine
             if (!a || !slot)
                 return;
 
-            a.movementID = MonoSingleton<SessionAssistant>.Instance.GetMovementID();
+            a.movementID = SessionAssistant.Instance.GetMovementID();
             a.shuffled = true;
             slot.SetChip(a);
         }
@@ -239,19 +239,19 @@ namespace Match3Engine
                 yield return 0;
             }
 
-            var powerupMix = !forceSwap && MonoSingleton<BoostManager>.Instance.CanMixPowerups(a, b);
-            a.movementID = MonoSingleton<SessionAssistant>.Instance.GetMovementID();
-            b.movementID = MonoSingleton<SessionAssistant>.Instance.GetMovementID();
+            var powerupMix = !forceSwap && BoostManager.Instance.CanMixPowerups(a, b);
+            a.movementID = SessionAssistant.Instance.GetMovementID();
+            b.movementID = SessionAssistant.Instance.GetMovementID();
 
             // A successful powerup mix charges the move directly, without the default-handler
             // check below. It ends the routine early, releasing swaping, waitChip and the Animate
             // counter raised by SwapChipsHandler.
-            if (powerupMix && MonoSingleton<BoostManager>.Instance.MixPowerups(a, b))
+            if (powerupMix && BoostManager.Instance.MixPowerups(a, b))
             {
                 swaping = false;
                 slotA.waitChip = slotB.waitChip = false;
-                MonoSingleton<SessionAssistant>.Instance.MovesCount--;
-                MonoSingleton<SessionAssistant>.Instance.Animate(-1);
+                SessionAssistant.Instance.MovesCount--;
+                SessionAssistant.Instance.Animate(-1);
                 yield break;
             }
 
@@ -296,7 +296,7 @@ namespace Match3Engine
             
             if (count == 0 && !forceSwap)
             {
-                MonoSingleton<AudioAssistant>.Instance.Shot("CantMove", 0f);
+                AudioAssistant.Instance.Shot("CantMove", 0f);
 
                 // Runs the forward animation backwards from where it stopped, so the return takes
                 // about as long as the swap.
@@ -313,8 +313,8 @@ namespace Match3Engine
                 a.transform.position = posA;
                 b.transform.position = posB;
 
-                a.movementID = MonoSingleton<SessionAssistant>.Instance.GetMovementID();
-                b.movementID = MonoSingleton<SessionAssistant>.Instance.GetMovementID();
+                a.movementID = SessionAssistant.Instance.GetMovementID();
+                b.movementID = SessionAssistant.Instance.GetMovementID();
                 slotB.SetChip(b);
                 slotA.SetChip(a);
 
@@ -322,19 +322,19 @@ namespace Match3Engine
             }
             else
             {
-                MonoSingleton<AudioAssistant>.Instance.Shot("SwapSuccess", 0f);
+                AudioAssistant.Instance.Shot("SwapSuccess", 0f);
             }
 
             slotA.waitChip = slotB.waitChip = false;
 
             // Moves are charged only while the default control handler is active.
-            if (move > 0 && MonoSingleton<ControlAssistant>.Instance.IsCurrentHandlerDefault())
+            if (move > 0 && ControlAssistant.Instance.IsCurrentHandlerDefault())
             {
-                MonoSingleton<SessionAssistant>.Instance.MovesCount -= move;
+                SessionAssistant.Instance.MovesCount -= move;
             }
 
             // Counted for every swap that gets this far, rejected ones included.
-            MonoSingleton<SessionAssistant>.Instance.EventCount++;
+            SessionAssistant.Instance.EventCount++;
 
             // a's powerup is handled before b's. A Rainbow with a plain chip fires for every chip
             // of that id. A Rainbow with a Bomb fires its bomb combination.
@@ -357,7 +357,7 @@ namespace Match3Engine
                     // The bomb's own line match is resolved before the bomb detonates.
                     if (solutionA != null)
                     {
-                        MonoSingleton<SessionAssistant>.Instance.MatchSolution(solutionA);
+                        SessionAssistant.Instance.MatchSolution(solutionA);
                     }
 
                     (a as Bomb).ActivatePowerupNow();
@@ -379,7 +379,7 @@ namespace Match3Engine
                 {
                     if (solutionB != null)
                     {
-                        MonoSingleton<SessionAssistant>.Instance.MatchSolution(solutionB);
+                        SessionAssistant.Instance.MatchSolution(solutionB);
                     }
 
                     (b as Bomb).ActivatePowerupNow();
@@ -391,18 +391,18 @@ namespace Match3Engine
                 // resolved.
                 if (a is Bomb && solutionA != null)
                 {
-                    MonoSingleton<SessionAssistant>.Instance.MatchSolution(solutionA);
+                    SessionAssistant.Instance.MatchSolution(solutionA);
                 }
 
                 if (b is Bomb && solutionB != null)
                 {
-                    MonoSingleton<SessionAssistant>.Instance.MatchSolution(solutionB);
+                    SessionAssistant.Instance.MatchSolution(solutionB);
                 }
             }
 
             // The counters and the swaping flag are released before the callback, so the callback
             // can begin another swap.
-            MonoSingleton<SessionAssistant>.Instance.Animate(-1);
+            SessionAssistant.Instance.Animate(-1);
             swaping = false;
             EventHelper.SafeCall(callback);
         }
@@ -412,7 +412,7 @@ namespace Match3Engine
             // Starts at zero. It is raised once the chip lands in the target slot and lowered
             // again if the move is undone.
             int move = 0;
-            MonoSingleton<SessionAssistant>.Instance.Animate(1);
+            SessionAssistant.Instance.Animate(1);
             swaping = true;
 
             var swapAnimation = GetSwapAnimation(side);
@@ -439,14 +439,14 @@ namespace Match3Engine
             // dropped with no charge and no callback.
             if (a.collapseToPowerup || a.destroing)
             {
-                MonoSingleton<SessionAssistant>.Instance.Animate(-1);
+                SessionAssistant.Instance.Animate(-1);
                 swaping = false;
                 slotA.waitChip = slotB.waitChip = false;
                 yield break;
             }
 
             a.transform.position = posB;
-            a.movementID = MonoSingleton<SessionAssistant>.Instance.GetMovementID();
+            a.movementID = SessionAssistant.Instance.GetMovementID();
             slotB.SetChip(a);
             move++;
 
@@ -476,7 +476,7 @@ namespace Match3Engine
             
             if (count == 0 && !forceSwap)
             {
-                MonoSingleton<AudioAssistant>.Instance.Shot("CantMove", 0f);
+                AudioAssistant.Instance.Shot("CantMove", 0f);
 
                 while (progress > 0)
                 {
@@ -486,28 +486,28 @@ namespace Match3Engine
                 }
 
                 a.transform.position = posA;
-                a.movementID = MonoSingleton<SessionAssistant>.Instance.GetMovementID();
+                a.movementID = SessionAssistant.Instance.GetMovementID();
                 slotA.SetChip(a);
                 move--;
             }
             else
             {
-                MonoSingleton<AudioAssistant>.Instance.Shot("SwapSuccess", 0f);
+                AudioAssistant.Instance.Shot("SwapSuccess", 0f);
             }
 
             slotA.waitChip = slotB.waitChip = false;
 
-            if (move > 0 && MonoSingleton<ControlAssistant>.Instance.IsCurrentHandlerDefault())
+            if (move > 0 && ControlAssistant.Instance.IsCurrentHandlerDefault())
             {
-                MonoSingleton<SessionAssistant>.Instance.MovesCount -= move;
+                SessionAssistant.Instance.MovesCount -= move;
             }
 
-            MonoSingleton<SessionAssistant>.Instance.EventCount++;
+            SessionAssistant.Instance.EventCount++;
             if (a != null)
             {
                 if (solution != null)
                 {
-                    MonoSingleton<SessionAssistant>.Instance.MatchSolution(solution);
+                    SessionAssistant.Instance.MatchSolution(solution);
                 }
 
                 // A moved Bomb detonates after its match, if any, is resolved, unless forceSwap is set.
@@ -517,14 +517,14 @@ namespace Match3Engine
                 }
             }
 
-            MonoSingleton<SessionAssistant>.Instance.Animate(-1);
+            SessionAssistant.Instance.Animate(-1);
             swaping = false;
             EventHelper.SafeCall(callback);
         }
 
         public void Explode(Vector3 center, float radius, float force, float delay = 0)
         {
-            var chips = MonoSingleton<FieldAssistant>.Instance.allChips;
+            var chips = FieldAssistant.Instance.allChips;
             foreach (var chip in chips)
             {
                 if (!chip || !chip.parentSlot)
@@ -647,8 +647,8 @@ namespace Match3Engine
         /// </summary>
         public void CollapseChipsToBomb(int radius, int x, int y, List<Chip> allChips, bool isDoubleBonus = false)
         {
-            MonoSingleton<SessionAssistant>.Instance.Animate(1);
-            MonoSingleton<SessionAssistant>.Instance.Matching(1);
+            SessionAssistant.Instance.Animate(1);
+            SessionAssistant.Instance.Matching(1);
 
             StartCoroutine(CollapseChipsToBombRoutine(radius, x, y, allChips, isDoubleBonus));
         }
@@ -663,7 +663,7 @@ namespace Match3Engine
                 }
             }
 
-            var slot = MonoSingleton<FieldAssistant>.Instance.GetSlot(x, y);
+            var slot = FieldAssistant.Instance.GetSlot(x, y);
             var point = slot.transform.position;
             float maxDelay = 0;
             var flySpeed = 7f;
@@ -686,7 +686,7 @@ namespace Match3Engine
                     // to the bomb slot at 7 units per second, so 3.5 units take 0.5 s.
                     if (!chip.LockSwap)
                     {
-                        MonoSingleton<FieldAssistant>.Instance.allChips.Remove(chip);
+                        FieldAssistant.Instance.allChips.Remove(chip);
                         var distance = (chip.transform.position - point).magnitude;
                         var time = distance / flySpeed;
                         if (time > maxDelay)
@@ -698,7 +698,7 @@ namespace Match3Engine
                 }
             }
 
-            if (MonoSingleton<SessionAssistant>.Instance.canMatchBombs)
+            if (SessionAssistant.Instance.canMatchBombs)
             {
                 // The chip left in the bomb slot is cleared before the bomb is made there.
                 if (slot.GetChip())
@@ -708,7 +708,7 @@ namespace Match3Engine
                 if (!isRocket)
                 {
                     // The prefab name caps the radius at 4, so radius 6 uses "Bomb_R4".
-                    bomb = MonoSingleton<FieldAssistant>.Instance
+                    bomb = FieldAssistant.Instance
                         .GetNewChip<Bomb>("Bomb_R" + Mathf.Min(radius, 4), slot, true);
 
                     if (radius == 0 && GetLineExplosionForBomb_R0(pos))
@@ -718,7 +718,7 @@ namespace Match3Engine
                 }
                 else
                 {
-                    bomb = MonoSingleton<FieldAssistant>.Instance.GetNewChip<BombRocket>("Bomb_Rocket", slot, true);
+                    bomb = FieldAssistant.Instance.GetNewChip<BombRocket>("Bomb_Rocket", slot, true);
                     bomb.Radius = radius;
                     (bomb as BombRocket).Initialize(radius + 1);
                 }
@@ -740,8 +740,8 @@ namespace Match3Engine
                 }
             }
 
-            MonoSingleton<SessionAssistant>.Instance.Animate(-1);
-            MonoSingleton<SessionAssistant>.Instance.Matching(-1);
+            SessionAssistant.Instance.Animate(-1);
+            SessionAssistant.Instance.Matching(-1);
         }
 
         /// <summary>
@@ -797,7 +797,7 @@ namespace Match3Engine
         /// </summary>
         string GetFakeSwapAnimation(Side swapSide)
         {
-            MonoSingleton<AudioAssistant>.Instance.Shot("CantMove", 0f);
+            AudioAssistant.Instance.Shot("CantMove", 0f);
 
             switch (swapSide)
             {
@@ -839,7 +839,7 @@ namespace Match3Engine
                     break;
             }
 
-            var effectPs = MonoSingleton<ContentAssistant>.Instance.GetItem<ParticleEffectBase>("MatchEffect");
+            var effectPs = ContentAssistant.Instance.GetItem<ParticleEffectBase>("MatchEffect");
             effectPs.transform.position = swappedPosition;
             effectPs.transform.rotation = rot;
         }
