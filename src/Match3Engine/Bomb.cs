@@ -43,7 +43,7 @@ namespace Match3Engine
 				Sr.sprite = defaultLook;
 			}
 
-			_birth = MonoSingleton< SessionAssistant >.Instance.EventCount;
+			_birth = SessionAssistant.Instance.EventCount;
 
 			// Only radius-0 line bombs can switch between horizontal and vertical.
 			canChangeLineExp = Radius == 0;
@@ -66,7 +66,7 @@ namespace Match3Engine
 				// A bomb created during the current event cannot detonate in that same event,
 				// which stops a freshly spawned bomb from being caught by the match that produced
 				// it. The _explosion check blocks re-entry while Crush is still running.
-				if( _birth == MonoSingleton< SessionAssistant >.Instance.EventCount ||
+				if( _birth == SessionAssistant.Instance.EventCount ||
 				    _explosion )
 				{
 					return false;
@@ -94,7 +94,7 @@ namespace Match3Engine
 
 			// This is paired with Animate(-1) at the end of Crush. Every path past this point must
 			// reach that call, or the session animation counter stays raised.
-			MonoSingleton< SessionAssistant >.Instance.Animate( 1 );
+			SessionAssistant.Instance.Animate( 1 );
 
 			StartCoroutine( Crush() );
 
@@ -144,9 +144,9 @@ namespace Match3Engine
 			{
 				if(Radius <= 4){
 					if(Radius == 0){
-						MonoSingleton<BoostManager>.Instance.GetExplosionMapForBombR0(sx, sy, isHorExplosion, slotList);
+						BoostManager.Instance.GetExplosionMapForBombR0(sx, sy, isHorExplosion, slotList);
 					}else{
-						MonoSingleton<BoostManager>.Instance.GetExplosionMapForBomb(sx, sy, Radius, slotList);
+						BoostManager.Instance.GetExplosionMapForBomb(sx, sy, Radius, slotList);
 					}
 				}
 
@@ -165,11 +165,11 @@ namespace Match3Engine
 					if (!isExplodeAnotherBomb) isExplodeAnotherBomb = conteinsBomb;
 				}
 
-				points = MonoSingleton<BoostManager>.Instance.GetExplosionPoints(ExplosionMix, Radius, SessionAssistant.logic.EndTPointsMultiplier);
+				points = BoostManager.Instance.GetExplosionPoints(ExplosionMix, Radius, SessionAssistant.logic.EndTPointsMultiplier);
 			
 			}else{
 				
-				MonoSingleton<BoostManager>.Instance.GetExplosionMapForMix(ExplosionMix, sx, sy, slotList);
+				BoostManager.Instance.GetExplosionMapForMix(ExplosionMix, sx, sy, slotList);
 
 				var horLineSlots = slotList.FindAll(x => x.explosionType == BoostManager.ExplosionType.HorLine);
 				var verLineSlots = slotList.FindAll(x => x.explosionType == BoostManager.ExplosionType.VerLine);
@@ -221,14 +221,14 @@ namespace Match3Engine
 					}
  				}
 
-				points = MonoSingleton<BoostManager>.Instance.GetExplosionPoints( ExplosionMix, Radius, 2.0f );
+				points = BoostManager.Instance.GetExplosionPoints( ExplosionMix, Radius, 2.0f );
 			}
 
 			// The shake strength grows with the radius. Radius 0 gives 2.7 and radius 4 gives 6.3.
-			MonoSingleton<AnimationAssistant>.Instance.Explode( _tr.position, ( 3 + Radius ) * 0.9f, 15f, 0.2f );
+			AnimationAssistant.Instance.Explode( _tr.position, ( 3 + Radius ) * 0.9f, 15f, 0.2f );
 
 			// Add points
-			if( MonoSingleton<GameController>.Instance.IsUserReadyForTournaments() ){
+			if( GameController.Instance.IsUserReadyForTournaments() ){
 				
 				FlyingElementAnimType animType = FlyingElementAnimType.M3UpThenTarget;
 
@@ -242,7 +242,7 @@ namespace Match3Engine
 
 				// X3 is consumed by a single explosion: it triples these points and is then
 				// switched off.
-				if(MonoSingleton<HUDController>.Instance.GetEnergyBar().IsX3ScoreActive){
+				if(HUDController.Instance.GetEnergyBar().IsX3ScoreActive){
 					points *= 3;
 					animType = FlyingElementAnimType.M3UpThenTargetX3;
 				}
@@ -253,8 +253,8 @@ namespace Match3Engine
 				// to the next detonation.
 				isExplodeAnotherBomb = false;
 
-				if(MonoSingleton<HUDController>.Instance.GetEnergyBar().IsX3ScoreActive){
-					MonoSingleton<HUDController>.Instance.GetEnergyBar().IsX3ScoreActive = false;
+				if(HUDController.Instance.GetEnergyBar().IsX3ScoreActive){
+					HUDController.Instance.GetEnergyBar().IsX3ScoreActive = false;
 				    UIMainController.Instance.GetWindow<UIMatch3Window>( "Match3Window" ).ProcessX3TPoints(points, 0.5f);
 				}
 			}
@@ -272,7 +272,7 @@ namespace Match3Engine
 						id = id,
 						item = _tr,
 						bornPos = _tr.position,
-						objGenerator = () => MonoSingleton<PoolManager>.Instance.BombCollect_Pool.GetObject().Spawn( null, Vector3.down * 100f ).gameObject
+						objGenerator = () => PoolManager.Instance.BombCollect_Pool.GetObject().Spawn( null, Vector3.down * 100f ).gameObject
 					}
 				)){
 
@@ -305,7 +305,7 @@ namespace Match3Engine
 				}
 			}
 
-			MonoSingleton< SessionAssistant >.Instance.Animate( -1 );
+			SessionAssistant.Instance.Animate( -1 );
 			_explosion = false;
 			ExplosionMix = BoostManager.ExplosionMixType.None;
 			BombRocket.unavailableTargetSlots.RemoveAll(s => slotList.Exists(d => d.slot == s));
@@ -392,13 +392,13 @@ namespace Match3Engine
 		}
 
 		public bool ActivatePowerup() {
-			if( !MonoSingleton< SessionAssistant >.Instance.isPlaying ){
+			if( !SessionAssistant.Instance.isPlaying ){
 				return false;
 			}
 
 			if( move ||
-				MonoSingleton< SessionAssistant >.Instance.matching > 0 ||
-				MonoSingleton< SessionAssistant >.Instance.gravity > 0 ){
+				SessionAssistant.Instance.matching > 0 ||
+				SessionAssistant.Instance.gravity > 0 ){
 				return false;
 			}
 
@@ -446,14 +446,14 @@ namespace Match3Engine
 			{
 				if(Radius <= 4){
 					if(Radius == 0){
-						MonoSingleton<BoostManager>.Instance.GetExplosionMapForBombR0(sx, sy, isHorExplosion, slotList);
+						BoostManager.Instance.GetExplosionMapForBombR0(sx, sy, isHorExplosion, slotList);
 					}else{
-						MonoSingleton<BoostManager>.Instance.GetExplosionMapForBomb(sx, sy, Radius, slotList);
+						BoostManager.Instance.GetExplosionMapForBomb(sx, sy, Radius, slotList);
 					}
 				}
 			}else{
 				
-				MonoSingleton<BoostManager>.Instance.GetExplosionMapForMix(ExplosionMix, sx, sy, slotList);
+				BoostManager.Instance.GetExplosionMapForMix(ExplosionMix, sx, sy, slotList);
 
 			}
 			return slotList;
@@ -496,7 +496,7 @@ namespace Match3Engine
 		{
 			if( !move ){
 				visitor.OnSwap( this, swapSide );
-				MonoSingleton< AudioAssistant >.Instance.Shot( AudioFXData.MoveClipName, 0 );
+				AudioAssistant.Instance.Shot( AudioFXData.MoveClipName, 0 );
 			}
 		}
 
@@ -506,20 +506,20 @@ namespace Match3Engine
 				if(Radius <= 4){
 					if(Radius == 0){
 						if(isHorExplosion){
-							MonoSingleton<PoolManager>.Instance.BombCrushEffect_Pools["r0line"].GetObject().Spawn(null, _tr.position);
+							PoolManager.Instance.BombCrushEffect_Pools["r0line"].GetObject().Spawn(null, _tr.position);
 						}
 						else{
-							MonoSingleton<PoolManager>.Instance.BombCrushEffect_Pools["r0row"].GetObject().Spawn(null, _tr.position);
+							PoolManager.Instance.BombCrushEffect_Pools["r0row"].GetObject().Spawn(null, _tr.position);
 						}
 					}else{
-						MonoSingleton<PoolManager>.Instance.BombCrushEffect_Pools["r"+Radius].GetObject().Spawn(null, _tr.position);
+						PoolManager.Instance.BombCrushEffect_Pools["r"+Radius].GetObject().Spawn(null, _tr.position);
 					}
 				}
 			}else{
 				PlayMixCrushEffects();
 			}
 
-			MonoSingleton< AudioAssistant >.Instance.Shot( AudioFXData.CrushClipName, 0 );
+			AudioAssistant.Instance.Shot( AudioFXData.CrushClipName, 0 );
 		}
 
 		private void PlayMixCrushEffects(){
@@ -537,11 +537,11 @@ namespace Match3Engine
 				case BoostManager.ExplosionMixType.R4x2_rad:
 				case BoostManager.ExplosionMixType.R4x3_rad:
 					// Radial mixes use the effect one size up from the bomb's own radius.
-					MonoSingleton<PoolManager>.Instance.BombCrushEffect_Pools["r" + (Radius + 1)].GetObject().Spawn(null, pos);
+					PoolManager.Instance.BombCrushEffect_Pools["r" + (Radius + 1)].GetObject().Spawn(null, pos);
 				break;
 				case BoostManager.ExplosionMixType.R2x1_hor:
 				case BoostManager.ExplosionMixType.R2x1_vert:
-					MonoSingleton<PoolManager>.Instance.BombCrushEffect_Pools["r" + Radius].GetObject().Spawn(null, pos);
+					PoolManager.Instance.BombCrushEffect_Pools["r" + Radius].GetObject().Spawn(null, pos);
 					InvokeHelper.Invoke(() => {PlayLineExplosion(pos);}, part);
 					InvokeHelper.Invoke(() => {PlayRowExplosion(pos);}, part * 2);
 				break;
@@ -554,24 +554,24 @@ namespace Match3Engine
 				case BoostManager.ExplosionMixType.R4x1_vert:
 					PlayLineExplosion(pos, 2);
 					InvokeHelper.Invoke(() => {PlayRowExplosion(pos, 2);}, part - 0.05f);
-					InvokeHelper.Invoke(() => {MonoSingleton<PoolManager>.Instance.BombCrushEffect_Pools["diag"].GetObject().Spawn(null, pos);}, part * 2 - 0.05f);
+					InvokeHelper.Invoke(() => {PoolManager.Instance.BombCrushEffect_Pools["diag"].GetObject().Spawn(null, pos);}, part * 2 - 0.05f);
 				break;
 			}
 		}
 
 		private void PlayLineExplosion(Vector3 pos, int count = 0){
-			MonoSingleton<PoolManager>.Instance.BombCrushEffect_Pools["r0line"].GetObject().Spawn(null, pos);
+			PoolManager.Instance.BombCrushEffect_Pools["r0line"].GetObject().Spawn(null, pos);
 			for(int i = 0; i < count; i++){
 				// Extra lines alternate above and below the centre. With count 2, the offsets are
 				// +0.855 and then -0.855.
-				MonoSingleton<PoolManager>.Instance.BombCrushEffect_Pools["r0line"].GetObject().Spawn(null, pos + new Vector3(0, (i % 2 != 0) ? -0.855f : 0.855f, 0));
+				PoolManager.Instance.BombCrushEffect_Pools["r0line"].GetObject().Spawn(null, pos + new Vector3(0, (i % 2 != 0) ? -0.855f : 0.855f, 0));
 			}
 		}
 
 		private void PlayRowExplosion(Vector3 pos, int count = 0){
-			MonoSingleton<PoolManager>.Instance.BombCrushEffect_Pools["r0row"].GetObject().Spawn(null, pos);
+			PoolManager.Instance.BombCrushEffect_Pools["r0row"].GetObject().Spawn(null, pos);
 			for(int i = 0; i < count; i++){
-				MonoSingleton<PoolManager>.Instance.BombCrushEffect_Pools["r0row"].GetObject().Spawn(null, pos + new Vector3((i % 2 != 0) ? -0.855f : 0.855f, 0 , 0));
+				PoolManager.Instance.BombCrushEffect_Pools["r0row"].GetObject().Spawn(null, pos + new Vector3((i % 2 != 0) ? -0.855f : 0.855f, 0 , 0));
 			}
 		}
 	}
