@@ -108,22 +108,22 @@ namespace Match3Engine
 
 			if (!string.IsNullOrEmpty(fxData.ClickClipName) && !data.ContainsKey(fxData.ClickClipName))
 			{
-				data.Add(fxData.ClickClipName, MonoSingleton<AudioAssistant>.Instance.LoadAudioClipsFromBundles(fxData.ClickClipName));
+				data.Add(fxData.ClickClipName, AudioAssistant.Instance.LoadAudioClipsFromBundles(fxData.ClickClipName));
 			}
 
 			if (!string.IsNullOrEmpty(fxData.MatchClipName) && !data.ContainsKey(fxData.MatchClipName))
 			{
-				data.Add(fxData.MatchClipName, MonoSingleton<AudioAssistant>.Instance.LoadAudioClipsFromBundles(fxData.MatchClipName));
+				data.Add(fxData.MatchClipName, AudioAssistant.Instance.LoadAudioClipsFromBundles(fxData.MatchClipName));
 			}
 
 			if (!string.IsNullOrEmpty(fxData.MoveClipName) && !data.ContainsKey(fxData.MoveClipName))
 			{
-				data.Add(fxData.MoveClipName, MonoSingleton<AudioAssistant>.Instance.LoadAudioClipsFromBundles(fxData.MoveClipName));
+				data.Add(fxData.MoveClipName, AudioAssistant.Instance.LoadAudioClipsFromBundles(fxData.MoveClipName));
 			}
 
 			if (!string.IsNullOrEmpty(fxData.CrushClipName) && !data.ContainsKey(fxData.CrushClipName))
 			{
-				data.Add(fxData.CrushClipName, MonoSingleton<AudioAssistant>.Instance.LoadAudioClipsFromBundles(fxData.CrushClipName));
+				data.Add(fxData.CrushClipName, AudioAssistant.Instance.LoadAudioClipsFromBundles(fxData.CrushClipName));
 			}
 		}
 
@@ -163,7 +163,7 @@ namespace Match3Engine
 		/// </summary>
 		public AudioClip LoadAudioClipFromBundle(string clipName)
 		{
-			var audioClip = MonoSingleton<AssetBundlesLoader>.Instance.GetBundleAssetByName<AudioClip>("audioresources", clipName);
+			var audioClip = AssetBundlesLoader.Instance.GetBundleAssetByName<AudioClip>("audioresources", clipName);
 			if (audioClip == null)
 				audioClip = ResourceManager.GetResource<AudioClip>(Path.Combine("Audio/Match3", clipName));
 
@@ -177,10 +177,10 @@ namespace Match3Engine
 		private void LoadAudioClips()
 		{
 			if (menuMusic == null)
-				menuMusic = MonoSingleton<AssetBundlesLoader>.Instance.GetBundleAssetByName<AudioClip>("audioresources", menuMusicName);
+				menuMusic = AssetBundlesLoader.Instance.GetBundleAssetByName<AudioClip>("audioresources", menuMusicName);
 
 			if (fieldMusic == null)
-				fieldMusic = MonoSingleton<AssetBundlesLoader>.Instance.GetBundleAssetByName<AudioClip>("audioresources", fieldMusicName);
+				fieldMusic = AssetBundlesLoader.Instance.GetBundleAssetByName<AudioClip>("audioresources", fieldMusicName);
 		}
 
 		/// <summary>

@@ -220,7 +220,7 @@ namespace Match3Engine
             {
                 // Slots are added in the same order as the final array, so panel position matches
                 // array index.
-                MonoSingleton<HUDController>.Instance.AddSlotToCollectPanel(needsCollecting[i].id, needsCollecting[i].need);
+                HUDController.Instance.AddSlotToCollectPanel(needsCollecting[i].id, needsCollecting[i].need);
             }
             
             _collecting = needsCollecting.ToArray();            
@@ -278,7 +278,7 @@ namespace Match3Engine
                     {
                         // Input is locked as soon as the last item is matched, so no move is made
                         // while the pieces are still flying.
-                        MonoSingleton<ControlAssistant>.Instance.LockInput();
+                        ControlAssistant.Instance.LockInput();
                         return true;
                     }                    
                 
@@ -296,10 +296,10 @@ namespace Match3Engine
         {
             // The processing counter is held for the whole flight and matched by the decrement
             // below, so TryFinishLevel waits until the piece lands.
-            MonoSingleton<SessionAssistant>.Instance.processing ++;
+            SessionAssistant.Instance.processing ++;
             // With no HUD slot for this id nothing flies and collected is not raised by this
             // routine.
-            var slotPos = MonoSingleton<HUDController>.Instance.GetCollectPanelSlotPos(data.id);
+            var slotPos = HUDController.Instance.GetCollectPanelSlotPos(data.id);
             if (slotPos != null)
             {
                 GameObject flyChip = null;
@@ -314,13 +314,13 @@ namespace Match3Engine
                 // from it.
                 var animDuration = flyChip.GetComponent<FlyAnimation>().FlyTo((Vector3) slotPos, 1, 1, null);
 
-                if (MonoSingleton<AudioAssistant>.HasInstance)
-                    MonoSingleton<AudioAssistant>.Instance.Shot("MatchFly", 0.4f);
+                if (AudioAssistant.HasInstance)
+                    AudioAssistant.Instance.Shot("MatchFly", 0.4f);
 
                 yield return StartCoroutine(AddCollectSlotValue(flyChip, data.id, 1, animDuration));
             }
 
-            MonoSingleton<SessionAssistant>.Instance.processing --;
+            SessionAssistant.Instance.processing --;
             TryFinishLevel();
         }
 
@@ -373,7 +373,7 @@ namespace Match3Engine
                 if (_collecting[i].id == slotId && _collecting[i].collected < _collecting[i].collectedNow)
                 {
                     _collecting[i].collected += count;
-                    MonoSingleton<HUDController>.Instance.SetCollectPanelSlotData(slotId, _collecting[i].collected, _collecting[i].need);
+                    HUDController.Instance.SetCollectPanelSlotData(slotId, _collecting[i].collected, _collecting[i].need);
                     if (go != null)
                     {
                         // Pooled objects go back to their pool; anything else is destroyed.
@@ -383,7 +383,7 @@ namespace Match3Engine
                         else
                             Destroy(go);
                     }
-                    var collectInfo = MonoSingleton<HUDController>.Instance.GetCollectPanelSlot(slotId);
+                    var collectInfo = HUDController.Instance.GetCollectPanelSlot(slotId);
                     if (collectInfo != null)
                     {
                         collectInfo.PlayPulseAnimation();
@@ -395,7 +395,7 @@ namespace Match3Engine
 
         IEnumerator CollectChipSimpleRoutine(GameObject go, int slotId, int count, float delay)
         {
-            MonoSingleton<SessionAssistant>.Instance.processing ++;
+            SessionAssistant.Instance.processing ++;
             // Adds no visual; only delays the count so it matches the timing of animated collects.
             WaitForSeconds wait = new WaitForSeconds(delay);
 
@@ -406,14 +406,14 @@ namespace Match3Engine
                 if (_collecting[i].id == slotId && _collecting[i].collected < _collecting[i].collectedNow)
                 {
                     _collecting[i].collected += count;
-                    MonoSingleton<HUDController>.Instance.SetCollectPanelSlotData(slotId, _collecting[i].collected, _collecting[i].need);
+                    HUDController.Instance.SetCollectPanelSlotData(slotId, _collecting[i].collected, _collecting[i].need);
                     if (go != null)
                         Destroy(go);
                     break;
                 }
             }
 
-            MonoSingleton<SessionAssistant>.Instance.processing --;
+            SessionAssistant.Instance.processing --;
             TryFinishLevel();
         }
 
@@ -427,7 +427,7 @@ namespace Match3Engine
         {
             foreach (CollectingProgressData data in _collecting)
             {
-                MonoSingleton<HUDController>.Instance.SetCollectPanelSlotData(data.id, data.collected, data.need);
+                HUDController.Instance.SetCollectPanelSlotData(data.id, data.collected, data.need);
             }
         }
         #endregion

@@ -30,8 +30,8 @@ namespace Match3Engine
         protected override void Awake()
         {
             base.Awake();
-            if (MonoSingleton<FieldAssistant>.Instance)
-                MonoSingleton<FieldAssistant>.Instance.CacheItem(this);
+            if (FieldAssistant.Instance)
+                FieldAssistant.Instance.CacheItem(this);
         }
 
         /// <summary>
@@ -40,8 +40,8 @@ namespace Match3Engine
         /// </summary>
         protected override void DestroyChip(float delay)
         {
-            if (MonoSingleton<FieldAssistant>.Instance)
-                MonoSingleton<FieldAssistant>.Instance.RemoveCachedItem(this);
+            if (FieldAssistant.Instance)
+                FieldAssistant.Instance.RemoveCachedItem(this);
             base.DestroyChip(delay);
         }
 
@@ -73,9 +73,9 @@ namespace Match3Engine
             _level = level;
 
             var bundle = _spriteCollcetion != null ? _spriteCollcetion :
-                MonoSingleton<AssetBundlesLoader>.Instance.GetBundleAssetByName<SpriteCollection>("uibundle", _spriteCollectionName, true);
+                AssetBundlesLoader.Instance.GetBundleAssetByName<SpriteCollection>("uibundle", _spriteCollectionName, true);
 
-            _birth = MonoSingleton<SessionAssistant>.Instance.EventCount;
+            _birth = SessionAssistant.Instance.EventCount;
 
             // GetSpriteGroup is called before the color check, so a negative color still reaches
             // the sprite collection lookup.
@@ -102,14 +102,14 @@ namespace Match3Engine
         /// </summary>
         public void TryCrush(bool force = false)
         {
-            if (_birth == MonoSingleton<SessionAssistant>.Instance.EventCount)
+            if (_birth == SessionAssistant.Instance.EventCount)
                 return;
-            _birth = MonoSingleton<SessionAssistant>.Instance.EventCount;
+            _birth = SessionAssistant.Instance.EventCount;
 
             var anim = GetComponent<Animation>();
 
-            MonoSingleton<PoolManager>.Instance.ColorBoxCrushEffect_Pool.GetObject().Spawn(null, _tr.position);
-            MonoSingleton<AudioAssistant>.Instance.Shot(AudioFXData.CrushClipName);
+            PoolManager.Instance.ColorBoxCrushEffect_Pool.GetObject().Spawn(null, _tr.position);
+            AudioAssistant.Instance.Shot(AudioFXData.CrushClipName);
 
             // Example: starting at level 2, the first hit leaves 1 and hides the overlay, and the
             // second hit reaches 0 and destroys the block.
@@ -134,7 +134,7 @@ namespace Match3Engine
                     item = _tr,
                     objGenerator = delegate ()
                     {
-                        return MonoSingleton<PoolManager>.Instance.FlyToy_Pool.GetObject().Spawn(null, _tr.position).gameObject;
+                        return PoolManager.Instance.FlyToy_Pool.GetObject().Spawn(null, _tr.position).gameObject;
                     }
                 };
                 logic.Collect(collectData);
@@ -166,7 +166,7 @@ namespace Match3Engine
             if (nearId != _color)
                 return false;
 
-            MonoSingleton<AudioAssistant>.Instance.Shot(AudioFXData.MatchClipName);
+            AudioAssistant.Instance.Shot(AudioFXData.MatchClipName);
             TryCrush(false);
             return true;
         }
@@ -177,7 +177,7 @@ namespace Match3Engine
         /// </summary>
         protected override bool DoClear()
         {
-            if (_birth != MonoSingleton<SessionAssistant>.Instance.EventCount)
+            if (_birth != SessionAssistant.Instance.EventCount)
                 _level = 1;
             TryCrush(false);
             return true;

@@ -75,14 +75,14 @@ namespace Match3Engine
             // -1 means no target color yet, so ItSameColor returns false until Initialize runs.
             TargetColor = -1;
 
-            if (MonoSingleton<FieldAssistant>.Instance)
-                MonoSingleton<FieldAssistant>.Instance.CacheItem(this);
+            if (FieldAssistant.Instance)
+                FieldAssistant.Instance.CacheItem(this);
         }
 
         protected override void DestroyChip()
         {
-            if (MonoSingleton<FieldAssistant>.Instance)
-                MonoSingleton<FieldAssistant>.Instance.RemoveCachedItem(this);
+            if (FieldAssistant.Instance)
+                FieldAssistant.Instance.RemoveCachedItem(this);
             base.DestroyChip();
         }
 
@@ -126,7 +126,7 @@ namespace Match3Engine
 
         private void OnFilled(LiquidBottle bottle)
         {
-            MonoSingleton<AudioAssistant>.Instance.Shot(AudioFXData.CrushClipName);
+            AudioAssistant.Instance.Shot(AudioFXData.CrushClipName);
             bottle.ProccesSpeed = 15f;
             // The bottle is drained by a negative FillIn of the whole capacity after 0.2 s, which
             // triggers OnEmptied when the drain completes.
@@ -140,7 +140,7 @@ namespace Match3Engine
                 bornPos = _tr.position,
                 objGenerator = delegate ()
                 {
-                      return MonoSingleton<PoolManager>.Instance.FlyEnergy_Pool.GetObject().Spawn(null, (Vector3.down * 50)).gameObject;
+                      return PoolManager.Instance.FlyEnergy_Pool.GetObject().Spawn(null, (Vector3.down * 50)).gameObject;
                  }
             };
 
@@ -168,7 +168,7 @@ namespace Match3Engine
                 destroing = true;
                 // Animate(1) is balanced by Animate(-1) in DestroyRoutine after the destroy
                 // animation finishes.
-                MonoSingleton<SessionAssistant>.Instance.Animate(1);
+                SessionAssistant.Instance.Animate(1);
                 StartCoroutine(DestroyRoutine());
             }
         }
@@ -229,7 +229,7 @@ namespace Match3Engine
             yield return new WaitWhile(() => _animation.isPlaying);
 
             SlotGravity.Reshading();
-            MonoSingleton<SessionAssistant>.Instance.Animate(-1);
+            SessionAssistant.Instance.Animate(-1);
 
             DestroyChip();
         }
@@ -259,7 +259,7 @@ namespace Match3Engine
         /// </summary>
         public Slot GetSlotForBRocket()
         {
-            return MonoSingleton<FieldAssistant>.Instance.GetRandomSlot(
+            return FieldAssistant.Instance.GetRandomSlot(
                 s => s.GetChip<Berry>(), // is berry
                 s => s.GetChip().id == TargetColor // need color
             );

@@ -18,7 +18,7 @@ namespace Match3Engine
             // Replaces any earlier OnCollectItem handler, since plain assignment keeps only this
             // one.
             SessionAssistant.logic.OnCollectItem = ChipCollectHandler;
-            _cachedBottles = MonoSingleton<FieldAssistant>.Instance.ForceCachedItemsList(typeof(ColorBottle));
+            _cachedBottles = FieldAssistant.Instance.ForceCachedItemsList(typeof(ColorBottle));
         }
 
         bool ChipCollectHandler(CollectItemData data)
@@ -55,7 +55,7 @@ namespace Match3Engine
 
         IEnumerator CollectChipRoutine(ColorBottle bottle, CollectItemData data)
         {
-            MonoSingleton<SessionAssistant>.Instance.processing++;
+            SessionAssistant.Instance.processing++;
             UnityEngine.GameObject flyChip = null;
             if (data.objGenerator != null)
                 flyChip = data.objGenerator();
@@ -65,7 +65,7 @@ namespace Match3Engine
             flyChip.transform.position = data.bornPos;
             var animDuration = flyChip.GetComponent<FlyAnimation>().FlyTo(bottle.transform.position, 1, 1, null);
 
-            MonoSingleton<AudioAssistant>.Instance.Shot("MatchFly", 0.4f);
+            AudioAssistant.Instance.Shot("MatchFly", 0.4f);
 
             yield return new UnityEngine.WaitForSeconds(animDuration);
             var poolable = flyChip.GetComponent<IUnityPoolable>();
@@ -78,7 +78,7 @@ namespace Match3Engine
             // stack the sound.
             if (!bottle.IsProcessing())
             {
-                MonoSingleton<AudioAssistant>.Instance.Shot(bottle.AudioFXData.MoveClipName, 0);
+                AudioAssistant.Instance.Shot(bottle.AudioFXData.MoveClipName, 0);
             }
             bottle.FillIn(1f);
             while (bottle.IsProcessing())
@@ -93,7 +93,7 @@ namespace Match3Engine
                     yield return 0;
                 }
             }
-            MonoSingleton<SessionAssistant>.Instance.processing--;
+            SessionAssistant.Instance.processing--;
         }
 
         /// <summary>

@@ -11,14 +11,14 @@ namespace Match3Engine {
             base.Awake();
 			// HasInstance is checked first so nothing is cached or removed when the field
 			// singleton is missing.
-			if(MonoSingleton<FieldAssistant>.HasInstance)
-				MonoSingleton<FieldAssistant>.Instance.CacheItem(this);
+			if(FieldAssistant.HasInstance)
+				FieldAssistant.Instance.CacheItem(this);
         }
 
         protected override void DestroyChip()
         {
-			if(MonoSingleton<FieldAssistant>.HasInstance)
-				MonoSingleton<FieldAssistant>.Instance.RemoveCachedItem(this);
+			if(FieldAssistant.HasInstance)
+				FieldAssistant.Instance.RemoveCachedItem(this);
             base.DestroyChip();
         }
 

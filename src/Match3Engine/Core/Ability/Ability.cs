@@ -124,9 +124,9 @@ namespace Match3Engine.Core.Ability
         public Slot GetSlot()
         {
             // Returns null when the ability is detached or no field exists.
-            if(MonoSingleton<FieldAssistant>.HasInstance && _root != null)
+            if(FieldAssistant.HasInstance && _root != null)
             {
-                return MonoSingleton<FieldAssistant>.Instance.GetSlot(X, Y);
+                return FieldAssistant.Instance.GetSlot(X, Y);
             }
 
             return null;
