@@ -62,7 +62,7 @@ namespace Match3Engine
 					return;
 				// The target stays locked until the rocket lands on it.
 				target.locked = true;
-				var rocket = MonoSingleton<ContentAssistant>.Instance.GetItem<Rocket>(Constants.ROCKET);
+				var rocket = ContentAssistant.Instance.GetItem<Rocket>(Constants.ROCKET);
 				rocket.transform.position = _tr.position;
 				rocket.MoveToSlot(target);
 			}
@@ -78,7 +78,7 @@ namespace Match3Engine
 				!s.locked && !s.waitChip && !unavailableTargetSlots.Contains(s) &&
 				(fueBlockedSlots == null || !fueBlockedSlots.Contains(s));
 
-			var bottles = MonoSingleton<FieldAssistant>.Instance.GetItems<ColorBottle>();
+			var bottles = FieldAssistant.Instance.GetItems<ColorBottle>();
 			if (bottles != null)
 			{
 				foreach (var bottle in bottles)
@@ -88,7 +88,7 @@ namespace Match3Engine
 						return s;
 				}
 			}
-			return MonoSingleton<FieldAssistant>.Instance.GetRandomSlot(null, free);
+			return FieldAssistant.Instance.GetRandomSlot(null, free);
 		}
 	}//EndOfclass
 }//EndOfnamespace

@@ -55,7 +55,7 @@ namespace Match3Engine
 		/// </summary>
 		public void GetExplosionMapForBomb(int sx, int sy, int radius, List<SlotDistance> list)
 		{
-			foreach (var slot in MonoSingleton<FieldAssistant>.Instance.allSlots)
+			foreach (var slot in FieldAssistant.Instance.allSlots)
 			{
 				int dx = slot.x - sx, dy = slot.y - sy;
 				if (dx * dx + dy * dy <= radius * (radius + 1))
@@ -82,7 +82,7 @@ namespace Match3Engine
 				case ExplosionMixType.R4x1_hor:
 				case ExplosionMixType.R4x1_vert:
 					AddCross(sx, sy, 1, list);
-					foreach (var slot in MonoSingleton<FieldAssistant>.Instance.allSlots)
+					foreach (var slot in FieldAssistant.Instance.allSlots)
 					{
 						int dx = slot.x - sx, dy = slot.y - sy;
 						if (dx != 0 && Mathf.Abs(dx) == Mathf.Abs(dy))
@@ -121,7 +121,7 @@ namespace Match3Engine
 
 		void AddLine(int sx, int sy, bool isHor, float offset, List<SlotDistance> list)
 		{
-			foreach (var slot in MonoSingleton<FieldAssistant>.Instance.allSlots)
+			foreach (var slot in FieldAssistant.Instance.allSlots)
 			{
 				if (isHor ? slot.y == sy : slot.x == sx)
 					Add(list, slot, offset + Mathf.Abs(isHor ? slot.x - sx : slot.y - sy), isHor ? ExplosionType.HorLine : ExplosionType.VerLine);
@@ -215,17 +215,17 @@ namespace Match3Engine
 		/// </summary>
 		IEnumerator RainbowMixRoutine(Chip a, Chip b)
 		{
-			var session = MonoSingleton<SessionAssistant>.Instance;
+			var session = SessionAssistant.Instance;
 			session.Animate(1);
 			session.Matching(1);
 			var center = a.parentSlot;
-			MonoSingleton<PoolManager>.Instance.RainbowMixCrushEffect_Pool.GetObject().Spawn(null, center.transform.position);
+			PoolManager.Instance.RainbowMixCrushEffect_Pool.GetObject().Spawn(null, center.transform.position);
 			a.HideChip();
 			b.HideChip();
 			session.EventCount++;
 
 			float maxDelay = 0;
-			var slots = new List<Slot>(MonoSingleton<FieldAssistant>.Instance.allSlots);
+			var slots = new List<Slot>(FieldAssistant.Instance.allSlots);
 			foreach (var slot in slots)
 			{
 				float delay = Vector2.Distance(new Vector2(slot.x, slot.y), new Vector2(center.x, center.y)) * rainbowMixWavePerCell;

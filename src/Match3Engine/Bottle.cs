@@ -14,14 +14,14 @@ namespace Match3Engine
 		protected override void Awake()
 		{
 			base.Awake();
-			if (MonoSingleton<FieldAssistant>.HasInstance)
-				MonoSingleton<FieldAssistant>.Instance.CacheItem(this);
+			if (FieldAssistant.HasInstance)
+				FieldAssistant.Instance.CacheItem(this);
 		}
 
 		protected override void DestroyChip(float delay)
 		{
-			if (MonoSingleton<FieldAssistant>.HasInstance)
-				MonoSingleton<FieldAssistant>.Instance.RemoveCachedItem(this);
+			if (FieldAssistant.HasInstance)
+				FieldAssistant.Instance.RemoveCachedItem(this);
 			base.DestroyChip(delay);
 		}
 
@@ -29,7 +29,7 @@ namespace Match3Engine
 		{
 			_capacity = capacity;
 			// Hits from the event the bottle was made in do not count.
-			_birth = MonoSingleton<SessionAssistant>.Instance.EventCount;
+			_birth = SessionAssistant.Instance.EventCount;
 		}
 
 		/// <summary>
@@ -37,13 +37,13 @@ namespace Match3Engine
 		/// </summary>
 		public void TryCrush()
 		{
-			if (_capacity <= 0 || _birth == MonoSingleton<SessionAssistant>.Instance.EventCount)
+			if (_capacity <= 0 || _birth == SessionAssistant.Instance.EventCount)
 				return;
-			_birth = MonoSingleton<SessionAssistant>.Instance.EventCount;
+			_birth = SessionAssistant.Instance.EventCount;
 			_capacity--;
 
-			MonoSingleton<PoolManager>.Instance.BottleCrushEffect_Pool.GetObject().Spawn(null, _tr.position);
-			MonoSingleton<AudioAssistant>.Instance.Shot(AudioFXData.CrushClipName);
+			PoolManager.Instance.BottleCrushEffect_Pool.GetObject().Spawn(null, _tr.position);
+			AudioAssistant.Instance.Shot(AudioFXData.CrushClipName);
 
 			var pos = _tr.position;
 			SessionAssistant.logic.Collect(new CollectItemData
@@ -51,7 +51,7 @@ namespace Match3Engine
 				id = (int)ChipType.Ladybug,
 				item = _tr,
 				bornPos = pos,
-				objGenerator = () => MonoSingleton<PoolManager>.Instance.FlyLadybug_Pool.GetObject().Spawn(null, pos).gameObject
+				objGenerator = () => PoolManager.Instance.FlyLadybug_Pool.GetObject().Spawn(null, pos).gameObject
 			});
 
 			if (_capacity > 0)
@@ -73,7 +73,7 @@ namespace Match3Engine
 
 		protected override bool DoMatchNear(int nearId)
 		{
-			MonoSingleton<AudioAssistant>.Instance.Shot(AudioFXData.MatchClipName);
+			AudioAssistant.Instance.Shot(AudioFXData.MatchClipName);
 			TryCrush();
 			return true;
 		}

@@ -25,7 +25,7 @@ namespace Match3Engine
 			if (logic && logic.MovesCount != int.MaxValue)
 				logic.MovesCount += _freeMoves;
 
-			MonoSingleton<AudioAssistant>.Instance.Shot(AudioFXData.CrushClipName);
+			AudioAssistant.Instance.Shot(AudioFXData.CrushClipName);
 			DestroyChip();
 			return true;
 		}

@@ -117,14 +117,14 @@ namespace Match3Engine
 
 		void Register()
 		{
-			if (MonoSingleton<FieldAssistant>.HasInstance && !MonoSingleton<FieldAssistant>.Instance.allChips.Contains(this))
-				MonoSingleton<FieldAssistant>.Instance.allChips.Add(this);
+			if (FieldAssistant.HasInstance && !FieldAssistant.Instance.allChips.Contains(this))
+				FieldAssistant.Instance.allChips.Add(this);
 		}
 
 		void Unregister()
 		{
-			if (MonoSingleton<FieldAssistant>.HasInstance)
-				MonoSingleton<FieldAssistant>.Instance.allChips.Remove(this);
+			if (FieldAssistant.HasInstance)
+				FieldAssistant.Instance.allChips.Remove(this);
 		}
 
 		/// <summary>
@@ -162,9 +162,9 @@ namespace Match3Engine
 		/// </summary>
 		protected virtual void Update()
 		{
-			if (!parentSlot || !MonoSingleton<SessionAssistant>.HasInstance)
+			if (!parentSlot || !SessionAssistant.HasInstance)
 				return;
-			var session = MonoSingleton<SessionAssistant>.Instance;
+			var session = SessionAssistant.Instance;
 			if (!session.isPlaying)
 				return;
 			if (parentSlot.waitChip)
@@ -211,8 +211,8 @@ namespace Match3Engine
 			if (parentSlot != _restSlot)
 			{
 				_restSlot = parentSlot;
-				movementID = MonoSingleton<SessionAssistant>.Instance.GetMovementID();
-				MonoSingleton<AudioAssistant>.Instance.Shot(Constants.TILE_FALL_SOUND);
+				movementID = SessionAssistant.Instance.GetMovementID();
+				AudioAssistant.Instance.Shot(Constants.TILE_FALL_SOUND);
 			}
 		}
 
@@ -222,8 +222,8 @@ namespace Match3Engine
 				return;
 			move = false;
 			_velocity = 0f;
-			if (MonoSingleton<SessionAssistant>.HasInstance && MonoSingleton<SessionAssistant>.Instance.gravity > 0)
-				MonoSingleton<SessionAssistant>.Instance.Gravity(-1);
+			if (SessionAssistant.HasInstance && SessionAssistant.Instance.gravity > 0)
+				SessionAssistant.Instance.Gravity(-1);
 		}
 
 		/// <summary>
@@ -296,8 +296,8 @@ namespace Match3Engine
 			destroing = true;
 			ParentRemove();
 			Unregister();
-			if (MonoSingleton<FieldAssistant>.HasInstance)
-				MonoSingleton<FieldAssistant>.Instance.RemoveCachedItem(this);
+			if (FieldAssistant.HasInstance)
+				FieldAssistant.Instance.RemoveCachedItem(this);
 			var poolable = this as IUnityPoolable;
 			if (poolable != null && poolable.DespawnAction != null)
 				poolable.Despawn();
@@ -408,7 +408,7 @@ namespace Match3Engine
 		IEnumerator FlashingRoutine(int eventCount)
 		{
 			_flashing = true;
-			while (_flashing && !destroing && MonoSingleton<SessionAssistant>.Instance.EventCount == eventCount)
+			while (_flashing && !destroing && SessionAssistant.Instance.EventCount == eventCount)
 			{
 				if (!_animation || !_animation.IsPlaying(Constants.CHIP_HINT_ANIM))
 					PlayAnimation(Constants.CHIP_HINT_ANIM);
