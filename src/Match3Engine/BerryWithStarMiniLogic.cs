@@ -98,7 +98,7 @@ namespace Match3Engine
 
         private void SetCollectData()//Call this on initialization event
         {
-            SessionAssistant.logic.OnInitialized -= this.SetCollectData;
+            SessionAssistant.logic.OnInitialized -= SetCollectData;
             _collecting = SessionAssistant.logic.Collecting;
         }
 

@@ -80,7 +80,7 @@ namespace Match3Engine
 
 		private void OnPressStartSlotHandler(Slot slot)
 		{
-			if (!this.enabled) return;
+			if (!enabled) return;
 
 			if (SelectedSlot != null)
 				return;
@@ -129,7 +129,7 @@ namespace Match3Engine
 
 		private void OnPressEndSlotHandler(Slot slot)
 		{
-			if (!this.enabled) return;
+			if (!enabled) return;
 
 			if (SelectedSlot == null || SelectedSlot != slot)
 				return;

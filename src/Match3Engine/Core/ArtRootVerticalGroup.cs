@@ -31,7 +31,7 @@ namespace Match3Engine.Core
 			if (_initialized)
 				return renderers[0].sortingLayerName;
 			else
-				throw new Exception(string.Format("{0} Fail! Please check log exception!", this.gameObject.name));
+				throw new Exception(string.Format("{0} Fail! Please check log exception!", gameObject.name));
 		}
 
 		public override void SetLayer(string layer)
@@ -44,7 +44,7 @@ namespace Match3Engine.Core
 				}
 			}
 			else
-				throw new Exception(string.Format("{0} Fail! Please check log exception!", this.gameObject.name));
+				throw new Exception(string.Format("{0} Fail! Please check log exception!", gameObject.name));
 		}
 
 		public override int GetOrderLayer()
@@ -52,7 +52,7 @@ namespace Match3Engine.Core
 			if (_initialized)
 				return renderers[renderers.Length - 1].sortingOrder;
 			else
-				throw new Exception(string.Format("{0} Fail! Please check log exception!", this.gameObject.name));
+				throw new Exception(string.Format("{0} Fail! Please check log exception!", gameObject.name));
 		}
 
 		/// <summary>
@@ -73,7 +73,7 @@ namespace Match3Engine.Core
 				}
 			}
 			else
-				throw new Exception(string.Format("{0} Fail! Please check log exception!", this.gameObject.name));
+				throw new Exception(string.Format("{0} Fail! Please check log exception!", gameObject.name));
         }
 
         public void SetFirstRenderer(Sprite sprite)
