@@ -80,20 +80,17 @@ namespace Match3Engine
 
         void SwapChipsHandler(Chip swappedChip, Chip targetChip, Side swapSide, UnityAction callback)
         {
-            Chip swappedChip_ = swappedChip;
-            Chip targetChip_ = targetChip;
-
             // Every guard below returns silently: neither the success nor the fail callback runs.
             if (swaping)
                 return;
             
-            if (!swappedChip_ || !targetChip_)
+            if (!swappedChip || !targetChip)
                 return;
 
-            if (swappedChip_.move || targetChip_.move)
+            if (swappedChip.move || targetChip.move)
                 return;
 
-            if (swappedChip_.collapseToPowerup || targetChip_.collapseToPowerup)
+            if (swappedChip.collapseToPowerup || targetChip.collapseToPowerup)
                 return;
 
             if (SessionAssistant.Instance.matching > 0)
@@ -101,27 +98,27 @@ namespace Match3Engine
 
             if (SwapChecker != null)
             {
-                if (!SwapChecker(swappedChip_, targetChip_))
+                if (!SwapChecker(swappedChip, targetChip))
                     return;
             }
 
-            if (swappedChip_.LockSwap || targetChip_.LockSwap)
+            if (swappedChip.LockSwap || targetChip.LockSwap)
                 return;
 
-            if (swappedChip_.parentSlot.locked || targetChip_.parentSlot.locked)
+            if (swappedChip.parentSlot.locked || targetChip.parentSlot.locked)
                 return;
 
-            if (swappedChip_.parentSlot.waitChip || targetChip_.parentSlot.waitChip)
+            if (swappedChip.parentSlot.waitChip || targetChip.parentSlot.waitChip)
                 return;
 
-            if (swappedChip_.collapseToPowerup || targetChip_.collapseToPowerup
-                                               || swappedChip_.destroing || targetChip_.destroing)
+            if (swappedChip.collapseToPowerup || targetChip.collapseToPowerup
+                                               || swappedChip.destroing || targetChip.destroing)
                 return;
 
             // Both chips must rest on their slots, so a chip still falling or bouncing can't be
             // swapped. This also makes the routine's progress start at 0.
-            if (swappedChip_.transform.position != swappedChip_.parentSlot.transform.position ||
-                targetChip_.transform.position != targetChip_.parentSlot.transform.position)
+            if (swappedChip.transform.position != swappedChip.parentSlot.transform.position ||
+                targetChip.transform.position != targetChip.parentSlot.transform.position)
                 return;
 
             // Set before the coroutine starts, so further requests are refused until it ends.
@@ -138,25 +135,22 @@ namespace Match3Engine
         /// </summary>
         void SwapChipsHandler(Chip swappedChip, Slot targetSlot, Side swapSide, UnityAction callback)
         {
-            Chip swappedChip_ = swappedChip;
-            Slot targetSlot_ = targetSlot;
-
             if (swaping)
                 return;
             
-            if (!swappedChip_ || !targetSlot_)
+            if (!swappedChip || !targetSlot)
                 return;
 
-            if (swappedChip_.move || swappedChip_.LockSwap)
+            if (swappedChip.move || swappedChip.LockSwap)
                 return;
 
-            if (swappedChip_.collapseToPowerup || targetSlot_.waitChip)
+            if (swappedChip.collapseToPowerup || targetSlot.waitChip)
                 return;
 
             if (SessionAssistant.Instance.matching > 0)
                 return;
 
-            if (swappedChip_.parentSlot.locked || FieldAssistant.Instance.IsSlotLocked(targetSlot_, false))
+            if (swappedChip.parentSlot.locked || FieldAssistant.Instance.IsSlotLocked(targetSlot, false))
                 return;
 
             StartCoroutine(SwapOneItemRoutine(swappedChip, targetSlot, swapSide, callback));
