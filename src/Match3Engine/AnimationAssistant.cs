@@ -557,7 +557,7 @@ namespace Match3Engine
             if (startScale != 0)
                 elem.localScale = Vector3.one * startScale;
             
-            Tweener st_fade = null;
+            Tweener tween_rotate = null;
             Tweener tween_fade = null;
             var seq = DOTween.Sequence();
             var tween_pos_1 = elem.DOMove(elem.position + punchVec, punchDuration)
@@ -566,7 +566,7 @@ namespace Match3Engine
                 .SetEase(Ease.OutCirc);
             if (rotate != 0)
             {
-                st_fade = 
+                tween_rotate = 
                     elem.DORotate(new Vector3(0, 0, rotate), punchDuration)
                         .SetEase(Ease.OutCirc);
             }
@@ -595,7 +595,7 @@ namespace Match3Engine
             seq.Join(tween_scale_1);
             if (rotate != 0)
             {
-                seq.Join(st_fade);
+                seq.Join(tween_rotate);
             }
             seq.Append(tween_pos_2_x);
             seq.Join(tween_pos_2_y);
