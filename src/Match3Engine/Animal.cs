@@ -75,7 +75,7 @@ namespace Match3Engine
 			while (!SessionAssistant.Instance.CanIWait())
 				yield return 0;
 			
-			List<Slot> _movePath = new List<Slot>();
+			List<Slot> pathSlots = new List<Slot>();
 			// Gathers road slots in order while they are free: empty, or holding a chip that is
 			// matching or being destroyed. A target animal counts too, once at least one slot has
 			// been gathered. It stops at the first blocked slot or any slot with an ability.
@@ -84,16 +84,16 @@ namespace Match3Engine
 				if (roadToCollect.slot.GetFirstAbility() == null)
 				{
 					if (!roadToCollect.slot.GetChip() || roadToCollect.slot.GetChip().matching || roadToCollect.slot.GetChip().destroing ||
-					    (_movePath.Count > 0 && roadToCollect.slot.GetChip<Animal>() && roadToCollect.slot.GetChip<Animal>().isTarget))
+					    (pathSlots.Count > 0 && roadToCollect.slot.GetChip<Animal>() && roadToCollect.slot.GetChip<Animal>().isTarget))
 					{
-						_movePath.Add(roadToCollect.slot);
+						pathSlots.Add(roadToCollect.slot);
 						continue;
 					}
 				}
 				break;
 			}
 
-			if (_movePath.Count < 1)
+			if (pathSlots.Count < 1)
 			{
 				SessionAssistant.Instance.waiting-=1;
 				_isWork = false;
@@ -101,29 +101,29 @@ namespace Match3Engine
 			}
 				
 			// Moving over 3 slots advances the road position by 3.
-			currentRoadPosId = currentRoadPosId + _movePath.Count;
+			currentRoadPosId = currentRoadPosId + pathSlots.Count;
 
 			SessionAssistant.Instance.Animate(1);
 			Animal target = null;
 			
-			if (_movePath[_movePath.Count - 1].GetChip<Animal>())
-				target = _movePath[_movePath.Count - 1].GetChip<Animal>();
+			if (pathSlots[pathSlots.Count - 1].GetChip<Animal>())
+				target = pathSlots[pathSlots.Count - 1].GetChip<Animal>();
 
 			// SetChip may move the transform, so the position is restored and the tween starts
 			// from where the animal is drawn.
 			var netPos = _tr.position;
-			_movePath[_movePath.Count - 1].SetChip(this);
+			pathSlots[pathSlots.Count - 1].SetChip(this);
 			_tr.position = netPos ;
 
-			this._movePath = new Vector3[_movePath.Count];
+			_movePath = new Vector3[pathSlots.Count];
 
-			for (int i = 0; i < _movePath.Count; i++)
+			for (int i = 0; i < pathSlots.Count; i++)
 			{
-				this._movePath[i] = _movePath[i].transform.position;
+				_movePath[i] = pathSlots[i].transform.position;
 			}
 				
 			// The tween lasts one second per slot when moveSpeed is 1.
-			_tr.DOPath(this._movePath, this._movePath.Length / moveSpeed, PathType.Linear, PathMode.Full3D, 10).OnWaypointChange(OnWaipointChanged).OnComplete(
+			_tr.DOPath(_movePath, _movePath.Length / moveSpeed, PathType.Linear, PathMode.Full3D, 10).OnWaypointChange(OnWaipointChanged).OnComplete(
 				() =>
 				{
 					if (target)
