@@ -15,7 +15,7 @@ namespace Match3Engine
         [SerializeField] private SpriteCollection _spriteCollcetion;
         [SerializeField] private string _spriteCollectionName;
 
-        private int _color = -1;
+        private int _color = Constants.OUT_OF_RANGE_COLOR;
         private int _level = 1;
         private int _birth = 0;
 

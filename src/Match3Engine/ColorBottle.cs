@@ -73,7 +73,7 @@ namespace Match3Engine
             _targetColorIndex = -1;
 
             // -1 means no target color yet, so ItSameColor returns false until Initialize runs.
-            TargetColor = -1;
+            TargetColor = Constants.OUT_OF_RANGE_COLOR;
 
             if (FieldAssistant.Instance)
                 FieldAssistant.Instance.CacheItem(this);
@@ -100,7 +100,7 @@ namespace Match3Engine
 
             // The fill speed is 5 while filling; OnFilled raises it to 15 so the bottle drains
             // faster.
-            bottleImpl.ProccesSpeed = 5f;
+            bottleImpl.ProccesSpeed = Constants.COLOR_BOTTLE_FILLING_SPEED;
 
             SetLiquidSkin(_targetColorIndex);
 
@@ -127,7 +127,7 @@ namespace Match3Engine
         private void OnFilled(LiquidBottle bottle)
         {
             AudioAssistant.Instance.Shot(AudioFXData.CrushClipName);
-            bottle.ProccesSpeed = 15f;
+            bottle.ProccesSpeed = Constants.COLOR_BOTTLE_UNFILLING_SPEED;
             // The bottle is drained by a negative FillIn of the whole capacity after 0.2 s, which
             // triggers OnEmptied when the drain completes.
             InvokeHelper.Invoke(FillIn, -Capacity, 0.2f);
@@ -157,7 +157,7 @@ namespace Match3Engine
             // bottle starts destroying itself instead of switching skin.
             if (++_targetColorIndex < _colorEnumeration.Length)
             {
-                bottle.ProccesSpeed = 5f;
+                bottle.ProccesSpeed = Constants.COLOR_BOTTLE_FILLING_SPEED;
                 SetLiquidSkin(_targetColorIndex);
                 // Cancels whatever reserve is left, so the next color starts with nothing
                 // reserved.
@@ -251,7 +251,7 @@ namespace Match3Engine
 
         public bool ItSameColor(int checkColor)
         {
-            return TargetColor != -1 && TargetColor == checkColor;
+            return TargetColor != Constants.OUT_OF_RANGE_COLOR && TargetColor == checkColor;
         }
 
         /// <summary>
