@@ -136,12 +136,12 @@ namespace Match3Engine
 
             if (HasMiniLogic<LizardMiniLogic>())
             {
-                needsCollecting.Add(new CollectingProgressData { id = 15, need = fd.lizardSettings.squidLevelTarget, collected = 0, collectedNow = 0, priority = fd.lizardSettings.goalPriority });
+                needsCollecting.Add(new CollectingProgressData { id = (int)ChipType.Lizard, need = fd.lizardSettings.squidLevelTarget, collected = 0, collectedNow = 0, priority = fd.lizardSettings.goalPriority });
             }
 
             if (fd.jam != null)
             {
-                int juiceId = 8;
+                int juiceId = (int)ChipType.Jam;
                 // Art skin 1 switches the juice goal to id 9. JuiceMiniLogic looks up id 8 only,
                 // so it does not drive spawns for this skin.
                 if (fd.jam.artSkinId == 1)

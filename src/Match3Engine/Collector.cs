@@ -15,7 +15,7 @@ namespace Match3Engine
                 for (int i = 0; i < SessionAssistant.logic.Collecting.Length; i++)
                 {
                     CollectLevelLogic.CollectingProgressData progressData = SessionAssistant.logic.Collecting[i];
-                    if ((progressData != null) && (progressData.id == 8))
+                    if ((progressData != null) && (progressData.id == (int)ChipType.Jam))
                     {
                         Juice juiceChip = slot.GetChip<Juice>();
                         // The chip must have no ability, not be moving and sit exactly on its

@@ -129,7 +129,7 @@ namespace Match3Engine
                 var logic = SessionAssistant.logic;
                 var collectData = new CollectItemData
                 {
-                    id = 17,
+                    id = (int)ChipType.ColorBlock,
                     bornPos = _tr.position,
                     item = _tr,
                     objGenerator = delegate ()
