@@ -564,14 +564,14 @@ namespace Match3Engine
 			for(int i = 0; i < count; i++){
 				// Extra lines alternate above and below the centre. With count 2, the offsets are
 				// +0.855 and then -0.855.
-				PoolManager.Instance.BombCrushEffect_Pools["r0line"].GetObject().Spawn(null, pos + new Vector3(0, (i % 2 != 0) ? -0.855f : 0.855f, 0));
+				PoolManager.Instance.BombCrushEffect_Pools["r0line"].GetObject().Spawn(null, pos + new Vector3(0, (i % 2 != 0) ? -Constants.SLOT_DISTANCE : Constants.SLOT_DISTANCE, 0));
 			}
 		}
 
 		private void PlayRowExplosion(Vector3 pos, int count = 0){
 			PoolManager.Instance.BombCrushEffect_Pools["r0row"].GetObject().Spawn(null, pos);
 			for(int i = 0; i < count; i++){
-				PoolManager.Instance.BombCrushEffect_Pools["r0row"].GetObject().Spawn(null, pos + new Vector3((i % 2 != 0) ? -0.855f : 0.855f, 0 , 0));
+				PoolManager.Instance.BombCrushEffect_Pools["r0row"].GetObject().Spawn(null, pos + new Vector3((i % 2 != 0) ? -Constants.SLOT_DISTANCE : Constants.SLOT_DISTANCE, 0 , 0));
 			}
 		}
 	}
