@@ -189,29 +189,29 @@ namespace Match3Engine
                 raiseY = localPos.y - (size.y * 0.5f);
             }
 
-            float value3 = raiseY + luquidRenderer.sprite.bounds.size.y * value;
-            luquidTopRenderer.transform.localPosition = new Vector3(luquidTopRenderer.transform.localPosition.x, value3 - 0.015f, 0f);
+            float topY = raiseY + luquidRenderer.sprite.bounds.size.y * value;
+            luquidTopRenderer.transform.localPosition = new Vector3(luquidTopRenderer.transform.localPosition.x, topY - 0.015f, 0f);
         }
 
         private void SetLiquidSkin(int index)
         {
             TargetColor = _colorEnumeration[index];
-            int index2 = TargetColor;
+            int artIndex = TargetColor;
 
             // Color id 10 reuses the art at index 6, so the art arrays only need entries up to the
             // highest other id.
-            if (index2 == 10) index2 = 6;
+            if (artIndex == 10) artIndex = 6;
 
-            targetChipRenderer.sprite = targetEnumeration[index2];
-            tubuleRenderer.sprite = tubuleEnumeration[index2];
+            targetChipRenderer.sprite = targetEnumeration[artIndex];
+            tubuleRenderer.sprite = tubuleEnumeration[artIndex];
 
             Color color;
             // Liquid colors are stored as hex strings without the leading '#'. If a string fails
             // to parse, the previous color is kept.
-            if (ColorUtility.TryParseHtmlString("#" + liquidEnumeration[index2], out color))
+            if (ColorUtility.TryParseHtmlString("#" + liquidEnumeration[artIndex], out color))
                 luquidRenderer.color = color;
 
-            if (ColorUtility.TryParseHtmlString("#" + liquidTopEnumeration[index2], out color))
+            if (ColorUtility.TryParseHtmlString("#" + liquidTopEnumeration[artIndex], out color))
                 luquidTopRenderer.color = color;
         }
 
