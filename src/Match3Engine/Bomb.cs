@@ -237,7 +237,7 @@ namespace Match3Engine
 				{
 					// Chaining into another special piece multiplies points by 1.5, and the result
 					// is truncated. For example, 45 points becomes 67.
-					points = (int)((float)points * 1.5f);
+					points = (int)(points * 1.5f);
 				}
 
 				// X3 is consumed by a single explosion: it triples these points and is then
