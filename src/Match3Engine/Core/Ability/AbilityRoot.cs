@@ -56,12 +56,12 @@ namespace Match3Engine.Core.Ability
         {
             get
             {
-                var flag = _lockDestroy;
+                var locked = _lockDestroy;
                 // The loop body is empty; the assignment in the increment does the work, so the
                 // check runs before the next flag is read.
-                for (var i = 0; i < _abilities.Count && !flag; flag = ((IAbility)_abilities[i]).LockDestroy, i++)
+                for (var i = 0; i < _abilities.Count && !locked; locked = ((IAbility)_abilities[i]).LockDestroy, i++)
                     ;
-                return flag;
+                return locked;
             }
             set { _lockDestroy = value; }
         }
@@ -70,10 +70,10 @@ namespace Match3Engine.Core.Ability
         {
             get
             {
-                var flag = _lockGravity;
-                for (var i = 0; i < _abilities.Count && !flag; flag = ((IAbility)_abilities[i]).LockGravity, i++)
+                var locked = _lockGravity;
+                for (var i = 0; i < _abilities.Count && !locked; locked = ((IAbility)_abilities[i]).LockGravity, i++)
                     ;
-                return flag;
+                return locked;
             }
             set { _lockGravity = value; }
         }
@@ -82,10 +82,10 @@ namespace Match3Engine.Core.Ability
         {
             get
             {
-                var flag = _lockMatch;
-                for (var i = 0; i < _abilities.Count && !flag; flag = ((IAbility)_abilities[i]).LockMatch, i++)
+                var locked = _lockMatch;
+                for (var i = 0; i < _abilities.Count && !locked; locked = ((IAbility)_abilities[i]).LockMatch, i++)
                     ;
-                return flag;
+                return locked;
             }
             set { _lockMatch = value; }
         }
@@ -94,10 +94,10 @@ namespace Match3Engine.Core.Ability
         {
             get
             {
-                var flag = _lockMatchNear;
-                for (var i = 0; i < _abilities.Count && !flag; flag = ((IAbility)_abilities[i]).LockMatchNear, i++)
+                var locked = _lockMatchNear;
+                for (var i = 0; i < _abilities.Count && !locked; locked = ((IAbility)_abilities[i]).LockMatchNear, i++)
                     ;
-                return flag;
+                return locked;
             }
             set { _lockMatchNear = value; }
         }
@@ -106,10 +106,10 @@ namespace Match3Engine.Core.Ability
         {
             get
             {
-                var flag = _lockReplace;
-                for (var i = 0; i < _abilities.Count && !flag; flag = ((IAbility)_abilities[i]).LockReplace, i++)
+                var locked = _lockReplace;
+                for (var i = 0; i < _abilities.Count && !locked; locked = ((IAbility)_abilities[i]).LockReplace, i++)
                     ;
-                return flag;
+                return locked;
             }
             set { _lockReplace = value; }
         }
@@ -118,10 +118,10 @@ namespace Match3Engine.Core.Ability
         {
             get
             {
-                var flag = _lockSwap;
-                for (var i = 0; i < _abilities.Count && !flag; flag = ((IAbility)_abilities[i]).LockSwap, i++)
+                var locked = _lockSwap;
+                for (var i = 0; i < _abilities.Count && !locked; locked = ((IAbility)_abilities[i]).LockSwap, i++)
                     ;
-                return flag;
+                return locked;
             }
             set { _lockSwap = value; }
         }
