@@ -221,8 +221,8 @@ namespace Match3Engine.Core.Ability
         public T GetFirstAbility<T>() where T : Ability
         {
             // Returns the top ability only if it is a T; a lower T is not searched.
-            return GetAbilities().Length == 0 ? (T)(object)null
-                : GetAbilities()[0] is T ? (T)(object)GetAbilities()[0] : (T)(object)null;
+            return GetAbilities().Length == 0 ? null
+                : GetAbilities()[0] is T ? (T)GetAbilities()[0] : null;
         }
 
 		#region IAbility
