@@ -73,16 +73,16 @@ namespace Match3Engine
             _targetColorIndex = -1;
 
             // -1 means no target color yet, so ItSameColor returns false until Initialize runs.
-            TargetColor = -1;
+            TargetColor = Constants.OUT_OF_RANGE_COLOR;
 
-            if (MonoSingleton<FieldAssistant>.Instance)
-                MonoSingleton<FieldAssistant>.Instance.CacheItem(this);
+            if (FieldAssistant.Instance)
+                FieldAssistant.Instance.CacheItem(this);
         }
 
         protected override void DestroyChip()
         {
-            if (MonoSingleton<FieldAssistant>.Instance)
-                MonoSingleton<FieldAssistant>.Instance.RemoveCachedItem(this);
+            if (FieldAssistant.Instance)
+                FieldAssistant.Instance.RemoveCachedItem(this);
             base.DestroyChip();
         }
 
@@ -100,7 +100,7 @@ namespace Match3Engine
 
             // The fill speed is 5 while filling; OnFilled raises it to 15 so the bottle drains
             // faster.
-            bottleImpl.ProccesSpeed = 5f;
+            bottleImpl.ProccesSpeed = Constants.COLOR_BOTTLE_FILLING_SPEED;
 
             SetLiquidSkin(_targetColorIndex);
 
@@ -126,8 +126,8 @@ namespace Match3Engine
 
         private void OnFilled(LiquidBottle bottle)
         {
-            MonoSingleton<AudioAssistant>.Instance.Shot(AudioFXData.CrushClipName);
-            bottle.ProccesSpeed = 15f;
+            AudioAssistant.Instance.Shot(AudioFXData.CrushClipName);
+            bottle.ProccesSpeed = Constants.COLOR_BOTTLE_UNFILLING_SPEED;
             // The bottle is drained by a negative FillIn of the whole capacity after 0.2 s, which
             // triggers OnEmptied when the drain completes.
             InvokeHelper.Invoke(FillIn, -Capacity, 0.2f);
@@ -140,7 +140,7 @@ namespace Match3Engine
                 bornPos = _tr.position,
                 objGenerator = delegate ()
                 {
-                      return MonoSingleton<PoolManager>.Instance.FlyEnergy_Pool.GetObject().Spawn(null, (Vector3.down * 50)).gameObject;
+                      return PoolManager.Instance.FlyEnergy_Pool.GetObject().Spawn(null, (Vector3.down * 50)).gameObject;
                  }
             };
 
@@ -157,7 +157,7 @@ namespace Match3Engine
             // bottle starts destroying itself instead of switching skin.
             if (++_targetColorIndex < _colorEnumeration.Length)
             {
-                bottle.ProccesSpeed = 5f;
+                bottle.ProccesSpeed = Constants.COLOR_BOTTLE_FILLING_SPEED;
                 SetLiquidSkin(_targetColorIndex);
                 // Cancels whatever reserve is left, so the next color starts with nothing
                 // reserved.
@@ -168,7 +168,7 @@ namespace Match3Engine
                 destroing = true;
                 // Animate(1) is balanced by Animate(-1) in DestroyRoutine after the destroy
                 // animation finishes.
-                MonoSingleton<SessionAssistant>.Instance.Animate(1);
+                SessionAssistant.Instance.Animate(1);
                 StartCoroutine(DestroyRoutine());
             }
         }
@@ -189,29 +189,29 @@ namespace Match3Engine
                 raiseY = localPos.y - (size.y * 0.5f);
             }
 
-            float value3 = raiseY + luquidRenderer.sprite.bounds.size.y * value;
-            luquidTopRenderer.transform.localPosition = new Vector3(luquidTopRenderer.transform.localPosition.x, value3 - 0.015f, 0f);
+            float topY = raiseY + luquidRenderer.sprite.bounds.size.y * value;
+            luquidTopRenderer.transform.localPosition = new Vector3(luquidTopRenderer.transform.localPosition.x, topY - 0.015f, 0f);
         }
 
         private void SetLiquidSkin(int index)
         {
             TargetColor = _colorEnumeration[index];
-            int index2 = TargetColor;
+            int artIndex = TargetColor;
 
             // Color id 10 reuses the art at index 6, so the art arrays only need entries up to the
             // highest other id.
-            if (index2 == 10) index2 = 6;
+            if (artIndex == 10) artIndex = 6;
 
-            targetChipRenderer.sprite = targetEnumeration[index2];
-            tubuleRenderer.sprite = tubuleEnumeration[index2];
+            targetChipRenderer.sprite = targetEnumeration[artIndex];
+            tubuleRenderer.sprite = tubuleEnumeration[artIndex];
 
             Color color;
             // Liquid colors are stored as hex strings without the leading '#'. If a string fails
             // to parse, the previous color is kept.
-            if (ColorUtility.TryParseHtmlString("#" + liquidEnumeration[index2], out color))
+            if (ColorUtility.TryParseHtmlString("#" + liquidEnumeration[artIndex], out color))
                 luquidRenderer.color = color;
 
-            if (ColorUtility.TryParseHtmlString("#" + liquidTopEnumeration[index2], out color))
+            if (ColorUtility.TryParseHtmlString("#" + liquidTopEnumeration[artIndex], out color))
                 luquidTopRenderer.color = color;
         }
 
@@ -229,7 +229,7 @@ namespace Match3Engine
             yield return new WaitWhile(() => _animation.isPlaying);
 
             SlotGravity.Reshading();
-            MonoSingleton<SessionAssistant>.Instance.Animate(-1);
+            SessionAssistant.Instance.Animate(-1);
 
             DestroyChip();
         }
@@ -251,7 +251,7 @@ namespace Match3Engine
 
         public bool ItSameColor(int checkColor)
         {
-            return TargetColor != -1 && TargetColor == checkColor;
+            return TargetColor != Constants.OUT_OF_RANGE_COLOR && TargetColor == checkColor;
         }
 
         /// <summary>
@@ -259,7 +259,7 @@ namespace Match3Engine
         /// </summary>
         public Slot GetSlotForBRocket()
         {
-            return MonoSingleton<FieldAssistant>.Instance.GetRandomSlot(
+            return FieldAssistant.Instance.GetRandomSlot(
                 s => s.GetChip<Berry>(), // is berry
                 s => s.GetChip().id == TargetColor // need color
             );
