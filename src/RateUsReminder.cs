@@ -8,28 +8,28 @@ public class RateUsReminder : ReminderEventItem
     /// </summary>
     public override bool CheckForReminder()
     {
-        var progress = StorageController.Instance;
+        var storage = StorageController.Instance;
 
-        if (progress.Progress.EverClickRateUs)
+        if (storage.Progress.EverClickRateUs)
         {
             return false;
         }
 
         // Copied to locals. Persistence happens only in UpdateReminder.
-        int currAttempts = progress.Progress.RateUsAttempts;
-        int currLast = progress.Progress.LastLevelWithRateUs;
+        int currAttempts = storage.Progress.RateUsAttempts;
+        int currLast = storage.Progress.LastLevelWithRateUs;
 
         return CheckForReminder(ref currAttempts, ref currLast);
     }
 
     public override void UpdateReminder()
     {
-        var progress = StorageController.Instance;
+        var storage = StorageController.Instance;
 
-        progress.Progress.RateUsAttempts += 1;
-        progress.Progress.LastLevelWithRateUs = progress.Progress.Match3Level;
+        storage.Progress.RateUsAttempts += 1;
+        storage.Progress.LastLevelWithRateUs = storage.Progress.Match3Level;
 
-        progress.SaveAll();
+        storage.SaveAll();
     }
 
     public override void OnIconClick()

@@ -25,9 +25,9 @@ public abstract class ReminderEventItem : SpecialEventItem
     /// </summary>
     protected bool CheckForReminder(ref int attempts, ref int lastLevel)
     {
-        var progress = StorageController.Instance;
+        var storage = StorageController.Instance;
 
-        int level = progress.Progress.Match3Level;
+        int level = storage.Progress.Match3Level;
 
         // Never shows twice on the same level.
         if (level == lastLevel)

@@ -346,9 +346,9 @@ public class UIGameWindow : UIBaseWindow, ILocalize
         }
 
         // From here on rl holds the reward returned by TryReceiveReward.
-        var _wnd = UIMainController.Instance.GetWindow<UIPNRewardPopup>("PNReward");
-        _wnd.SetData(rl);
-        _wnd.OpenWindow();
+        var window = UIMainController.Instance.GetWindow<UIPNRewardPopup>("PNReward");
+        window.SetData(rl);
+        window.OpenWindow();
     }
 
 	//onclick handler for stars element, opens match3 if possible

@@ -24,20 +24,20 @@ public class WeightedRewardPack : BaseRewardPack
         foreach (var element in _elements)
             total += element.weight;
         int roll = UnityEngine.Random.Range(0, total);
-        var rewardsData = _elements[_elements.Length - 1];
+        var group = _elements[_elements.Length - 1];
         foreach (var element in _elements)
         {
             if (roll < element.weight)
             {
-                rewardsData = element;
+                group = element;
                 break;
             }
             roll -= element.weight;
         }
-        var baseRewardsList = new List<BaseReward>(rewardsData.rewardsData.Count);
-        for (int i = 0; i < rewardsData.rewardsData.Count; i++)
+        var baseRewardsList = new List<BaseReward>(group.rewardsData.Count);
+        for (int i = 0; i < group.rewardsData.Count; i++)
         {
-            baseRewardsList.Add(BaseReward.CreateRewardByRewardData(rewardsData.rewardsData[i]));
+            baseRewardsList.Add(BaseReward.CreateRewardByRewardData(group.rewardsData[i]));
         }
 
         return baseRewardsList;

@@ -676,7 +676,7 @@ namespace Match3Engine
                 if (EventCount > shuffleOrder && IsPlaying)
                 {
                     shuffleOrder = EventCount;
-                    yield return StartCoroutine(TryShuffle(f: false));
+                    yield return StartCoroutine(TryShuffle(force: false));
                 }
             }
         }
@@ -772,16 +772,16 @@ namespace Match3Engine
         /// The shuffle right after StartSession runs silently. Later shuffles show the popup and
         /// play a sound first. If no shuffle is needed, the silent start check is simply consumed.
         /// </summary>
-        IEnumerator TryShuffle(bool f)
+        IEnumerator TryShuffle(bool force)
         {
             List<Move> moves = FindMoves();
 
-            if (CanMakeShuffle(f, moves) && !logic.IsComplete)
+            if (CanMakeShuffle(force, moves) && !logic.IsComplete)
             {
                 if (_checkStartShuffle)
                 {
                     _checkStartShuffle = false;
-                    yield return StartCoroutine(Shuffle(f: false, moves: moves));
+                    yield return StartCoroutine(Shuffle(force: false, moves: moves));
                     isPlaying = true;
                 }
                 else
@@ -789,7 +789,7 @@ namespace Match3Engine
                     HUDController.Instance.ShowShufflePopup();
                     yield return new WaitForSeconds(1);
                     AudioAssistant.Instance.Shot("Shuffle");
-                    yield return StartCoroutine(Shuffle(f, moves));
+                    yield return StartCoroutine(Shuffle(force, moves));
                     HUDController.Instance.HideShufflePopup();
                     yield return new WaitForSeconds(0.5f);
                     isPlaying = true;
@@ -799,11 +799,11 @@ namespace Match3Engine
         }
 
         /// <summary>
-        /// Returns true only when no usable move exists (unless f forces it) and no free bomb or
+        /// Returns true only when no usable move exists (unless force is set) and no free bomb or
         /// swappable rainbow is on the board. Moves without a solution are removed from the
         /// caller's list in place.
         /// </summary>
-        bool CanMakeShuffle(bool f, List<Move> moves)
+        bool CanMakeShuffle(bool force, List<Move> moves)
         {
             for (int i = moves.Count - 1; i >= 0; --i)
             {
@@ -811,7 +811,7 @@ namespace Match3Engine
                     moves.RemoveAt(i);
             }
 
-            if (moves.Count > 0 && !f)
+            if (moves.Count > 0 && !force)
                 return false;
             // bombs check
             List<Bomb> bombs = FieldAssistant.Instance.GetChips<Bomb>();
@@ -834,9 +834,9 @@ namespace Match3Engine
 
         /// <summary>
         /// Randomly swaps or moves free chips until at least one move exists and no ready match
-        /// remains; f forces one pass. After 50 failed passes the level is reloaded instead.
+        /// remains; force makes one pass. After 50 failed passes the level is reloaded instead.
         /// </summary>
-        IEnumerator Shuffle(bool f, List<Move> moves)
+        IEnumerator Shuffle(bool force, List<Move> moves)
         {
             isPlaying = false;
             List<Solution> solutions = FindSolutions();
@@ -849,9 +849,9 @@ namespace Match3Engine
             }
 
             int counter = 50;
-            while (f || (moves.Count == 0 || solutions.Count > 0))
+            while (force || (moves.Count == 0 || solutions.Count > 0))
             {
-                f = false;
+                force = false;
                 EventCount += 1;
                 int rand = 0;
 
